@@ -1,0 +1,31 @@
+using System.Windows.Forms;
+using System.Data;
+using Microsoft.VisualStudio;
+using Microsoft.VisualStudio.Data;
+using Microsoft.VisualStudio.Data.AdoDotNet;
+using Microsoft.VisualStudio.Shell.Interop;
+
+using IBM.Data.Tools.ModelExtension.Common;
+using IBM.Data.Tools.Utilities.Common;
+
+using IDbConnection = System.Data.IDbConnection;
+
+namespace IBM.Data.Tools.ModelExtension.DbExtension
+{
+	/// <summary>
+	/// Derived Extension Tab ForeignKey.
+	/// </summary>
+	public class TabForeignKey : MExtensionBase
+	{
+		#region Constructor
+		/// <summary>
+		/// Derived Extension Class Constructor.
+		/// </summary>
+		public TabForeignKey()
+		{
+			#region Class_Constructors
+			#endregion
+		}
+		#endregion
+	}
+}
