@@ -4,7 +4,6 @@ using System.Xml;
 using IBM.Data.Tools.db2vcxml;
 using IBM.Data.Tools.GUI.Designers;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.db2vutlx;
 using IBM.Data.Tools.db2vwiz.ctable.gui;
 using IBM.Data.Tools.db2vwiz.view.gui;
 using IBM.Data.Tools.db2vwiz.clrsp.gui;

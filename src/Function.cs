@@ -12,13 +12,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
     using IBM.Data.Tools.Provider.Package.Common;
     using IBM.Data.Tools.Widgets;
     using IBM.Data.Tools.Provider.Common;
-    using IBM.Data.Tools.Core.DSProvider.Common;
     using IBM.Data.Tools.IBMObjects;
     using IBM.Data.DB2;
-    using IBM.Data.Tools.Stock.Dialogs;
     using IBM.Data.Tools.db2vcxml;
     using IBM.Data.Tools.Utilities.Common;
-	using IBM.Data.Tools.Core.XProc;
 
 	public class Function : MExtensionBase
 		{
@@ -940,7 +937,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 				vsConn.DataConn.ConnectionName=savedContype;
 			}
 
-			IDataWebService civsdws = new IDataWebService((Core)vsConn.DataConn);
+			DataWebService civsdws = new DataWebService((Core)vsConn.DataConn);
 			civsdws.Parent = (Core)vsConn.DataConn;
 			counter++;
 

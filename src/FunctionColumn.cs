@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Data;
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -269,7 +268,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				{
 					vsConn.DataConn.ConnectionName = tmpName;
 				}
-				IBM.Data.Tools.IBMObjects.UDF udfObj = new IBM.Data.Tools.IBMObjects.UDF(vsConn.DataConn);
+				IBM.Data.Tools.IBMObjects.Function3 udfObj = new IBM.Data.Tools.IBMObjects.Function3(vsConn.DataConn);
 
 				udfObj.Parent = vsConn.DataConn;
 				funcctr++;

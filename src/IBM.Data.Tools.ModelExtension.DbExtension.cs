@@ -2,29 +2,22 @@ using System;
 using System.Data;
 using System.Resources;
 using System.Windows.Forms;
-using IBM.Data.Tools.Common.Beans;
-using IBM.Data.Tools.Core;
 using IBM.Data.Tools.Extension.Common;
-using IBM.Data.Tools.Language;
-using IBM.Data.Tools.Handlers;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Provider.Package.Common;
 using IBM.Data.Tools.VSCache;
 using IBM.Data.Tools.Widgets;
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
 using Microsoft.VisualStudio.Shell.Interop;
 using IBM.Data.Tools.GUI.Dialogs;
 using IBM.Data.Tools.IBMObjects;
-using IBM.Data.Tools.VSDataObjectExplorer;
 using IBM.Data.Tools.ModelExtension.Common;
 using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 using System.Diagnostics;
 using IBM.Data.DB2;
-using EnvDTE;
 namespace IBM.Data.Tools.ModelExtension.DbExtension
 {
     /// <summary>
@@ -253,7 +246,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             schemaName = hier.GetObjectProperty(itemId, "Id") as string;
             String wsdlLocation = hier.GetObjectProperty(itemId, "Wsdl Location") as string;
             String xmlRoutine = ((VSDbProviderObjectBase)provider).GetXmlDbObjectDetailsDeep(schemaName, nodeID);
-            u usericsource = new u();
+            DataWebService usericsource = new DataWebService();
             usericsource.Parent = vsConn.DataConn;
             usericsource.SetXML(xmlRoutine);
             usericsource.Parent = vsConn.DataConn;

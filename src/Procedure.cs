@@ -19,7 +19,6 @@ using IBM.Data.Tools.Widgets;
 using EnvDTE;
 using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
-using IBM.Data.Tools.db2vcnui;
 using IBM.Data.Tools.db2vcxml;
 
 namespace IBM.Data.Tools.ModelExtension.DbExtension

@@ -1,6 +1,4 @@
 using IBM.Data.Tools.Provider.Package.Common;
-using IBM.Data.Tools.Provider.ExtConn;
-using IBM.Data.Tools.Provider.DB2;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 using Microsoft.VisualStudio.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
 using Microsoft.VisualStudio.Shell.Interop;
@@ -138,7 +137,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 					#endregion
 
 					xmlString = objectProvider.GetXmlDbObjectDetails(procedureName, schemaName);
-                    Procedure proc = new Procedure(vsConnection.DataConn);
+                    AlterProcedure proc = new AlterProcedure(vsConnection.DataConn);
                     proc.SetXML(xmlString);
                     object spec = proc.Name;
 

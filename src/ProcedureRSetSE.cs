@@ -1,15 +1,10 @@
 using Microsoft.VisualStudio.Data.AdoDotNet;
 using IBM.Data.Tools.Provider.Package.Common;
-using IBM.Data.Tools.Provider.ExtConn;
-using IBM.Data.Tools.Provider.DB2;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.Extension.Common;
 using Microsoft.VisualStudio.Data;
-using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using Microsoft.VisualStudio.OLE.Interop;
 using System;
 using System.Data;
 using System.Windows.Forms;

@@ -1,13 +1,8 @@
 using IBM.Data.Tools.Provider.Package.Common;
-using IBM.Data.Tools.Provider.ExtConn;
-using IBM.Data.Tools.Provider.DB2;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
-using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Shell;
-using Microsoft.VisualStudio.OLE.Interop;
 using System;
 using System.Data;
 using System.Windows.Forms;

@@ -1,13 +1,8 @@
 using IBM.Data.Tools.Provider.Package.Common;
-using IBM.Data.Tools.Provider.ExtConn;
-using IBM.Data.Tools.Provider.DB2;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Utilities.Common;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
-using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Shell;
-using Microsoft.VisualStudio.OLE.Interop;
 using System;
 using System.Data;
 using System.Windows.Forms;
@@ -157,7 +152,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				}
 
 				string XMLStr = vsConnection.ProceduresFolderProvider.GetXmlDbObjectDetails(schemaName, procName);
-				au alProcedure = new au(vsConnection.DataConn);
+				AlterProcedure alProcedure = new AlterProcedure(vsConnection.DataConn);
 				alProcedure.SetXML(XMLStr);
 
 				DataConn dc = null;

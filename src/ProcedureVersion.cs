@@ -37,7 +37,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (vsConn != null && !string.IsNullOrEmpty(nodeID) && !string.IsNullOrEmpty(schemaName))
             {
                 string txt = null;
-                IBM.Data.Tools.IBMObjects.au au;
+                IBM.Data.Tools.IBMObjects.AlterProcedure au;
 
                 try
                 {
@@ -161,23 +161,23 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             strVerXml = GetXmlVersion(strVerXml, nodeID);
             // This au holds only the chosen version's XML and is flagged as opened for its
             // definition, not as the whole procedure.
-            IBM.Data.Tools.IBMObjects.au au = new IBM.Data.Tools.IBMObjects.au(vsConn.DataConn);
+            IBM.Data.Tools.IBMObjects.AlterProcedure au = new IBM.Data.Tools.IBMObjects.AlterProcedure(vsConn.DataConn);
             (au as IBM.Data.Tools.IBMObjects.Core).SetXML(strVerXml);
-            au.a = IBM.Data.Tools.IBMObjects.au.InvocationMenus.OpenDefinition;
+            au.InvocationMenu = IBM.Data.Tools.IBMObjects.AlterProcedure.InvocationMenus.OPEN_DEFINITION;
             string xmlConn = vsConn.GetXml();
 
             // This check runs after vsConn has already been used above, so it only guards the
             // ConnectionName test.
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.ConnectionName != null)
             {
-                string verSchema = au.e();
-                string VersType = au.f();
+                string verSchema = au.getSchema();
+                string VersType = au.getVersion();
                 string procedureNameVer;
                 string connType;
 
-                // The document name joins the connection name, au.s() and the version, separated
+                // The document name joins the connection name, au.getnativeProcName() and the version, separated
                 // by dots, so each version gets its own designer window.
-                procedureNameVer = vsConn.DataConn.ConnectionName + "." + au.s() + "." + VersType;
+                procedureNameVer = vsConn.DataConn.ConnectionName + "." + au.getnativeProcName() + "." + VersType;
                 connType = VSProviderUtil.GetConnGuidFromConnStr(vsConn.DbConnectionInst.ConnectionString);
                 string invName = vsConn.DataConn.InvariantName;
                 string procedureNameVerMoniker = au.Name + "/" + VersType;
@@ -209,7 +209,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         string origConnName = vsConn.DataConn.ConnectionName;
                         vsConn.DataConn.ConnectionName = connName;
                     }
-                    au au;
+                    AlterProcedure au;
                     string specName, routName;
                     GetProcInfoForRefresh(vsConn, nodeID, schemaName, hier, itemId, out au, out routName, out specName);
                     string txt = vsConn.ProceduresFolderProvider.GenerateShowScript(au, nodeID, false);
@@ -256,9 +256,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// nodeID. Parent is set before SetXML, so the XML is loaded into an object already bound
         /// to the connection.
         /// </summary>
-        private void GetProcInfoForRefresh(VSConnection vsConn, string nodeID, string schemaName, DataViewHierarchyAccessor hier, int itemId, out IBM.Data.Tools.IBMObjects.au au, out string RoutName, out string specName)
+        private void GetProcInfoForRefresh(VSConnection vsConn, string nodeID, string schemaName, DataViewHierarchyAccessor hier, int itemId, out IBM.Data.Tools.IBMObjects.AlterProcedure au, out string RoutName, out string specName)
         {
-            au = new au();
+            au = new AlterProcedure();
             string strVerXml = null;
             RoutName = GetObjectName(hier, itemId, "ROUTINE");
             specName = GetObjectName(hier, itemId, "SPECIFICNAME ");

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Data;
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
 using Microsoft.VisualStudio.Shell.Interop;

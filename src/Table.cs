@@ -1041,7 +1041,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                     vsConn.DataConn.ConnectionName = connName;
                 }
-                DataWebServiceObj obj = new DataWebServiceObj(vsConn.DataConn);
+                DataWebService obj = new DataWebService(vsConn.DataConn);
                 obj.Parent = vsConn.DataConn;
                 DA_NUM++;
                 String name = null;

@@ -3,6 +3,7 @@ using System;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Shell.Interop;
 using IBM.Data.Tools.GUI.Designers;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.ModelExtension.Common;
 using IBM.Data.Tools.Provider.Package.Common;
@@ -48,7 +49,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
                 #endregion
 
-                Table TableCore = new Table();
+                TableObj TableCore = new TableObj();
                 TableCore.Parent = vsConn.DataConn;
                 // The counter is static and never reset, so every designer launched in this
                 // process gets the next number, e.g. the third launch yields default name and

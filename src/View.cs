@@ -598,7 +598,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             lib_Utils.CopyDirectory(ccepath + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", destn);
 
-            VSTableFolder VSTableFldr = vsConn.TablesFolderProvider;
+            VSTable VSTableFldr = vsConn.TablesFolderProvider;
             string[] restrictions = new string[4];
             restrictions[1] = schemaName;
             restrictions[2] = SQLIdentifierFormatter.FormatModelIdentifier(nodeID);
@@ -846,7 +846,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                     vsConn.DataConn.ConnectionName = origConName;
                 }
-                VSDWS vsTable = new VSDWS(vsConn.DataConn);
+                DataWebService vsTable = new DataWebService(vsConn.DataConn);
                 vsTable.Parent = vsConn.DataConn;
 
                 // The counter also numbers the default web service name, so two launches produce

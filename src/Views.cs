@@ -12,7 +12,7 @@ using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 using System.IO;
 
 namespace IBM.Data.Tools.ModelExtension.DbExtension
@@ -49,7 +49,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
            }
      
 	
-		   i oView = new i();   
+		   IV oView = new IV();   
 	
 		   oView.Parent = vsConn.DataConn;  
 		   // Incremented before the name is built, so the first name ends in 1.

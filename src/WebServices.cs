@@ -26,7 +26,7 @@ using IBM.Data.Tools.Provider.Package.Common;
 
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 
 using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.db2vcxml;
@@ -211,7 +211,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     vsConn.DataConn.ConnectionName = ConnCacheName;
                 }
 
-                Core CurrentConnAttachedToDomain = new DesignerConnection(vsConn.DataConn);
+                Core CurrentConnAttachedToDomain = new DataWebService(vsConn.DataConn);
 
                 CurrentConnAttachedToDomain.Parent = vsConn.DataConn;
 

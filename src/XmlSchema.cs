@@ -11,11 +11,10 @@ using IBM.Data.Tools.ModelExtension.Common;
 using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Package.Common;
 using IBM.Data.Tools.Widgets.Xml;
-using IBMVSDesgnr;
 using System.Text;
 using System.Data;
 

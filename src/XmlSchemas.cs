@@ -7,24 +7,19 @@ using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
 
-using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Data;
 using Microsoft.VisualStudio.Data.AdoDotNet;
-using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
-using Microsoft.VSDesigner;
 
 
-using IBM.Data.Tools.Data.Common;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Extension.Common;
 using IBM.Data.Tools.GUI.Designers;
-using IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
+using static IBM.Data.Tools.GUI.Designers.IBMVSCodeGenerator;
 using IBM.Data.Tools.ModelExtension.Common;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Provider.Package.Common;
 using IBM.Data.Tools.Utilities.Common;
-using IBM.Data.Tools.Utilities.XMLUtilities;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 
 

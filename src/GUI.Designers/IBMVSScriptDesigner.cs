@@ -1,0 +1,8 @@
+
+namespace IBM.Data.Tools.GUI.Designers
+{
+    public class IBMVSScriptDesigner : IBMVSDesigner
+    {
+
+    }
+}

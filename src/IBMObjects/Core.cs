@@ -1,0 +1,59 @@
+using System.Xml;
+
+namespace IBM.Data.Tools.IBMObjects
+{
+    /// <summary>
+    /// Base of the database objects the designers work on: an object has a name, the object it
+    /// belongs to (a connection's DataConn, or another object), and is loaded from the XML that
+    /// the providers' GetXmlDbObjectDetails* methods return.
+    /// </summary>
+    public class Core
+    {
+        /// <summary>
+        /// What ends one statement of a script from another.
+        /// </summary>
+        public static string StatementSeparator = ";";
+
+        private string m_xml;
+
+        public Core Parent { get; set; }
+
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The XML the object was last loaded from.
+        /// </summary>
+        public string Xml
+        {
+            get { return m_xml; }
+        }
+
+        public void SetXML(string xml)
+        {
+            SetXML(xml, DesignerOpenMode.OPEN);
+        }
+
+        /// <summary>
+        /// Loads the object from its XML; the root element's name attribute is the object's name,
+        /// which a clone does not keep.
+        /// </summary>
+        public virtual void SetXML(string xml, DesignerOpenMode mode)
+        {
+            m_xml = xml;
+            if (string.IsNullOrEmpty(xml))
+                return;
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            Name = mode == DesignerOpenMode.CLONE ? "" : doc.DocumentElement.GetAttribute("name");
+        }
+
+        public enum DesignerOpenMode
+        {
+            OPEN,
+            ExistingObject = OPEN,
+            CLONE,
+            MODE_CLONE = CLONE,
+            NewClone = CLONE
+        }
+    }
+}

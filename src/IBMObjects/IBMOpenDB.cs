@@ -1,0 +1,10 @@
+
+namespace IBM.Data.Tools.IBMObjects
+{
+    public class IBMOpenDB : Core
+    {
+        public IBMOpenDB()
+        {
+        }
+    }
+}

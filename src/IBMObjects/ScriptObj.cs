@@ -1,0 +1,12 @@
+
+namespace IBM.Data.Tools.IBMObjects
+{
+    public class ScriptObj : Core
+    {
+        public ScriptObj()
+        {
+        }
+
+        public string ScriptText { get; set; }
+    }
+}

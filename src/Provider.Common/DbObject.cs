@@ -1,0 +1,13 @@
+using System;
+using System.Data;
+
+namespace IBM.Data.Tools.Provider.Common
+{
+    public class DbObject
+    {
+        public DataTable GetDataTable()
+        {
+            throw new NotImplementedException("procedures (issue 6)");
+        }
+    }
+}

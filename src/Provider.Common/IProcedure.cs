@@ -1,0 +1,8 @@
+
+namespace IBM.Data.Tools.Provider.Common
+{
+    public interface IProcedure
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace IBM.Data.Tools.Provider.Common
+{
+    public enum VSTransactionOption
+    {
+        ReUseOpenedConnection,
+        SupportedReadOnly
+    }
+}

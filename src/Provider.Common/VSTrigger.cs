@@ -1,0 +1,16 @@
+using System;
+
+namespace IBM.Data.Tools.Provider.Common
+{
+    public class VSTrigger : VSDbProviderObjectBase
+    {
+        public VSTrigger(VSConnection vsConn) : base(vsConn)
+        {
+        }
+
+        public void AddNodeToTree()
+        {
+            throw new NotImplementedException("create wizards (issue 5)");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace IBM.Data.Tools.Utilities.Common
+{
+    public enum VSComponent
+    {
+        DataConnection,
+        Obj_Connect
+    }
+}

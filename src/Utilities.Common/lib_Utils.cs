@@ -1,0 +1,17 @@
+using System;
+
+namespace IBM.Data.Tools.Utilities.Common
+{
+    public static class lib_Utils
+    {
+        public static string GetSchemaCatalogNameDisplayText(string schemaName, string objectName, string catalogName)
+        {
+            throw new NotImplementedException("tables and views (issue 4)");
+        }
+
+        public static void CopyDirectory(string source, string destination)
+        {
+            throw new NotImplementedException("tables and views (issue 4)");
+        }
+    }
+}

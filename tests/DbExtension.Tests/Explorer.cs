@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
+using Microsoft.VisualStudio.Data;
+
+namespace DbExtension.Tests
+{
+    /// <summary>
+    /// What the tests share: the DB2 replacement's connection string, a connection made as the
+    /// start makes it, and a node of the explorer.
+    /// </summary>
+    public static class Explorer
+    {
+        public const string ConnectionString = "Server=localhost:50000;Database=SAMPLE;UID=db2admin;PWD=db2admin";
+
+        public static VSConnection Connect(string connectionString = ConnectionString)
+        {
+            VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
+            return new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
+        }
+
+        public static DataViewHierarchyAccessor Node(IDictionary<string, object> properties)
+        {
+            DataViewHierarchyAccessor hier = new DataViewHierarchyAccessor(ConnectionString);
+            hier.AddNode(DbExplorer.Program.ItemId, properties);
+            return hier;
+        }
+    }
+}
