@@ -255,7 +255,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
 
                 outputMessage = CNLS.loadString("MSG_CHANGE_DATA_CANCELED");
-                outputMessage = outputMessage.Replace("%1", lib_Utils.GetSchemaCatalogNameDisplayText(schemaName, nodeID, null));
+                outputMessage = outputMessage.Replace("%1", Utils.GetQualifiedName(schemaName, nodeID, null));
                 VSServiceProvider.OutputManagerInst.AddMessage(outputMessage);
 
                 VSView VSViews = vsConn.ViewsFolderProvider;
@@ -463,7 +463,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 
                 outputMessage = CNLS.loadString("MSG_GETDATA_VIEW_SUCCESS");
-                outputMessage = outputMessage.Replace("%1", lib_Utils.GetSchemaCatalogNameDisplayText(schemaName, nodeID, null));
+                outputMessage = outputMessage.Replace("%1", Utils.GetQualifiedName(schemaName, nodeID, null));
                 VSServiceProvider.OutputManagerInst.AddMessage("Successfuly retrived data for view[" + schemaName + "." + nodeID + "]");
 
             }

@@ -1,9 +1,9 @@
-using System;
+using System.Collections.Generic;
 
 namespace IBM.Data.Tools.GUI.Designers
 {
-    public class DesignerViewList
+    /// <summary>The views a designer window shows.</summary>
+    public class DesignerViewList : List<IBMVSDesignerView>
     {
-        public object this[int index] { get { throw new NotImplementedException("functions (issue 8)"); } }
     }
 }

@@ -1,22 +1,21 @@
-using System;
+using System.Windows.Forms;
 
 namespace IBM.Data.Tools.GUI.Designers
 {
-    public class IBMVSDesignerView
+    /// <summary>
+    /// One view of a designer window, showing what the designer holds.
+    /// </summary>
+    public abstract class IBMVSDesignerView : UserControl
     {
-        public void RefreshViewData()
-        {
-            throw new NotImplementedException("functions (issue 8)");
-        }
+        public IBMVSDesigner Designer { get; internal set; }
 
+        /// <summary>Shows the designer's object and data again, as they are now.</summary>
+        public abstract void RefreshViewData();
+
+        /// <summary>Brings the view's window to the front.</summary>
         public void Activate()
         {
-            throw new NotImplementedException("functions (issue 8)");
-        }
-
-        public bool Focus()
-        {
-            throw new NotImplementedException("functions (issue 8)");
+            Designer.Activate();
         }
     }
 }

@@ -1,7 +1,8 @@
-using System;
-
 namespace IBM.Data.Tools.IBMObjects
 {
+    /// <summary>
+    /// A view, as the view designer creates, opens or clones it.
+    /// </summary>
     public class IV : Core
     {
         public IV()
@@ -10,14 +11,15 @@ namespace IBM.Data.Tools.IBMObjects
 
         public IV(string xml)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            SetXML(xml);
         }
 
         public IV(string xml, DesignerOpenMode mode)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            SetXML(xml, mode);
         }
 
+        /// <summary>The view's SELECT as the designer shows it.</summary>
         public string ViewShowSQL { get; set; }
     }
 }

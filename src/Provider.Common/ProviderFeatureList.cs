@@ -22,18 +22,27 @@ namespace IBM.Data.Tools.Provider.Common
             {
                 case "OS390":
                     return feature != ProviderFeature.MODULES && feature != ProviderFeature.HiddenSchema
-                        && feature != ProviderFeature.Feature_MS4_3_BetaSupport && feature != ProviderFeature.SupportsColumnReadOnly
-                        && feature != ProviderFeature.UPDATE_RET_STMT;
+                        && feature != ProviderFeature.Feature_MS4_3_BetaSupport && feature != ProviderFeature.UPDATE_RET_STMT
+                        && !InformixOnly(feature);
                 case "AS400":
                     return Array.IndexOf(new ProviderFeature[] { ProviderFeature.DB2Functions, ProviderFeature.ResultSets,
-                        ProviderFeature.TABLEDESIGNER, ProviderFeature.PROVIDER_FEATURE_SELECT_FIRST, ProviderFeature.UPDATE_RET_STMT }, feature) >= 0;
+                        ProviderFeature.TABLEDESIGNER, ProviderFeature.UPDATE_RET_STMT }, feature) >= 0;
                 default:
                     if (feature == ProviderFeature.MODULES || feature == ProviderFeature.HiddenSchema)
                         return version >= 907;
                     if (feature == ProviderFeature.Feature_MS4_3_BetaSupport)
                         return version >= 901;
-                    return feature != ProviderFeature.SupportsZOSXsrObjects && feature != ProviderFeature.UPDATE_RET_STMT;
+                    return feature != ProviderFeature.SupportsZOSXsrObjects && feature != ProviderFeature.UPDATE_RET_STMT
+                        && !InformixOnly(feature);
             }
+        }
+
+        /// <summary>
+        /// SELECT FIRST n and read-only column flags belong to Informix servers, not to DB2.
+        /// </summary>
+        private static bool InformixOnly(ProviderFeature feature)
+        {
+            return feature == ProviderFeature.PROVIDER_FEATURE_SELECT_FIRST || feature == ProviderFeature.SupportsColumnReadOnly;
         }
 
         /// <summary>

@@ -1,4 +1,9 @@
 using System;
+using System.Data;
+using System.Data.Common;
+using System.Xml;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
+using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -15,6 +20,11 @@ namespace IBM.Data.Tools.Provider.Common
             m_vsConn = vsConn;
         }
 
+        public IDbConnection DbConnection
+        {
+            get { return m_vsConn.DbConnectionInst; }
+        }
+
         /// <summary>The object's definition as XML, with its parts (columns, parameters, ...).</summary>
         public virtual string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
@@ -24,6 +34,69 @@ namespace IBM.Data.Tools.Provider.Common
         public virtual void ExecuteDropObject(string schemaName, string routineName, string versionId)
         {
             throw new NotImplementedException(GetType().Name + ": z/OS native procedures (issue 7)");
+        }
+
+        /// <summary>The clause that limits a SELECT to its first rows.</summary>
+        public string GetSQLForMaxRowsSQL(int maxRows)
+        {
+            return "FETCH FIRST " + maxRows + " ROWS ONLY";
+        }
+
+        /// <summary>
+        /// The columns of a table or view as the catalog describes them: COLNAME, TYPENAME,
+        /// LENGTH, SCALE, NULLS, IDENTITY (Y), START and INCREMENT of an identity, KEYSEQ (the
+        /// place in the primary key). The names may be given in quotes.
+        /// </summary>
+        public DataTable GetDataTableDbObjectDetails(string schemaName, string objectName)
+        {
+            return Query("SELECT c.COLNAME AS \"COLNAME\", c.TYPENAME AS \"TYPENAME\", c.LENGTH AS \"LENGTH\", c.SCALE AS \"SCALE\", " +
+                "c.NULLS AS \"NULLS\", c.IDENTITY AS \"IDENTITY\", i.START AS \"START\", i.INCREMENT AS \"INCREMENT\", c.KEYSEQ AS \"KEYSEQ\", " +
+                "c.\"default\" AS \"DEFAULT\" FROM SYSCAT.COLUMNS c LEFT JOIN SYSCAT.COLIDENTATTRIBUTES i " +
+                "ON i.TABSCHEMA = c.TABSCHEMA AND i.TABNAME = c.TABNAME AND i.COLNAME = c.COLNAME " +
+                "WHERE c.TABSCHEMA = @p0 AND c.TABNAME = @p1 ORDER BY c.COLNO",
+                SQLObjectListBuilder.UnquoteIdentifier(schemaName), SQLObjectListBuilder.UnquoteIdentifier(objectName));
+        }
+
+        /// <summary>Runs a catalog query; the values are its parameters @p0, @p1, ...</summary>
+        protected DataTable Query(string sql, params object[] values)
+        {
+            VSCommand command = m_vsConn.CreateCommand(sql);
+            for (int i = 0; i < values.Length; i++)
+            {
+                DbParameter parameter = command.DbCommandInst.CreateParameter();
+                parameter.ParameterName = "p" + i;
+                parameter.Value = values[i] ?? DBNull.Value;
+                command.DbCommandInst.Parameters.Add(parameter);
+            }
+            return command.GetDataTable();
+        }
+
+        /// <summary>
+        /// The definition of a table or view: a root element of the given kind named after the
+        /// object, with a column element for each of its columns.
+        /// </summary>
+        protected XmlDocument ObjectDetailsXml(string kind, string schemaName, string objectName)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement(kind);
+            root.SetAttribute("name", objectName);
+            root.SetAttribute("schema", schemaName);
+            doc.AppendChild(root);
+            foreach (DataRow row in GetDataTableDbObjectDetails(schemaName, objectName).Rows)
+            {
+                XmlElement column = doc.CreateElement("column");
+                foreach (DataColumn field in row.Table.Columns)
+                    column.SetAttribute(field.ColumnName.ToLowerInvariant(), Convert.ToString(row[field]).Trim());
+                root.AppendChild(column);
+            }
+            return doc;
+        }
+
+        /// <summary>Drops a table or view.</summary>
+        protected void DropObject(string kind, string schemaName, string objectName)
+        {
+            m_vsConn.CreateCommand("DROP " + kind + " " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "."
+                + SQLIdentifierFormatter.FormatModelIdentifier(objectName)).ExecuteCommand();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Xml;
 using IBM.Data.Tools.IBMObjects;
 
 namespace IBM.Data.Tools.Provider.Common
@@ -13,12 +14,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            return ObjectDetailsXml("table", schemaName, objectName).OuterXml;
         }
 
         public void ExecuteDropObject(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            DropObject("TABLE", schemaName, objectName);
         }
 
         public string GenerateShowScript(TableObj table)
@@ -26,22 +27,21 @@ namespace IBM.Data.Tools.Provider.Common
             throw new NotImplementedException("tables and views (issue 4)");
         }
 
-        public string GetSQLForMaxRowsSQL(int maxRows)
-        {
-            throw new NotImplementedException("tables and views (issue 4)");
-        }
-
-        public DataTable GetDataTableDbObjectDetails(string schemaName, string objectName)
-        {
-            throw new NotImplementedException("tables and views (issue 4)");
-        }
-
+        /// <summary>
+        /// The primary key's columns in key order, as &lt;KEYS&gt;&lt;COLNAME&gt;...&lt;/COLNAME&gt;...&lt;/KEYS&gt;;
+        /// an empty string when the table has no primary key.
+        /// </summary>
         public string GetPrimaryKeys(string schemaName, string tableName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            DataTable keys = Query("SELECT COLNAME FROM SYSCAT.COLUMNS WHERE TABSCHEMA = @p0 AND TABNAME = @p1 AND KEYSEQ > 0 ORDER BY KEYSEQ", schemaName, tableName);
+            if (keys.Rows.Count == 0)
+                return "";
+            XmlDocument doc = new XmlDocument();
+            doc.AppendChild(doc.CreateElement("KEYS"));
+            foreach (DataRow key in keys.Rows)
+                doc.DocumentElement.AppendChild(doc.CreateElement("COLNAME")).InnerText = (string)key[0];
+            return doc.OuterXml;
         }
-
-        public System.Data.IDbConnection DbConnection { get { throw new NotImplementedException("tables and views (issue 4)"); } }
 
         public void DeployMSWebService(string schemaName, string objectName)
         {

@@ -13,12 +13,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            return ObjectDetailsXml("view", schemaName, objectName).OuterXml;
         }
 
         public void ExecuteDropObject(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            DropObject("VIEW", schemaName, objectName);
         }
 
         public string GenerateShowScript(IV view)
@@ -30,18 +30,6 @@ namespace IBM.Data.Tools.Provider.Common
         {
             throw new NotImplementedException("tables and views (issue 4)");
         }
-
-        public string GetSQLForMaxRowsSQL(int maxRows)
-        {
-            throw new NotImplementedException("tables and views (issue 4)");
-        }
-
-        public DataTable GetDataTableDbObjectDetails(string schemaName, string objectName)
-        {
-            throw new NotImplementedException("tables and views (issue 4)");
-        }
-
-        public System.Data.IDbConnection DbConnection { get { throw new NotImplementedException("tables and views (issue 4)"); } }
 
         public void DeployMSWebService(string schemaName, string objectName)
         {

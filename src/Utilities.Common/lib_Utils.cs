@@ -4,11 +4,6 @@ namespace IBM.Data.Tools.Utilities.Common
 {
     public static class lib_Utils
     {
-        public static string GetSchemaCatalogNameDisplayText(string schemaName, string objectName, string catalogName)
-        {
-            throw new NotImplementedException("tables and views (issue 4)");
-        }
-
         public static void CopyDirectory(string source, string destination)
         {
             throw new NotImplementedException("tables and views (issue 4)");

@@ -16,3 +16,40 @@ CREATE TABLE sysws.dtwsprj95 (
     svcinfo bytea,
     PRIMARY KEY (id, svcname)
 );
+
+-- Tables and views, and their columns, as DB2 lists them
+CREATE VIEW syscat.tables AS
+    SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
+           CASE table_type WHEN 'VIEW' THEN 'V' ELSE 'T' END::char(1) AS type
+    FROM information_schema.tables
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+
+CREATE VIEW syscat.columns AS
+    SELECT c.table_schema::varchar(128) AS tabschema, c.table_name::varchar(128) AS tabname,
+           c.column_name::varchar(128) AS colname, (c.ordinal_position - 1)::smallint AS colno,
+           upper(c.data_type)::varchar(128) AS typename,
+           coalesce(c.character_maximum_length, c.numeric_precision, 0)::integer AS length,
+           coalesce(c.numeric_scale, 0)::smallint AS scale,
+           CASE c.is_nullable WHEN 'YES' THEN 'Y' ELSE 'N' END::char(1) AS nulls,
+           CASE c.is_identity WHEN 'YES' THEN 'Y' ELSE 'N' END::char(1) AS identity,
+           k.ordinal_position::smallint AS keyseq,
+           c.column_default::varchar(254) AS "default"
+    FROM information_schema.columns c
+    LEFT JOIN information_schema.table_constraints t
+           ON t.table_schema = c.table_schema AND t.table_name = c.table_name AND t.constraint_type = 'PRIMARY KEY'
+    LEFT JOIN information_schema.key_column_usage k
+           ON k.constraint_schema = t.constraint_schema AND k.constraint_name = t.constraint_name AND k.column_name = c.column_name
+    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+
+CREATE VIEW syscat.colidentattributes AS
+    SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
+           column_name::varchar(128) AS colname, identity_start::numeric(31) AS start,
+           identity_increment::numeric(31) AS increment
+    FROM information_schema.columns
+    WHERE is_identity = 'YES';
+
+CREATE VIEW syscat.views AS
+    SELECT table_schema::varchar(128) AS viewschema, table_name::varchar(128) AS viewname,
+           ('CREATE VIEW ' || table_schema || '.' || table_name || ' AS ' || view_definition)::text AS text
+    FROM information_schema.views
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');

@@ -3,6 +3,8 @@ using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Provider.Package.Common;
 using Microsoft.VisualStudio.Data;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DbExtension.Tests
 {
     /// <summary>
