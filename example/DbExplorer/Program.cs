@@ -59,6 +59,8 @@ namespace DbExplorer
         public static object Run(string connectionString, string className, string command, IDictionary<string, string> pairs)
         {
             VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
+            VSServiceProvider.AddService(typeof(DataProviderManager).GUID, new DataProviderManager());
+            VSServiceProvider.AddService(typeof(DataConnectionFactory).GUID, new DataConnectionFactory());
             VSConnection vsConn = new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
             DataViewHierarchyAccessor hier = new DataViewHierarchyAccessor(connectionString);
             hier.AddNode(ItemId, pairs.ToDictionary(p => p.Key, p => (object)p.Value));

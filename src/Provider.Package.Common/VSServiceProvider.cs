@@ -12,6 +12,7 @@ namespace IBM.Data.Tools.Provider.Package.Common
     {
         private static readonly OutputManager m_outputManager = new OutputManager();
         private static readonly Dictionary<string, string> m_connectionNames = new Dictionary<string, string>();
+        private static readonly Dictionary<Guid, object> m_services = new Dictionary<Guid, object>();
 
         /// <summary>Handed in by the host when it loads the extension.</summary>
         public static _DTE DteInst { get; set; }
@@ -35,9 +36,17 @@ namespace IBM.Data.Tools.Provider.Package.Common
             return m_connectionNames.TryGetValue(invariantName + "|" + connString, out connectionName);
         }
 
+        /// <summary>Handed in by the host when it loads the extension: one of its services.</summary>
+        public static void AddService(Guid serviceGuid, object service)
+        {
+            m_services[serviceGuid] = service;
+        }
+
+        /// <summary>The host's service of that GUID, null when the host has none.</summary>
         public static object GetService(Guid serviceGuid)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            object service;
+            return m_services.TryGetValue(serviceGuid, out service) ? service : null;
         }
     }
 }
