@@ -64,6 +64,7 @@ namespace DbExplorer
             VSConnection vsConn = new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
             DataViewHierarchyAccessor hier = new DataViewHierarchyAccessor(connectionString);
             hier.AddNode(ItemId, pairs.ToDictionary(p => p.Key, p => (object)p.Value));
+            vsConn.Hierarchy = hier;
 
             Type type = typeof(MExtension).Assembly.GetType("IBM.Data.Tools.ModelExtension.DbExtension." + className, true);
             object extension = Activator.CreateInstance(type);

@@ -52,6 +52,10 @@ namespace IBM.Data.Tools.GUI.Designers
                     return new DataViewDesigner();
                 case "5046E7F5":
                     return new ScriptViewDesigner();
+                case "660CCF19":
+                    return new TableDesigner();
+                case "B7420DCC":
+                    return new ViewDesigner();
                 default:
                     throw new NotImplementedException("designer " + designerGuid + ": issues 4 to 10");
             }

@@ -34,17 +34,23 @@ namespace IBM.Data.Tools.IBMObjects
         }
 
         /// <summary>
-        /// Loads the object from its XML; the root element's name attribute is the object's name,
-        /// which a clone does not keep.
+        /// Loads the object from its XML; the root element's name attribute is the object's name.
+        /// A clone is loaded the same way: the handler that opens it decides what it keeps.
         /// </summary>
-        public virtual void SetXML(string xml, DesignerOpenMode mode)
+        public void SetXML(string xml, DesignerOpenMode mode)
         {
             m_xml = xml;
             if (string.IsNullOrEmpty(xml))
                 return;
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xml);
-            Name = mode == DesignerOpenMode.CLONE ? "" : doc.DocumentElement.GetAttribute("name");
+            Name = doc.DocumentElement.GetAttribute("name");
+            Load(doc.DocumentElement);
+        }
+
+        /// <summary>Reads what the object keeps beyond its name from the root element of its XML.</summary>
+        protected virtual void Load(XmlElement root)
+        {
         }
 
         public enum DesignerOpenMode

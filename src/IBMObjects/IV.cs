@@ -1,7 +1,11 @@
+using System.Text.RegularExpressions;
+using System.Xml;
+
 namespace IBM.Data.Tools.IBMObjects
 {
     /// <summary>
-    /// A view, as the view designer creates, opens or clones it.
+    /// A view, as the view designer creates, opens or clones it: its schema, name and text,
+    /// loaded from the view's XML (VSView.GetXmlDbObjectDetailsDeep).
     /// </summary>
     public class IV : Core
     {
@@ -19,7 +23,31 @@ namespace IBM.Data.Tools.IBMObjects
             SetXML(xml, mode);
         }
 
-        /// <summary>The view's SELECT as the designer shows it.</summary>
+        public string Schema { get; set; }
+
+        /// <summary>The view's CREATE VIEW statement as the server keeps it.</summary>
+        public string Text { get; private set; }
+
+        /// <summary>The view's SQL as the designer shows it.</summary>
         public string ViewShowSQL { get; set; }
+
+        /// <summary>The fullselect of the view: its text after CREATE VIEW name AS.</summary>
+        public string Query
+        {
+            get { return FullSelect(Text); }
+        }
+
+        /// <summary>The fullselect of a CREATE VIEW statement; a bare fullselect is returned as it is.</summary>
+        public static string FullSelect(string createView)
+        {
+            return Regex.Replace(createView ?? "", @"^\s*CREATE\s+VIEW\s+.*?\s+AS\s+", "", RegexOptions.IgnoreCase | RegexOptions.Singleline).Trim();
+        }
+
+        protected override void Load(XmlElement root)
+        {
+            Schema = root.GetAttribute("schema");
+            XmlNode text = root.SelectSingleNode("text");
+            Text = text == null ? "" : text.InnerText;
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.Security.Cryptography;
 using System.Text;
 using IBM.Data.Tools.IBMObjects;
+using Microsoft.VisualStudio.Data;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -30,6 +31,9 @@ namespace IBM.Data.Tools.Provider.Common
             m_dataConn = new DataConn(this, connectionName);
             m_features = new ProviderFeatureList(m_dataConn);
         }
+
+        /// <summary>The explorer tree of the connection, handed in by the host.</summary>
+        public DataViewHierarchyAccessor Hierarchy { get; set; }
 
         public DataConn DataConn
         {

@@ -61,6 +61,13 @@ namespace IBM.Data.Tools.Provider.Common
         protected DataTable Query(string sql, params object[] values)
         {
             VSCommand command = m_vsConn.CreateCommand(sql);
+            AddParameters(command, values);
+            return command.GetDataTable();
+        }
+
+        /// <summary>Gives the command the values as its parameters @p0, @p1, ...</summary>
+        protected static void AddParameters(VSCommand command, params object[] values)
+        {
             for (int i = 0; i < values.Length; i++)
             {
                 DbParameter parameter = command.DbCommandInst.CreateParameter();
@@ -68,7 +75,6 @@ namespace IBM.Data.Tools.Provider.Common
                 parameter.Value = values[i] ?? DBNull.Value;
                 command.DbCommandInst.Parameters.Add(parameter);
             }
-            return command.GetDataTable();
         }
 
         /// <summary>
@@ -90,6 +96,18 @@ namespace IBM.Data.Tools.Provider.Common
                 root.AppendChild(column);
             }
             return doc;
+        }
+
+        /// <summary>Adds the node of a new object to the connection's explorer tree.</summary>
+        protected void AddNode(string folder, string schemaName, string objectName)
+        {
+            m_vsConn.Hierarchy.AddObjectNode(folder, new System.Collections.Generic.Dictionary<string, object> { { "schemaName", schemaName }, { "nodeID", objectName } });
+        }
+
+        /// <summary>Has the connection's explorer tree list the folder again.</summary>
+        protected void RefreshFolder(string folder)
+        {
+            m_vsConn.Hierarchy.RefreshFolder(folder);
         }
 
         /// <summary>Drops a table or view.</summary>

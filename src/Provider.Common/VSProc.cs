@@ -119,7 +119,7 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void AddNodeToTree()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            RefreshFolder("Procedures");
         }
     }
 }

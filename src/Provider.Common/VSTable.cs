@@ -22,9 +22,10 @@ namespace IBM.Data.Tools.Provider.Common
             DropObject("TABLE", schemaName, objectName);
         }
 
+        /// <summary>The table's CREATE TABLE statement, ended by the statement separator.</summary>
         public string GenerateShowScript(TableObj table)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            return table.GetCreateStatement() + Core.StatementSeparator + "\r\n";
         }
 
         /// <summary>
@@ -55,12 +56,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void AddNodeToTree()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            RefreshFolder("Tables");
         }
 
         public void AddNodeToTree(string schemaName, string objectName)
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            AddNode("Tables", schemaName, objectName);
         }
     }
 }

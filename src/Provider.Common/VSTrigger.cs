@@ -10,7 +10,7 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void AddNodeToTree()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            RefreshFolder("Triggers");
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Xml;
+using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.IBMObjects;
 
 namespace IBM.Data.Tools.Provider.Common
@@ -11,9 +13,15 @@ namespace IBM.Data.Tools.Provider.Common
         {
         }
 
+        /// <summary>The view's definition: its columns and its text (the CREATE VIEW statement).</summary>
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            return ObjectDetailsXml("view", schemaName, objectName).OuterXml;
+            XmlDocument doc = ObjectDetailsXml("view", schemaName, objectName);
+            string text = "";
+            foreach (DataRow row in GetSourceSQL(schemaName, objectName).GetDataTable().Rows)
+                text += row[0];
+            doc.DocumentElement.PrependChild(doc.CreateElement("text")).InnerText = text;
+            return doc.OuterXml;
         }
 
         public void ExecuteDropObject(string schemaName, string objectName)
@@ -21,14 +29,19 @@ namespace IBM.Data.Tools.Provider.Common
             DropObject("VIEW", schemaName, objectName);
         }
 
+        /// <summary>The view's CREATE VIEW statement, ended by the statement separator.</summary>
         public string GenerateShowScript(IV view)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            return "CREATE VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(view.Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(view.Name)
+                + " AS\r\n" + view.Query + Core.StatementSeparator + "\r\n";
         }
 
+        /// <summary>The command that reads the view's text from the catalog, in one or more rows.</summary>
         public VSCommand GetSourceSQL(string schemaName, string viewName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            VSCommand command = m_vsConn.CreateCommand("SELECT TEXT FROM SYSCAT.VIEWS WHERE VIEWSCHEMA = @p0 AND VIEWNAME = @p1");
+            AddParameters(command, schemaName, viewName);
+            return command;
         }
 
         public void DeployMSWebService(string schemaName, string objectName)
@@ -43,12 +56,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void AddNodeToTree()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            RefreshFolder("Views");
         }
 
         public void AddNodeToTree(string schemaName, string objectName)
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            AddNode("Views", schemaName, objectName);
         }
     }
 }

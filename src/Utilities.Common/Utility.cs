@@ -1,12 +1,11 @@
-using System;
-
 namespace IBM.Data.Tools.Utilities.Common
 {
     public static class Utility
     {
+        /// <summary>Whether the string holds something besides blanks.</summary>
         public static bool IsValid(string s)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            return !string.IsNullOrWhiteSpace(s);
         }
     }
 }

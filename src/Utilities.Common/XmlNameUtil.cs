@@ -1,12 +1,21 @@
-using System;
+using System.Xml;
 
 namespace IBM.Data.Tools.Utilities.Common
 {
     public static class XmlNameUtil
     {
+        /// <summary>Whether the string is a valid XML name.</summary>
         public static bool IsValidName(string name)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            try
+            {
+                XmlConvert.VerifyName(name);
+                return true;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
         }
     }
 }

@@ -40,6 +40,23 @@ namespace Microsoft.VisualStudio.Data
             return null;
         }
 
+        /// <summary>Adds a node for a new object under the folder; returns its item id.</summary>
+        public int AddObjectNode(string folder, IDictionary<string, object> properties)
+        {
+            int itemId = 1;
+            foreach (int id in m_nodes.Keys)
+                itemId = Math.Max(itemId, id + 1);
+            AddNode(itemId, properties);
+            Console.WriteLine("node " + itemId + " added to " + folder + ": " + string.Join(", ", properties.Values));
+            return itemId;
+        }
+
+        /// <summary>Lists the folder's children again from the server.</summary>
+        public void RefreshFolder(string folder)
+        {
+            Console.WriteLine("folder " + folder + " refreshed");
+        }
+
         public void DropObjectNode(int itemId)
         {
             m_nodes.Remove(itemId);

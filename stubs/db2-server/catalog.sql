@@ -27,8 +27,10 @@ CREATE VIEW syscat.tables AS
 CREATE VIEW syscat.columns AS
     SELECT c.table_schema::varchar(128) AS tabschema, c.table_name::varchar(128) AS tabname,
            c.column_name::varchar(128) AS colname, (c.ordinal_position - 1)::smallint AS colno,
-           upper(c.data_type)::varchar(128) AS typename,
-           coalesce(c.character_maximum_length, c.numeric_precision, 0)::integer AS length,
+           CASE c.data_type WHEN 'character varying' THEN 'VARCHAR' WHEN 'numeric' THEN 'DECIMAL'
+                WHEN 'timestamp without time zone' THEN 'TIMESTAMP' WHEN 'time without time zone' THEN 'TIME'
+                ELSE upper(c.data_type) END::varchar(128) AS typename,
+           coalesce(c.character_maximum_length, CASE c.data_type WHEN 'numeric' THEN c.numeric_precision END, 0)::integer AS length,
            coalesce(c.numeric_scale, 0)::smallint AS scale,
            CASE c.is_nullable WHEN 'YES' THEN 'Y' ELSE 'N' END::char(1) AS nulls,
            CASE c.is_identity WHEN 'YES' THEN 'Y' ELSE 'N' END::char(1) AS identity,

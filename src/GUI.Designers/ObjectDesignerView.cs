@@ -1,0 +1,58 @@
+using System.Windows.Forms;
+using IBM.Data.Tools.IBMObjects;
+using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
+using IBM.Data.Tools.Utilities.Common;
+
+namespace IBM.Data.Tools.GUI.Designers
+{
+    /// <summary>
+    /// The view of a designer that creates a database object: the object's schema and name at the
+    /// top, what the object is made of in the middle, and Save, which creates the object on the
+    /// server and adds its node. What the server refuses goes to the output window and to the user.
+    /// </summary>
+    public abstract class ObjectDesignerView : IBMVSDesignerView
+    {
+        public readonly TextBox SchemaBox = new TextBox { Dock = DockStyle.Top };
+        public readonly TextBox NameBox = new TextBox { Dock = DockStyle.Top };
+        public readonly Button SaveButton = new Button { Text = "Save", Dock = DockStyle.Bottom };
+
+        protected ObjectDesignerView(Control body)
+        {
+            body.Dock = DockStyle.Fill;
+            Controls.Add(body);
+            Controls.Add(NameBox);
+            Controls.Add(new Label { Text = "Name", Dock = DockStyle.Top });
+            Controls.Add(SchemaBox);
+            Controls.Add(new Label { Text = "Schema", Dock = DockStyle.Top });
+            Controls.Add(SaveButton);
+            SaveButton.Click += delegate { Save(); };
+        }
+
+        protected VSConnection Connection
+        {
+            get { return ((DataConn)Designer.DesignerObject.Parent).VsConnInst; }
+        }
+
+        /// <summary>The statement that creates the object as the user entered it.</summary>
+        protected abstract string CreateStatement();
+
+        /// <summary>Adds the node of the created object to the explorer.</summary>
+        protected abstract void AddNode(string schemaName, string name);
+
+        public void Save()
+        {
+            string error = Connection.ExecuteScript(CreateStatement());
+            if (error.Length > 0)
+            {
+                string message = CNLS.loadString("DB2_GENERAL_ERROR", new object[] { error });
+                VSServiceProvider.OutputManagerInst.AddMessage(message);
+                MessageBox.Show(message, Designer.Text);
+                return;
+            }
+            VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("executedSuccessfully"));
+            AddNode(SchemaBox.Text, NameBox.Text);
+            Designer.Close();
+        }
+    }
+}
