@@ -51,7 +51,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     tableName = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     System.Xml.XmlDocument tableDom = cfrm.getXml();
-                    returnFromWizard = processWizard(tableName, schemaName, tableDom, ObjectType.TABLE, vsConn);
+                    returnFromWizard = processWizard(tableDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, tableDom, ObjectType.TABLE, vsConn);
                 }
 
                 // A non-empty string here is an error text from processWizard. Empty means success
@@ -499,7 +499,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     viewName = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     viewDom = cfrm.getXml();
-                    returnFromWizard = processWizard(viewName, schemaName, viewDom, ObjectType.VIEW, vsConn);
+                    returnFromWizard = processWizard(viewDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, viewDom, ObjectType.VIEW, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)
@@ -552,7 +552,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     udfname = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     tableDom = cfrm.getXml();
-                    returnFromWizard = processWizard(udfname, schemaName, tableDom, ObjectType.FUNCTION, vsConn);
+                    returnFromWizard = processWizard(tableDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, tableDom, ObjectType.FUNCTION, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)
@@ -605,7 +605,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     spname = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     tableDom = cfrm.getXml();
-                    returnFromWizard = processWizard(spname, schemaName, tableDom, ObjectType.PROCEDURE, vsConn);
+                    returnFromWizard = processWizard(tableDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, tableDom, ObjectType.PROCEDURE, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)
@@ -663,7 +663,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     spname = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     tableDom = cfrm.getXml();
-                    returnFromWizard = processWizard(spname, schemaName, tableDom, ObjectType.PROCEDURE, vsConn);
+                    returnFromWizard = processWizard(tableDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, tableDom, ObjectType.PROCEDURE, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)
@@ -715,7 +715,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     tableName = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     XmlDocument indexDom = cfrm.getXml();
-                    returnFromWizard = processWizard(tableName, schemaName, indexDom, ObjectType.INDEX, vsConn);
+                    returnFromWizard = processWizard(indexDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, indexDom, ObjectType.INDEX, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)
@@ -763,7 +763,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     tableName = cfrm.getName();
                     schemaName = cfrm.getSchema();
                     XmlDocument tableDom = cfrm.getXml();
-                    returnFromWizard = processWizard(tableName, schemaName, tableDom, ObjectType.TRIGGER, vsConn);
+                    returnFromWizard = processWizard(tableDom.DocumentElement[CacheElem.XFORMS.ToString()].InnerText, schemaName, tableDom, ObjectType.TRIGGER, vsConn);
                 }
 
                 if (null != returnFromWizard && returnFromWizard.Length != 0)

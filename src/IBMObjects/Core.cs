@@ -10,9 +10,10 @@ namespace IBM.Data.Tools.IBMObjects
     public class Core
     {
         /// <summary>
-        /// What ends one statement of a script from another.
+        /// What ends one statement of a script from another; not ";", which also ends the
+        /// statements inside a routine's body.
         /// </summary>
-        public static string StatementSeparator = ";";
+        public static string StatementSeparator = "@";
 
         private string m_xml;
 

@@ -198,12 +198,15 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
         /// <summary>
-        /// Sends the script to the server as one statement, as written (a routine body keeps its
-        /// own statement separators).
+        /// Sends the script to the server as one statement, as written but for a statement
+        /// separator at its end (a routine body keeps its own ";").
         /// </summary>
         /// <returns>The server's message, or an empty string when it ran.</returns>
         public string ExecuteScriptNative(string script)
         {
+            script = script.Trim();
+            if (script.EndsWith(Core.StatementSeparator))
+                script = script.Substring(0, script.Length - Core.StatementSeparator.Length);
             try
             {
                 CreateCommand(script).ExecuteCommand();

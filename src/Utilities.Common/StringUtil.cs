@@ -1,12 +1,11 @@
-using System;
-
 namespace IBM.Data.Tools.Utilities.Common
 {
     public static class StringUtil
     {
+        /// <summary>Whether the string holds something besides blanks.</summary>
         public static bool hasValue(string s)
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return !string.IsNullOrWhiteSpace(s);
         }
     }
 }

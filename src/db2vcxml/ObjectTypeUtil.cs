@@ -4,9 +4,11 @@ namespace IBM.Data.Tools.db2vcxml
 {
     public static class ObjectTypeUtil
     {
+        /// <summary>The object type of that name (in any case), NONE for an unknown name.</summary>
         public static ObjectType getObjectType(string name)
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            ObjectType type;
+            return Enum.TryParse(name, true, out type) ? type : ObjectType.NONE;
         }
     }
 }

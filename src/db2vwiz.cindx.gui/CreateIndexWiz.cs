@@ -1,37 +1,38 @@
-using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Xml;
-using IBM.Data.Tools.db2vcxml;
+using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.db2vwiz.cindx.gui
 {
-    public class CreateIndexWiz : Form
+    /// <summary>The index wizard: the table, its columns to index, and whether the index is unique.</summary>
+    public class CreateIndexWiz : TableListWizard
     {
+        public readonly CheckedListBox ColumnsBox;
+        public readonly CheckBox UniqueBox;
+
         public CreateIndexWiz(string connectionXml, bool flag, string preSelectedTableName, string preSelectedSchemaName)
+            : this(preSelectedTableName, preSelectedSchemaName, new CheckBox { Text = "Unique" }, new CheckedListBox())
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public DataListAssistant DataListAssistant { get { throw new NotImplementedException("create wizards (issue 5)"); } }
-
-        public void showWizard()
+        private CreateIndexWiz(string table, string schema, CheckBox unique, CheckedListBox columns)
+            : base("INDEX", "Create Index", table, schema, new ComboBox(), Entry("", unique), Entry("Columns", columns))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            UniqueBox = unique;
+            ColumnsBox = columns;
+            TableBox.SelectedIndexChanged += delegate
+            {
+                ColumnsBox.Items.Clear();
+                ColumnsBox.Items.AddRange(DataListAssistant.GetColumns(Picked()[0], Picked()[1]).ToArray());
+            };
         }
 
-        public string getName()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            List<string> columns = new List<string>();
+            foreach (string column in ColumnsBox.CheckedItems)
+                columns.Add(SQLIdentifierFormatter.FormatModelIdentifier(column));
+            return "CREATE " + (UniqueBox.Checked ? "UNIQUE " : "") + "INDEX " + QualifiedName + " ON " + PickedTable + " (" + string.Join(", ", columns) + ")";
         }
     }
 }

@@ -1,29 +1,32 @@
-using System;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace IBM.Data.Tools.db2vwiz.clrsp.gui
 {
-    public class CLRSPWIZ : Form
+    /// <summary>The CLR procedure wizard: parameters and the assembly, class and method that implement it.</summary>
+    public class CLRSPWIZ : CreateWizard
     {
-        public CLRSPWIZ(bool flag, string connectionXml)
+        public readonly TextBox ParametersBox;
+        public readonly TextBox AssemblyBox;
+        public readonly TextBox ClassBox;
+        public readonly TextBox MethodBox;
+
+        public CLRSPWIZ(bool flag, string connectionXml) : this(new TextBox(), new TextBox(), new TextBox(), new TextBox())
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public string getName()
+        private CLRSPWIZ(TextBox parameters, TextBox assembly, TextBox type, TextBox method)
+            : base("CLR", "Create CLR Procedure", Entry("Parameters", parameters), Entry("Assembly", assembly), Entry("Class", type), Entry("Method", method))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            ParametersBox = parameters;
+            AssemblyBox = assembly;
+            ClassBox = type;
+            MethodBox = method;
         }
 
-        public string getSchema()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return "CREATE PROCEDURE " + QualifiedName + " (" + ParametersBox.Text + ") LANGUAGE CLR PARAMETER STYLE GENERAL FENCED EXTERNAL NAME '"
+                + (AssemblyBox.Text + ":" + ClassBox.Text + "!" + MethodBox.Text).Replace("'", "''") + "'";
         }
     }
 }

@@ -1,34 +1,45 @@
-using System;
+using System.Data;
 using System.Windows.Forms;
-using System.Xml;
+using IBM.Data.Tools.IBMObjects;
 
 namespace IBM.Data.Tools.db2vwiz.ctable.gui
 {
-    public class TableCreateWizard : Form
+    /// <summary>The table wizard: the table's columns (name, type, length, scale, nullable, key).</summary>
+    public class TableCreateWizard : CreateWizard
     {
-        public TableCreateWizard(string connectionXml, bool flag)
+        public readonly DataTable Columns = new DataTable("Columns");
+
+        public TableCreateWizard(string connectionXml, bool flag) : this(new DataGridView())
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public void showWizard()
+        private TableCreateWizard(DataGridView grid) : base("TABLE", "Create Table", Entry("Columns", grid))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            Columns.Columns.Add("Name", typeof(string));
+            Columns.Columns.Add("Type", typeof(string));
+            Columns.Columns.Add("Length", typeof(int)).DefaultValue = 0;
+            Columns.Columns.Add("Scale", typeof(int)).DefaultValue = 0;
+            Columns.Columns.Add("Nullable", typeof(bool)).DefaultValue = true;
+            Columns.Columns.Add("Key", typeof(bool)).DefaultValue = false;
+            grid.DataSource = Columns;
         }
 
-        public string getName()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            TableObj table = new TableObj { Name = getName() };
+            table.SetSchema(getSchema());
+            int key = 0;
+            foreach (DataRow row in Columns.Rows)
+                table.Columns.Add(new TableObj.Column
+                {
+                    Name = (string)row["Name"],
+                    Type = ((string)row["Type"]).ToUpperInvariant(),
+                    Length = (int)row["Length"],
+                    Scale = (int)row["Scale"],
+                    Nullable = (bool)row["Nullable"],
+                    KeySeq = (bool)row["Key"] ? ++key : 0
+                });
+            return table.GetCreateStatement();
         }
     }
 }

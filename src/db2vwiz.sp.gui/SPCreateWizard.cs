@@ -1,34 +1,27 @@
-using System;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace IBM.Data.Tools.db2vwiz.sp.gui
 {
-    public class SPCreateWizard : Form
+    /// <summary>The SQL procedure wizard: parameters (e.g. "IN P_EMPNO CHAR(6)") and the statements of the body.</summary>
+    public class SPCreateWizard : CreateWizard
     {
-        public SPCreateWizard(string connectionXml, bool flag)
+        public readonly TextBox ParametersBox;
+        public readonly TextBox BodyBox;
+
+        public SPCreateWizard(string connectionXml, bool flag) : this(new TextBox(), new TextBox { Multiline = true })
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public void showWizard()
+        private SPCreateWizard(TextBox parameters, TextBox body)
+            : base("PROCEDURE", "Create Procedure", Entry("Parameters", parameters), Entry("Body", body))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            ParametersBox = parameters;
+            BodyBox = body;
         }
 
-        public string getName()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return "CREATE PROCEDURE " + QualifiedName + " (" + ParametersBox.Text + ") LANGUAGE SQL BEGIN " + BodyBox.Text + " END";
         }
     }
 }

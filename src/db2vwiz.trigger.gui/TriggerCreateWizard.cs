@@ -1,37 +1,42 @@
-using System;
 using System.Windows.Forms;
-using System.Xml;
-using IBM.Data.Tools.db2vcxml;
 
 namespace IBM.Data.Tools.db2vwiz.trigger.gui
 {
-    public class TriggerCreateWizard : Form
+    /// <summary>
+    /// The trigger wizard: the table, when the trigger fires (timing and event) and the statement
+    /// it runs for each row, in which N is the new row (O the old one for DELETE).
+    /// </summary>
+    public class TriggerCreateWizard : TableListWizard
     {
+        public readonly ComboBox TimingBox;
+        public readonly ComboBox EventBox;
+        public readonly TextBox BodyBox;
+
         public TriggerCreateWizard(string connectionXml, bool flag, string preSelectedTableName, string preSelectedSchemaName)
+            : this(preSelectedTableName, preSelectedSchemaName, Choice("AFTER", "NO CASCADE BEFORE", "INSTEAD OF"), Choice("INSERT", "UPDATE", "DELETE"), new TextBox { Multiline = true })
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public DataListAssistant DataListAssistant { get { throw new NotImplementedException("create wizards (issue 5)"); } }
-
-        public void showWizard()
+        private TriggerCreateWizard(string table, string schema, ComboBox timing, ComboBox triggerEvent, TextBox body)
+            : base("TRIGGER", "Create Trigger", table, schema, new ComboBox(), Entry("Timing", timing), Entry("Event", triggerEvent), Entry("Body", body))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            TimingBox = timing;
+            EventBox = triggerEvent;
+            BodyBox = body;
         }
 
-        public string getName()
+        private static ComboBox Choice(params string[] items)
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            ComboBox box = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+            box.Items.AddRange(items);
+            box.SelectedIndex = 0;
+            return box;
         }
 
-        public string getSchema()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return "CREATE TRIGGER " + QualifiedName + " " + TimingBox.SelectedItem + " " + EventBox.SelectedItem + " ON " + PickedTable
+                + ((string)EventBox.SelectedItem == "DELETE" ? " REFERENCING OLD AS O" : " REFERENCING NEW AS N") + " FOR EACH ROW MODE DB2SQL " + BodyBox.Text;
         }
     }
 }

@@ -1,34 +1,30 @@
-using System;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace IBM.Data.Tools.db2vwiz.udf.gui
 {
-    public class UDFCreateWizard : Form
+    /// <summary>The function wizard: parameters (e.g. "X INTEGER, Y INTEGER"), the returned type and the expression returned.</summary>
+    public class UDFCreateWizard : CreateWizard
     {
-        public UDFCreateWizard(string connectionXml, bool flag)
+        public readonly TextBox ParametersBox;
+        public readonly TextBox ReturnsBox;
+        public readonly TextBox BodyBox;
+
+        public UDFCreateWizard(string connectionXml, bool flag) : this(new TextBox(), new TextBox(), new TextBox { Multiline = true })
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public void showWizard()
+        private UDFCreateWizard(TextBox parameters, TextBox returns, TextBox body)
+            : base("FUNCTION", "Create Function", Entry("Parameters", parameters), Entry("Returns", returns), Entry("Return expression", body))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            ParametersBox = parameters;
+            ReturnsBox = returns;
+            BodyBox = body;
         }
 
-        public string getName()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return "CREATE FUNCTION " + QualifiedName + " (" + ParametersBox.Text + ") RETURNS " + ReturnsBox.Text
+                + " LANGUAGE SQL DETERMINISTIC NO EXTERNAL ACTION RETURN " + BodyBox.Text;
         }
     }
 }

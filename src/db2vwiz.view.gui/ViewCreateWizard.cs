@@ -1,34 +1,24 @@
-using System;
 using System.Windows.Forms;
-using System.Xml;
 
 namespace IBM.Data.Tools.db2vwiz.view.gui
 {
-    public class ViewCreateWizard : Form
+    /// <summary>The view wizard: the view's SELECT.</summary>
+    public class ViewCreateWizard : CreateWizard
     {
-        public ViewCreateWizard(string connectionXml, bool flag)
+        public readonly TextBox SelectBox;
+
+        public ViewCreateWizard(string connectionXml, bool flag) : this(new TextBox { Multiline = true })
         {
-            throw new NotImplementedException("create wizards (issue 5)");
         }
 
-        public void showWizard()
+        private ViewCreateWizard(TextBox selectBox) : base("VIEW", "Create View", Entry("SELECT", selectBox))
         {
-            throw new NotImplementedException("create wizards (issue 5)");
+            SelectBox = selectBox;
         }
 
-        public string getName()
+        protected override string Statement()
         {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
-        }
-
-        public XmlDocument getXml()
-        {
-            throw new NotImplementedException("create wizards (issue 5)");
+            return "CREATE VIEW " + QualifiedName + " AS " + SelectBox.Text;
         }
     }
 }

@@ -108,12 +108,12 @@ namespace IBM.Data.DB2
 
         protected override DbCommand CreateDbCommand()
         {
-            return m_inner.CreateCommand();
+            return new DB2Command(this);
         }
 
         protected override DbProviderFactory DbProviderFactory
         {
-            get { return NpgsqlFactory.Instance; }
+            get { return DB2Factory.Instance; }
         }
 
         protected override void Dispose(bool disposing)

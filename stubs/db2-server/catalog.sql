@@ -55,3 +55,17 @@ CREATE VIEW syscat.views AS
            ('CREATE VIEW ' || table_schema || '.' || table_name || ' AS ' || view_definition)::text AS text
     FROM information_schema.views
     WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+
+-- External routines (CLR, C, Java, OLE DB): recorded at CREATE time, as DB2 does, never run here
+CREATE TABLE sysibm.sysexternalroutines (
+    routineschema varchar(128) NOT NULL,
+    routinename varchar(128) NOT NULL,
+    specificname varchar(128) NOT NULL,
+    routinetype char(1) NOT NULL,
+    language varchar(8) NOT NULL,
+    externalname varchar(1024),
+    parms text,
+    text text,
+    createdts timestamp NOT NULL DEFAULT current_timestamp,
+    PRIMARY KEY (routineschema, specificname)
+);

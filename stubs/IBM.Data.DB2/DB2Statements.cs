@@ -1,0 +1,124 @@
+// Part of the DB2 replacement: turns the statements that only DB2 knows into statements the
+// PostgreSQL server behind it carries out the same way. Everything else goes through unchanged.
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace IBM.Data.DB2
+{
+    public static class DB2Statements
+    {
+        private const RegexOptions Options = RegexOptions.IgnoreCase | RegexOptions.Singleline;
+        private const string Name = @"((?:""[^""]+""|\w+)(?:\s*\.\s*(?:""[^""]+""|\w+))?)";
+
+        public static string Translate(string sql)
+        {
+            Match m;
+            // DB2 qualifies an index with a schema; PostgreSQL puts it in its table's schema.
+            m = Regex.Match(sql, @"^\s*CREATE\s+(UNIQUE\s+)?INDEX\s+(?:""[^""]+""|\w+)\s*\.\s*((?:""[^""]+""|\w+)\s+ON\b.*)$", Options);
+            if (m.Success)
+                return "CREATE " + m.Groups[1].Value + "INDEX " + m.Groups[2].Value;
+            m = Regex.Match(sql, @"^\s*CREATE\s+(?:OR\s+REPLACE\s+)?TRIGGER\s+" + Name + @"\s+(NO\s+CASCADE\s+)?(BEFORE|AFTER|INSTEAD\s+OF)\s+(INSERT|DELETE|UPDATE(?:\s+OF\s+[^O]+?)?)\s+ON\s+" + Name +
+                @"\s+(REFERENCING\s+.*?)?FOR\s+EACH\s+(ROW|STATEMENT)\s+(?:MODE\s+DB2SQL\s+)?(.*)$", Options);
+            if (m.Success)
+                return Trigger(m);
+            m = Regex.Match(sql, @"^\s*DROP\s+TRIGGER\s+" + Name + @"\s*$", Options);
+            if (m.Success)
+                return DropTrigger(Schema(m.Groups[1].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[1].Value));
+            m = Regex.Match(sql, @"^\s*CREATE\s+(OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?(.*)$", Options);
+            if (m.Success)
+                return Routine(m);
+            return sql;
+        }
+
+        /// <summary>A DB2 trigger becomes a trigger function with the same body and a trigger that runs it.</summary>
+        private static string Trigger(Match m)
+        {
+            string name = Unqualified(m.Groups[1].Value);
+            string function = Schema(m.Groups[5].Value) + Quote(name + "_body");
+            string body = Regex.Replace(m.Groups[8].Value.Trim(), @"^BEGIN\s+ATOMIC\s+(.*)\bEND$", "$1", Options).Trim();
+            foreach (Match correlation in Regex.Matches(m.Groups[6].Value, @"\b(NEW|OLD)\s+(?:ROW\s+)?AS\s+(\w+)", RegexOptions.IgnoreCase))
+                body = Regex.Replace(body, @"\b" + correlation.Groups[2].Value + @"\.", correlation.Groups[1].Value.ToUpperInvariant() + ".", RegexOptions.IgnoreCase);
+            string result = m.Groups[3].Value.ToUpperInvariant() == "BEFORE" && m.Groups[7].Value.ToUpperInvariant() == "ROW"
+                ? (m.Groups[4].Value.ToUpperInvariant() == "DELETE" ? "OLD" : "NEW") : "NULL";
+            return "CREATE FUNCTION " + function + "() RETURNS trigger LANGUAGE plpgsql AS $db2$ BEGIN " + body.TrimEnd(';') + "; RETURN " + result + "; END $db2$;\n" +
+                "CREATE TRIGGER " + Quote(name) + " " + m.Groups[3].Value + " " + m.Groups[4].Value + " ON " + m.Groups[5].Value +
+                " FOR EACH " + m.Groups[7].Value + " EXECUTE FUNCTION " + function + "()";
+        }
+
+        /// <summary>A DB2 trigger is dropped with the trigger function made for it.</summary>
+        private static string DropTrigger(string schema, string name)
+        {
+            return "DO $db2$ DECLARE t record; BEGIN SELECT n.nspname, c.relname INTO STRICT t FROM pg_trigger g JOIN pg_class c ON c.oid = g.tgrelid " +
+                "JOIN pg_namespace n ON n.oid = c.relnamespace WHERE g.tgname = " + Literal(name) + (schema.Length > 0 ? " AND n.nspname = " + Literal(schema) : "") + "; " +
+                "EXECUTE format('DROP TRIGGER %I ON %I.%I', " + Literal(name) + ", t.nspname, t.relname); " +
+                "EXECUTE format('DROP FUNCTION %I.%I()', t.nspname, " + Literal(name + "_body") + "); END $db2$";
+        }
+
+        /// <summary>
+        /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body;
+        /// an SQL function keeps its body without the options PostgreSQL does not know.
+        /// </summary>
+        private static string Routine(Match m)
+        {
+            string kind = m.Groups[2].Value.ToUpperInvariant();
+            string rest = m.Groups[5].Value;
+            Match language = Regex.Match(rest, @"\bLANGUAGE\s+(?!SQL\b)(\w+)", RegexOptions.IgnoreCase);
+            if (language.Success)
+                return External(m, kind, language.Groups[1].Value.ToUpperInvariant(), rest);
+            Match body = Regex.Match(rest, kind == "PROCEDURE" ? @"\bBEGIN\b.*$" : @"\b(BEGIN\s+ATOMIC|RETURN)\b.*$", Options);
+            if (!body.Success)
+                return m.Value;
+            string header = rest.Substring(0, body.Index);
+            string returns = Regex.Match(header, @"\bRETURNS\s+(TABLE\s*\(.*?\)\s*(?=[A-Z]|$)|[\w ]+?(?:\s*\([\d, ]+\))?)(?=\s+[A-Z]+|\s*$)", Options).Value;
+            string head = "CREATE " + m.Groups[1].Value + kind + " " + m.Groups[3].Value + (m.Groups[4].Value.Length > 0 ? m.Groups[4].Value : "()") + " " + returns;
+            if (kind == "FUNCTION")
+                return head + " LANGUAGE SQL " + Regex.Replace(body.Value.Trim(), @"^RETURN\s+(SELECT\b.*)$", "BEGIN ATOMIC $1; END", Options);
+            string block = body.Value.Trim();
+            List<string> declarations = new List<string>();
+            block = Regex.Replace(block, @"\bDECLARE\s+(\w+)\s+(?!CURSOR\b|CONTINUE\b|EXIT\b)([^;]+);", d =>
+            {
+                declarations.Add(d.Groups[1].Value + " " + d.Groups[2].Value + ";");
+                return "";
+            }, RegexOptions.IgnoreCase);
+            return head + " LANGUAGE plpgsql AS $db2$ " + (declarations.Count > 0 ? "DECLARE " + string.Join(" ", declarations) + " " : "") + block + " $db2$";
+        }
+
+        /// <summary>
+        /// An external routine (CLR, C, Java, OLE DB) is only recorded in the catalog, as DB2 does
+        /// at CREATE time; nothing of it runs here.
+        /// </summary>
+        private static string External(Match m, string kind, string language, string rest)
+        {
+            Match specific = Regex.Match(rest, @"\bSPECIFIC\s+(\S+)", RegexOptions.IgnoreCase);
+            Match external = Regex.Match(rest, @"\bEXTERNAL\s+NAME\s+'((?:[^']|'')*)'", RegexOptions.IgnoreCase);
+            string schema = Schema(m.Groups[3].Value).TrimEnd('.');
+            string parms = m.Groups[4].Value.Length > 1 ? m.Groups[4].Value.Substring(1, m.Groups[4].Value.Length - 2).Trim() : "";
+            return "INSERT INTO sysibm.sysexternalroutines (routineschema, routinename, specificname, routinetype, language, externalname, parms, text) VALUES (" +
+                (schema.Length == 0 ? "current_schema" : Literal(schema.Trim('"'))) + ", " + Literal(Unqualified(m.Groups[3].Value)) + ", " +
+                Literal(specific.Success ? specific.Groups[1].Value.Trim('"') : Unqualified(m.Groups[3].Value)) + ", " + Literal(kind.Substring(0, 1)) + ", " +
+                Literal(language) + ", " + Literal(external.Success ? external.Groups[1].Value.Replace("''", "'") : "") + ", " + Literal(parms) + ", " + Literal(m.Value.Trim()) + ")";
+        }
+
+        private static string Literal(string value)
+        {
+            return "'" + value.Replace("'", "''") + "'";
+        }
+
+        private static string Unqualified(string name)
+        {
+            int dot = name.LastIndexOf('.');
+            return (dot < 0 ? name : name.Substring(dot + 1)).Trim().Trim('"');
+        }
+
+        private static string Schema(string name)
+        {
+            int dot = name.LastIndexOf('.');
+            return dot < 0 ? "" : name.Substring(0, dot + 1).Trim();
+        }
+
+        private static string Quote(string name)
+        {
+            return "\"" + name.Replace("\"", "\"\"") + "\"";
+        }
+    }
+}
