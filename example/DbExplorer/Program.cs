@@ -24,6 +24,9 @@ namespace DbExplorer
     {
         public const int ItemId = 1;
 
+        /// <summary>The explorer's connections: one for each connection string, kept open.</summary>
+        private static readonly Dictionary<string, VSConnection> m_connections = new Dictionary<string, VSConnection>();
+
         [STAThread]
         public static int Main(string[] args)
         {
@@ -61,7 +64,9 @@ namespace DbExplorer
             VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
             VSServiceProvider.AddService(typeof(DataProviderManager).GUID, new DataProviderManager());
             VSServiceProvider.AddService(typeof(DataConnectionFactory).GUID, new DataConnectionFactory());
-            VSConnection vsConn = new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
+            VSConnection vsConn;
+            if (!m_connections.TryGetValue(connectionString, out vsConn))
+                m_connections[connectionString] = vsConn = new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
             DataViewHierarchyAccessor hier = new DataViewHierarchyAccessor(connectionString);
             hier.AddNode(ItemId, pairs.ToDictionary(p => p.Key, p => (object)p.Value));
             vsConn.Hierarchy = hier;

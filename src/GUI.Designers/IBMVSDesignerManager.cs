@@ -56,6 +56,8 @@ namespace IBM.Data.Tools.GUI.Designers
                     return new TableDesigner();
                 case "B7420DCC":
                     return new ViewDesigner();
+                case "D7C2005F":
+                    return new ProcedureDesigner();
                 default:
                     throw new NotImplementedException("designer " + designerGuid + ": issues 4 to 10");
             }

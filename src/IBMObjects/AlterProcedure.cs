@@ -1,70 +1,170 @@
-using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Xml;
 using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.IBMObjects
 {
+    /// <summary>
+    /// A procedure as the procedure designer, the script views and the result-set dialogs work
+    /// on it, loaded from the procedure's XML (VSProc.GetXmlDbObjectDetailsDeep): its schema,
+    /// specific name, definer, language, origin, text and parameters.
+    /// </summary>
     public class AlterProcedure : Core
     {
+        private readonly List<XmlElement> m_parameters = new List<XmlElement>();
+        private string m_schema;
+        private string m_specificName;
+        private string m_definer;
+        private string m_origin;
+        private string m_version;
+        private string m_signature;
+
         public AlterProcedure()
         {
         }
 
         public AlterProcedure(DataConn dataConn)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            Parent = dataConn;
         }
 
+        /// <summary>Why the procedure was opened.</summary>
         public InvocationMenus InvocationMenu { get; set; }
 
-        public ProcedureCodeGenerator CodeGenerator()
+        /// <summary>The procedure's CREATE statement.</summary>
+        public string Text { get; private set; }
+
+        /// <summary>The parameters, each with name, ordinal, rowtype (P in, O out, B both) and typename.</summary>
+        public List<XmlElement> Parameters
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            get { return m_parameters; }
         }
 
-        public string Definer()
+        protected override void Load(XmlElement root)
         {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public string getSchema()
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public string getnativeProcName()
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public void setSignature(string signature)
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public string getUserName()
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public string getSpecificName()
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
-
-        public string getVersion()
-        {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            m_schema = root.GetAttribute("schema");
+            m_specificName = root.GetAttribute("specificname");
+            m_definer = root.GetAttribute("definer");
+            m_origin = root.GetAttribute("origin");
+            m_version = root.GetAttribute("version");
+            XmlNode text = root.SelectSingleNode("text");
+            Text = text == null ? "" : text.InnerText;
+            m_parameters.Clear();
+            foreach (XmlElement parameter in root.SelectNodes("parameter"))
+                m_parameters.Add(parameter);
         }
 
         public void From_XML(string xml, DesignerOpenMode mode)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            SetXML(xml, mode);
+        }
+
+        public ProcedureCodeGenerator CodeGenerator()
+        {
+            return new ProcedureCodeGenerator(this);
+        }
+
+        public string Definer()
+        {
+            return m_definer;
+        }
+
+        public string getSchema()
+        {
+            return m_schema;
+        }
+
+        /// <summary>The procedure's name qualified by its schema, each part an SQL identifier.</summary>
+        public string getnativeProcName()
+        {
+            return SQLIdentifierFormatter.FormatModelIdentifier(m_schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(Name);
+        }
+
+        public void setSignature(string signature)
+        {
+            m_signature = signature;
+        }
+
+        public string getSignature()
+        {
+            return m_signature;
+        }
+
+        /// <summary>The user of the connection the procedure was read through.</summary>
+        public string getUserName()
+        {
+            return ((DataConn)Parent).UserName;
+        }
+
+        public string getSpecificName()
+        {
+            return m_specificName;
+        }
+
+        /// <summary>The version of a z/OS native procedure the object holds.</summary>
+        public string getVersion()
+        {
+            return m_version;
+        }
+
+        /// <summary>Whether the procedure is external (ORIGIN E): recorded by the server, its body elsewhere.</summary>
+        public bool IsExternal
+        {
+            get { return m_origin == "E"; }
         }
 
         public enum InvocationMenus
         {
-            ADD_VERSION,
-            OPEN_DEFINITION
+            OPEN_DEFINITION,
+            ADD_VERSION
+        }
+    }
+
+    /// <summary>
+    /// What the procedure's deployment is made of: its CREATE statement and, for z/OS, its
+    /// package options as the statement gives them.
+    /// </summary>
+    public class ProcedureCodeGenerator
+    {
+        private readonly AlterProcedure m_procedure;
+
+        public ProcedureCodeGenerator(AlterProcedure procedure)
+        {
+            m_procedure = procedure;
+        }
+
+        /// <summary>The CREATE statement, ended by the statement separator when asked.</summary>
+        public string CreateCreateSpCmd(bool withSeparator)
+        {
+            return m_procedure.Text + (withSeparator ? "\r\n" + Core.StatementSeparator : "");
+        }
+
+        /// <summary>"External" for an external procedure, else "SQL".</summary>
+        public string getRoutineType()
+        {
+            return m_procedure.IsExternal ? "External" : "SQL";
+        }
+
+        /// <summary>Whether deployment refreshes the WLM environment: the statement's WLM ENVIRONMENT option, "false" without it.</summary>
+        public string getWLMRefresh()
+        {
+            return Regex.IsMatch(m_procedure.Text, @"\bWLM\s+ENVIRONMENT\b", RegexOptions.IgnoreCase) ? "true" : "false";
+        }
+
+        /// <summary>The package collection: the statement's COLLID, else the procedure's schema.</summary>
+        public string getPackageCollection()
+        {
+            Match collid = Regex.Match(m_procedure.Text, @"\bCOLLID\s+(\S+)", RegexOptions.IgnoreCase);
+            return collid.Success ? collid.Groups[1].Value : m_procedure.getSchema();
+        }
+
+        /// <summary>The package owner: the statement's PACKAGE OWNER, else the definer.</summary>
+        public string getPackageOwner()
+        {
+            Match owner = Regex.Match(m_procedure.Text, @"\bPACKAGE\s+OWNER\s+(\S+)", RegexOptions.IgnoreCase);
+            return owner.Success ? owner.Groups[1].Value : m_procedure.Definer();
         }
     }
 }

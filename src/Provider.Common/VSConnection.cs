@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using System.Security.Cryptography;
 using System.Text;
 using IBM.Data.Tools.IBMObjects;
 using Microsoft.VisualStudio.Data;
@@ -139,8 +138,7 @@ namespace IBM.Data.Tools.Provider.Common
         /// </summary>
         public string GetConnGuid()
         {
-            using (MD5 md5 = MD5.Create())
-                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(m_dbConnection.ConnectionString))).ToString();
+            return VSProviderUtil.GetConnGuidFromConnStr(m_dbConnection.ConnectionString);
         }
 
         public bool IsFeatureSupported(ProviderFeature feature)

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -14,9 +16,11 @@ namespace IBM.Data.Tools.Provider.Common
             throw new NotImplementedException("functions (issue 8)");
         }
 
+        /// <summary>The same GUID for every connection with the same connection string.</summary>
         public static string GetConnGuidFromConnStr(string connectionString)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            using (MD5 md5 = MD5.Create())
+                return new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(connectionString))).ToString();
         }
     }
 }

@@ -1,13 +1,126 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Windows.Forms;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.Widgets
 {
-    public class ProcParamDataView
+    /// <summary>
+    /// The parameters of a routine in a grid (name, type, direction, value) and the run of the
+    /// routine with the values entered: a procedure is called, a function selected. A procedure's
+    /// result sets (its cursor parameters) and OUT values make up the Result.
+    /// </summary>
+    public class ProcParamDataView : UserControl
     {
-        public object Result { get { throw new NotImplementedException("functions (issue 8)"); } }
+        public readonly DataTable Parameters = new DataTable("Parameters");
+        private readonly VSConnection m_vsConn;
+        private readonly string m_schema;
+        private readonly string m_name;
+        private readonly MODE m_mode;
+        private readonly bool m_table;
 
+        /// <summary>The command of the last run.</summary>
         public VSCommand vsCmd;
+
+        /// <param name="key">The routine's specific name, name or signature name(types).</param>
+        public ProcParamDataView(MODE mode, VSConnection vsConn, string schemaName, string key, bool table)
+        {
+            m_mode = mode;
+            m_vsConn = vsConn;
+            m_table = table;
+            m_schema = SQLObjectListBuilder.UnquoteIdentifier(schemaName);
+            key = key.IndexOf('(') < 0 ? SQLObjectListBuilder.UnquoteIdentifier(key) : key.Substring(0, key.IndexOf('(')).Trim();
+            VSCommand command = vsConn.CreateCommand("SELECT p.PARMNAME, p.TYPENAME, p.ROWTYPE, r.ROUTINENAME FROM SYSCAT.ROUTINES r JOIN SYSCAT.ROUTINEPARMS p " +
+                "ON p.ROUTINESCHEMA = r.ROUTINESCHEMA AND p.SPECIFICNAME = r.SPECIFICNAME WHERE r.ROUTINESCHEMA = @p0 AND (r.SPECIFICNAME = @p1 OR r.ROUTINENAME = @p1) " +
+                "AND r.ROUTINETYPE = @p2 ORDER BY p.ORDINAL");
+            AddValue(command, "p0", m_schema);
+            AddValue(command, "p1", key);
+            AddValue(command, "p2", mode == MODE.VIEW_EDIT ? "F" : "P");
+            DataTable parms = command.GetDataTable();
+            m_name = parms.Rows.Count > 0 ? (string)parms.Rows[0]["ROUTINENAME"] : key;
+            Parameters.Columns.Add("Name", typeof(string)).ReadOnly = true;
+            Parameters.Columns.Add("Type", typeof(string)).ReadOnly = true;
+            Parameters.Columns.Add("Direction", typeof(string)).ReadOnly = true;
+            Parameters.Columns.Add("Value", typeof(string));
+            foreach (DataRow parm in parms.Rows)
+                Parameters.Rows.Add(parm["PARMNAME"], parm["TYPENAME"], parm["ROWTYPE"].ToString() == "P" ? "IN" : parm["ROWTYPE"].ToString() == "O" ? "OUT" : "INOUT", null);
+            Controls.Add(new DataGridView { Dock = DockStyle.Fill, DataSource = Parameters });
+        }
+
+        /// <summary>What the last run returned: a DataSet of the result sets and OUT values, a function's rows, or null.</summary>
+        public object Result { get; private set; }
+
+        private static void AddValue(VSCommand command, string name, object value)
+        {
+            DbParameter parameter = command.DbCommandInst.CreateParameter();
+            parameter.ParameterName = name;
+            parameter.Value = value ?? DBNull.Value;
+            command.DbCommandInst.Parameters.Add(parameter);
+        }
+
+        /// <summary>Runs the routine with the values entered; what the server refuses is thrown with its message.</summary>
+        public void Run()
+        {
+            List<string> arguments = new List<string>();
+            List<object> values = new List<object>();
+            foreach (DataRow parm in Parameters.Rows)
+            {
+                string type = (string)parm["Type"];
+                if ((string)parm["Direction"] == "OUT" || type == "REFCURSOR")
+                    arguments.Add("NULL");
+                else
+                {
+                    arguments.Add("CAST(@p" + values.Count + " AS " + (type == "CHARACTER" ? "VARCHAR" : type) + ")");
+                    values.Add(parm["Value"] is DBNull || (string)parm["Value"] == "" ? null : parm["Value"]);
+                }
+            }
+            string routine = SQLIdentifierFormatter.FormatModelIdentifier(m_schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(m_name) + "(" + string.Join(", ", arguments) + ")";
+            string sql = m_mode == MODE.VIEW_EDIT ? (m_table ? "SELECT * FROM " : "SELECT ") + routine : "CALL " + routine;
+            vsCmd = m_vsConn.CreateCommand(sql);
+            for (int i = 0; i < values.Count; i++)
+                AddValue(vsCmd, "p" + i, values[i]);
+            if (m_mode == MODE.VIEW_EDIT)
+            {
+                Result = vsCmd.GetDataTable();
+                return;
+            }
+            using (DbTransaction transaction = m_vsConn.DbConnectionInst.BeginTransaction())
+            {
+                vsCmd.DbCommandInst.Transaction = transaction;
+                DataTable outputs = vsCmd.GetDataTable();
+                DataSet result = new DataSet();
+                for (int i = outputs.Columns.Count - 1; i >= 0; i--)
+                {
+                    if (outputs.Columns[i].DataType != typeof(string) || outputs.Rows.Count == 0 || !IsCursor(outputs.Columns[i].ColumnName))
+                        continue;
+                    VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)outputs.Rows[0][i]));
+                    fetch.DbCommandInst.Transaction = transaction;
+                    DataTable rows = fetch.GetDataTable();
+                    rows.TableName = outputs.Columns[i].ColumnName;
+                    result.Tables.Add(rows);
+                    outputs.Columns.RemoveAt(i);
+                }
+                transaction.Commit();
+                if (outputs.Columns.Count > 0)
+                {
+                    outputs.TableName = "Output";
+                    result.Tables.Add(outputs);
+                }
+                Result = result.Tables.Count > 0 ? result : null;
+            }
+        }
+
+        private bool IsCursor(string parameterName)
+        {
+            foreach (DataRow parm in Parameters.Rows)
+                if ((string)parm["Name"] == parameterName)
+                    return (string)parm["Type"] == "REFCURSOR";
+            return false;
+        }
 
         public enum MODE
         {

@@ -24,6 +24,9 @@ namespace IBM.Data.DB2
             m = Regex.Match(sql, @"^\s*DROP\s+TRIGGER\s+" + Name + @"\s*$", Options);
             if (m.Success)
                 return DropTrigger(Schema(m.Groups[1].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[1].Value));
+            m = Regex.Match(sql, @"^\s*DROP\s+(SPECIFIC\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*$", Options);
+            if (m.Success)
+                return DropRoutine(Schema(m.Groups[3].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[3].Value));
             m = Regex.Match(sql, @"^\s*CREATE\s+(OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?(.*)$", Options);
             if (m.Success)
                 return Routine(m);
@@ -45,6 +48,19 @@ namespace IBM.Data.DB2
                 " FOR EACH " + m.Groups[7].Value + " EXECUTE FUNCTION " + function + "()";
         }
 
+        /// <summary>
+        /// A routine named by its name or specific name: an external one leaves the catalog, any
+        /// other is dropped.
+        /// </summary>
+        private static string DropRoutine(string schema, string name)
+        {
+            string where = "routineschema = " + (schema.Length > 0 ? Literal(schema) : "current_schema") + " AND (specificname = " + Literal(name) + " OR routinename = " + Literal(name) + ")";
+            return "DO $db2$ DECLARE r regprocedure; BEGIN IF EXISTS (SELECT 1 FROM sysibm.sysexternalroutines WHERE " + where + ") THEN " +
+                "DELETE FROM sysibm.sysexternalroutines WHERE " + where + "; ELSE SELECT p.oid::regprocedure INTO STRICT r FROM pg_proc p " +
+                "JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = " + (schema.Length > 0 ? Literal(schema) : "current_schema") +
+                " AND (p.proname || '_' || p.oid = " + Literal(name) + " OR p.proname = " + Literal(name) + "); EXECUTE 'DROP ROUTINE ' || r; END IF; END $db2$";
+        }
+
         /// <summary>A DB2 trigger is dropped with the trigger function made for it.</summary>
         private static string DropTrigger(string schema, string name)
         {
@@ -56,13 +72,16 @@ namespace IBM.Data.DB2
 
         /// <summary>
         /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body;
-        /// an SQL function keeps its body without the options PostgreSQL does not know.
+        /// an SQL function keeps its body without the options PostgreSQL does not know. A routine
+        /// written in the replacement's own SQL (AS $...$) goes through as it is.
         /// </summary>
         private static string Routine(Match m)
         {
             string kind = m.Groups[2].Value.ToUpperInvariant();
             string rest = m.Groups[5].Value;
-            Match language = Regex.Match(rest, @"\bLANGUAGE\s+(?!SQL\b)(\w+)", RegexOptions.IgnoreCase);
+            if (Regex.IsMatch(rest, @"\bAS\s+\$", RegexOptions.IgnoreCase))
+                return m.Value;
+            Match language = Regex.Match(rest, @"\bLANGUAGE\s+(?!SQL\b|PLPGSQL\b)(\w+)", RegexOptions.IgnoreCase);
             if (language.Success)
                 return External(m, kind, language.Groups[1].Value.ToUpperInvariant(), rest);
             Match body = Regex.Match(rest, kind == "PROCEDURE" ? @"\bBEGIN\b.*$" : @"\b(BEGIN\s+ATOMIC|RETURN)\b.*$", Options);

@@ -69,3 +69,30 @@ CREATE TABLE sysibm.sysexternalroutines (
     createdts timestamp NOT NULL DEFAULT current_timestamp,
     PRIMARY KEY (routineschema, specificname)
 );
+
+-- Routines: PostgreSQL's own (ORIGIN Q, written in its SQL) and the external ones recorded above
+-- (ORIGIN E). A PostgreSQL routine's specific name is information_schema's.
+CREATE VIEW syscat.routines AS
+    SELECT r.routine_schema::varchar(128) AS routineschema, r.routine_name::varchar(128) AS routinename,
+           r.specific_name::varchar(128) AS specificname, CASE p.prokind WHEN 'p' THEN 'P' ELSE 'F' END::char(1) AS routinetype,
+           'SQL'::varchar(8) AS language, 'Q'::char(1) AS origin,
+           (SELECT count(*) FROM unnest(p.proargtypes) t WHERE t = 'refcursor'::regtype)::smallint AS result_sets,
+           p.pronargs::smallint AS parm_count, pg_get_userbyid(p.proowner)::varchar(128) AS definer,
+           ''::varchar(1024) AS implementation, pg_get_functiondef(p.oid)::text AS text
+    FROM information_schema.routines r
+    JOIN pg_proc p ON r.specific_name = p.proname || '_' || p.oid
+    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws')
+    UNION ALL
+    SELECT routineschema, routinename, specificname, routinetype, language, 'E', 0, 0, current_user::varchar(128), externalname, text
+    FROM sysibm.sysexternalroutines;
+
+-- Their parameters: ROWTYPE P (in), O (out), B (in and out); refcursor ones are result sets
+CREATE VIEW syscat.routineparms AS
+    SELECT p.specific_schema::varchar(128) AS routineschema, p.specific_name::varchar(128) AS specificname,
+           coalesce(p.parameter_name, '')::varchar(128) AS parmname, p.ordinal_position::smallint AS ordinal,
+           CASE p.parameter_mode WHEN 'IN' THEN 'P' WHEN 'OUT' THEN 'O' ELSE 'B' END::char(1) AS rowtype,
+           CASE p.udt_name WHEN 'refcursor' THEN 'REFCURSOR' WHEN 'varchar' THEN 'VARCHAR' WHEN 'bpchar' THEN 'CHARACTER'
+                WHEN 'int4' THEN 'INTEGER' WHEN 'int2' THEN 'SMALLINT' WHEN 'int8' THEN 'BIGINT' WHEN 'numeric' THEN 'DECIMAL'
+                ELSE upper(p.data_type) END::varchar(128) AS typename
+    FROM information_schema.parameters p
+    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');

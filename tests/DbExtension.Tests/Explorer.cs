@@ -15,10 +15,13 @@ namespace DbExtension.Tests
     {
         public const string ConnectionString = "Server=localhost:50000;Database=SAMPLE;UID=db2admin;PWD=db2admin";
 
-        public static VSConnection Connect(string connectionString = ConnectionString)
+        private static VSConnection m_connection;
+
+        /// <summary>The one connection the tests share, as the explorer keeps one.</summary>
+        public static VSConnection Connect()
         {
             VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
-            return new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");
+            return m_connection ?? (m_connection = new VSProviderFactory().CreateConnection(ConnectionString, "IBM.Data.DB2"));
         }
 
         public static DataViewHierarchyAccessor Node(IDictionary<string, object> properties)

@@ -13,16 +13,40 @@ namespace DbExtension.Tests
         /// <summary>Runs the action; the first dialog it shows gets the button clicked.</summary>
         public static void Answer(string button, Action action)
         {
+            Steps(action, form =>
+            {
+                Button found = Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == button);
+                if (found == null)
+                    return false;
+                form.BeginInvoke((Action)found.PerformClick);
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Runs the action while a user works through its dialogs: each step is tried on the open
+        /// windows until it says it has done its part, then the next step is tried.
+        /// </summary>
+        public static void Steps(Action action, params Func<Form, bool>[] steps)
+        {
+            int next = 0;
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    Button found = Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == button);
-                    if (found != null)
+                    if (!form.Visible)
+                        continue;
+                    if (next < steps.Length && steps[next](form))
                     {
-                        timer.Stop();
-                        found.PerformClick();
+                        next++;
+                        return;
+                    }
+                    // A dialog no step expects is dismissed, so that the test fails instead of waiting.
+                    Button leave = next < steps.Length ? null : Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == "Cancel" || b.Text.Replace("&", "") == "OK");
+                    if (leave != null && form.Modal)
+                    {
+                        form.BeginInvoke((Action)leave.PerformClick);
                         return;
                     }
                 }
@@ -39,34 +63,9 @@ namespace DbExtension.Tests
         }
 
         /// <summary>
-        /// Runs the action while a user works through its dialogs: each step is tried on the open
-        /// windows until it says it has done its part, then the next step is tried.
+        /// A step that clicks the button of a dialog of type T, after filling it. The click is
+        /// posted, so a dialog it opens in turn runs outside the timer's tick.
         /// </summary>
-        public static void Steps(Action action, params Func<Form, bool>[] steps)
-        {
-            int next = 0;
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                    if (next < steps.Length && form.Visible && steps[next](form))
-                    {
-                        next++;
-                        return;
-                    }
-            };
-            timer.Start();
-            try
-            {
-                action();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
-        }
-
-        /// <summary>A step that clicks the button of a dialog of type T, after filling it.</summary>
         public static Func<Form, bool> On<T>(string button, Action<T> fill = null) where T : Form
         {
             return form =>
@@ -75,7 +74,8 @@ namespace DbExtension.Tests
                     return false;
                 if (fill != null)
                     fill((T)form);
-                Find<Button>(form).First(b => b.Text.Replace("&", "") == button).PerformClick();
+                Button found = Find<Button>(form).First(b => b.Text.Replace("&", "") == button);
+                form.BeginInvoke((Action)found.PerformClick);
                 return true;
             };
         }
@@ -90,7 +90,7 @@ namespace DbExtension.Tests
                 Button ok = Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
                 if (ok == null)
                     return false;
-                ok.PerformClick();
+                form.BeginInvoke((Action)ok.PerformClick);
                 return true;
             };
         }

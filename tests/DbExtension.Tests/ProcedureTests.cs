@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.Tools.ModelExtension.DbExtension;
+using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
+using IBM.Data.Tools.Widgets;
+using Xunit;
+
+namespace DbExtension.Tests
+{
+    public class ProcedureTests
+    {
+        private const string Depts = "CREATE PROCEDURE db2admin.{0}(IN p_from CHAR(3), OUT p_count INTEGER, INOUT rs refcursor DEFAULT NULL) LANGUAGE plpgsql AS $$ " +
+            "BEGIN SELECT count(*) INTO p_count FROM db2admin.department WHERE deptno >= p_from; OPEN rs FOR SELECT deptno FROM db2admin.department WHERE deptno >= p_from ORDER BY deptno; END $$";
+
+        private static string Create(string name)
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Assert.Equal("", vsConn.ExecuteScript(string.Format(Depts, name)));
+            return (string)vsConn.CreateCommand("SELECT SPECIFICNAME FROM SYSCAT.ROUTINES WHERE ROUTINENAME = '" + name + "'").DbCommandInst.ExecuteScalar();
+        }
+
+        private static Dictionary<string, string> Node(string name, string specificName)
+        {
+            return new Dictionary<string, string> { { "nodeID", name }, { "nodeName", "Procedures" }, { "schemaName", "db2admin" }, { "uniqueName", specificName },
+                { "ORIGIN", "Q" }, { "SIGNATURE", name + "(CHARACTER, INTEGER, REFCURSOR)" } };
+        }
+
+        private static long Count(string name)
+        {
+            return (long)Explorer.Connect().CreateCommand("SELECT COUNT(*) FROM SYSCAT.ROUTINES WHERE ROUTINENAME = '" + name + "'").DbCommandInst.ExecuteScalar();
+        }
+
+        [Fact]
+        public void NewProcDeploysTheStatementTheUserEdits()
+        {
+            Assert.True(new Procedures().Enable_NewProc(Explorer.Connect(), "", "Procedures", null, null, 1));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedures", "NewProc", new Dictionary<string, string>());
+            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            Assert.StartsWith("CREATE PROCEDURE PROCEDURE1 (IN PARM1 INTEGER)\r\nLANGUAGE SQL\r\nBEGIN", view.TextBox.Text);
+            view.TextBox.Text = "CREATE PROCEDURE db2admin.proc_new (IN P1 INTEGER) LANGUAGE SQL BEGIN DECLARE V INTEGER; SET V = P1; END";
+            view.Deploy();
+            Assert.Equal(1, Count("proc_new"));
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_new");
+        }
+
+        [Fact]
+        public void ProcDeleteDropsTheProcedureAndItsNodeAfterYes()
+        {
+            string specific = Create("proc_delete");
+            Dictionary<string, object> properties = Node("proc_delete", specific).ToDictionary(p => p.Key, p => (object)p.Value);
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(properties);
+            Ui.Answer("Yes", () => new Procedure().Click_ProcDelete(Explorer.Connect(), "proc_delete", "Procedures", null, "db2admin", hier, 1, specific));
+            Assert.Equal(0, Count("proc_delete"));
+            Assert.False(hier.Contains(1));
+        }
+
+        [Fact]
+        public void ProcDeleteOfAnExternalProcedureRunsTheDropScriptAndAFailureNamesTheProcedure()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Assert.Equal("", vsConn.ExecuteScript("CREATE PROCEDURE db2admin.proc_ext (IN X INTEGER) LANGUAGE CLR EXTERNAL NAME 'a.dll:C!M'"));
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(new Dictionary<string, object> { { "ORIGIN", "E" } });
+            Ui.Answer("Yes", () => new Procedure().Click_ProcDelete(vsConn, "proc_ext", "Procedures", null, "db2admin", hier, 1, "proc_ext"));
+            Assert.Equal(0, Count("proc_ext"));
+            Assert.False(hier.Contains(1));
+
+            hier = Explorer.Node(new Dictionary<string, object> { { "ORIGIN", "Q" } });
+            Ui.Answer("Yes", () => new Procedure().Click_ProcDelete(vsConn, "proc_gone", "Procedures", null, "db2admin", hier, 1, "proc_gone"));
+            Assert.True(hier.Contains(1));
+            Assert.Equal("The procedure could not be deleted: db2admin.proc_gone", VSServiceProvider.OutputManagerInst.Messages.Last());
+        }
+
+        [Fact]
+        public void ShowProcDataRunsTheProcedureWithTheValuesEnteredAndRefreshesItsWindow()
+        {
+            string specific = Create("proc_run");
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_run", specific)),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "C01"));
+            DataViewDesigner designer = Application.OpenForms.OfType<DataViewDesigner>().Last();
+            DataTable[] tables = ((DataViewDesigner.DataGridsView)designer.ListOfDesignerViews[0]).Tables;
+            Assert.Equal(new[] { "C01", "D01", "E01" }, tables[0].Rows.Cast<DataRow>().Select(r => (string)r[0]).ToArray());
+            Assert.Equal(3, tables[1].Rows[0]["p_count"]);
+
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_run", specific)),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "E01"));
+            Assert.Same(designer, Application.OpenForms.OfType<DataViewDesigner>().Last());
+            Assert.Single(((DataViewDesigner.DataGridsView)designer.ListOfDesignerViews[0]).Tables[0].Rows);
+            designer.Close();
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_run");
+        }
+
+        [Fact]
+        public void ShowProcDataShowsTheServersMessageForAValueOfTheWrongTypeAndCancelRunsNothing()
+        {
+            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_int(IN n INTEGER) LANGUAGE plpgsql AS $$ BEGIN END $$");
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_int", "proc_int")),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "abc"),
+                f => !(f is ProcedureRunOptionsDlg) && Ui.MessageOk()(f),
+                Ui.On<ProcedureRunOptionsDlg>("Cancel"));
+            Assert.Contains("invalid input syntax for type integer: \"abc\"", VSServiceProvider.OutputManagerInst.Messages.Last());
+            Assert.Empty(Application.OpenForms.OfType<DataViewDesigner>());
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_int");
+        }
+
+        [Fact]
+        public void ShowProcScriptShowsTheCreateStatement()
+        {
+            string specific = Create("proc_script");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcScript", Node("proc_script", specific));
+            string script = ((ScriptViewDesigner.ScriptTextView)Ui.TakeDesigner<ScriptViewDesigner>().ListOfDesignerViews[0]).ScriptText;
+            Assert.StartsWith("CREATE OR REPLACE PROCEDURE db2admin.proc_script(IN p_from character, OUT p_count integer, INOUT rs refcursor DEFAULT NULL", script);
+            Assert.EndsWith("@", script.TrimEnd());
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_script");
+        }
+
+        [Fact]
+        public void ProcOpenDefnOpensTheDefinitionAndDeployReplacesIt()
+        {
+            string specific = Create("proc_open");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcOpenDefn", Node("proc_open", specific));
+            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            Assert.Contains("OPEN rs FOR SELECT deptno", view.TextBox.Text);
+            view.TextBox.Text = view.TextBox.Text.Replace("ORDER BY deptno", "ORDER BY deptno DESC");
+            view.Deploy();
+            Assert.Contains("ORDER BY deptno DESC", (string)Explorer.Connect().CreateCommand("SELECT TEXT FROM SYSCAT.ROUTINES WHERE ROUTINENAME = 'proc_open'").DbCommandInst.ExecuteScalar());
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_open");
+        }
+
+        [Fact]
+        public void ProcCloneDeploysACopyUnderTheNewName()
+        {
+            string specific = Create("proc_orig");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcClone", Node("proc_orig", specific));
+            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            Assert.StartsWith("CREATE PROCEDURE db2admin.proc_orig(", view.TextBox.Text);
+            view.TextBox.Text = view.TextBox.Text.Replace("db2admin.proc_orig(", "db2admin.proc_copy(");
+            view.Deploy();
+            Assert.Equal(1, Count("proc_copy"));
+            Assert.Equal(1, Count("proc_orig"));
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_copy@DROP PROCEDURE db2admin.proc_orig");
+        }
+    }
+}
