@@ -1,4 +1,8 @@
 using System;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using Microsoft.VisualStudio.Data.AdoDotNet;
 using System.Xml;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.Utilities.Common;
@@ -27,8 +31,8 @@ namespace IBM.Data.Tools.Provider.Common
         /// </summary>
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            string schema = SQLObjectListBuilder.UnquoteIdentifier(schemaName);
-            string key = objectName.IndexOf('(') < 0 ? SQLObjectListBuilder.UnquoteIdentifier(objectName) : objectName.Substring(0, objectName.IndexOf('(')).Trim();
+            string schema = Unmarked(schemaName);
+            string key = objectName.IndexOf('(') < 0 ? Unmarked(objectName) : objectName.Substring(0, objectName.IndexOf('(')).Trim();
             DataTable routine = Query("SELECT ROUTINENAME, SPECIFICNAME, DEFINER, LANGUAGE, ORIGIN, RESULT_SETS, TEXT FROM SYSCAT.ROUTINES " +
                 "WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = 'P'", schema, key);
             if (routine.Rows.Count == 0)
@@ -116,39 +120,132 @@ namespace IBM.Data.Tools.Provider.Common
             throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
 
+        /// <summary>
+        /// The procedure's result sets, one table each (RESULTSET1, ...) with a row for each of
+        /// their columns (NAME, TYPE): the definition kept for the procedure, or else what a run
+        /// of it with no values returns. The run is rolled back.
+        /// </summary>
         public DataSet DeriveResultSetsDS(string schemaName, string procedureName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            DataSet kept = getResultSetDefDataset(m_vsConn, schemaName, procedureName);
+            if (kept.Tables.Count > 0)
+                return kept;
+            DataSet derived = new DataSet();
+            VSCommand call = GetDeriveResultSetRoutineCmd(schemaName, procedureName);
+            using (DbTransaction transaction = m_vsConn.DbConnectionInst.BeginTransaction())
+            {
+                call.DbCommandInst.Transaction = transaction;
+                foreach (DataRow cursor in call.GetDataTable().Rows.Cast<DataRow>().Take(1))
+                    foreach (DataColumn column in cursor.Table.Columns)
+                    {
+                        if (!(cursor[column] is string))
+                            continue;
+                        VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)cursor[column]));
+                        fetch.DbCommandInst.Transaction = transaction;
+                        DataTable columns = new DataTable("RESULTSET" + (derived.Tables.Count + 1));
+                        columns.Columns.Add("NAME", typeof(string));
+                        columns.Columns.Add("TYPE", typeof(string));
+                        using (DbDataReader reader = fetch.DbCommandInst.ExecuteReader())
+                            for (int i = 0; i < reader.FieldCount; i++)
+                                columns.Rows.Add(reader.GetName(i), reader.GetDataTypeName(i).ToUpperInvariant());
+                        derived.Tables.Add(columns);
+                    }
+                transaction.Rollback();
+            }
+            return derived;
         }
 
+        /// <summary>The CALL of the procedure with no values, which returns its result sets as cursors.</summary>
         public VSCommand GetDeriveResultSetRoutineCmd(string schemaName, string procedureName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            string schema = Unmarked(schemaName);
+            string name = Unmarked(procedureName);
+            DataTable routine = Query("SELECT ROUTINENAME, PARM_COUNT FROM SYSCAT.ROUTINES WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = 'P'", schema, name);
+            if (routine.Rows.Count == 0)
+                throw new VSCommandException();
+            string[] nulls = new string[Convert.ToInt32(routine.Rows[0]["PARM_COUNT"])];
+            for (int i = 0; i < nulls.Length; i++)
+                nulls[i] = "NULL";
+            return m_vsConn.CreateCommand("CALL " + SQLIdentifierFormatter.FormatModelIdentifier(schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier((string)routine.Rows[0]["ROUTINENAME"]) + "(" + string.Join(", ", nulls) + ")");
         }
 
+        /// <summary>A name without the quotes and the module marker the result-set folders add to it.</summary>
+        private static string Unmarked(string name)
+        {
+            return SQLObjectListBuilder.UnquoteIdentifier(name.Replace(".IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504", ""));
+        }
+
+        /// <summary>Where the result-set definition kept for a procedure of this connection is stored.</summary>
+        private string DefinitionFile(string schemaName, string procedureName)
+        {
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DbExtension", "ResultSets",
+                m_vsConn.GetConnGuid(), Unmarked(schemaName) + "." + Unmarked(procedureName) + ".xsd");
+        }
+
+        /// <summary>Keeps the definition of the procedure's result sets for its result-set nodes.</summary>
+        public void KeepResultSetDefinition(string schemaName, string procedureName, DataSet definition)
+        {
+            string file = DefinitionFile(schemaName, procedureName);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            definition.WriteXml(file, XmlWriteMode.WriteSchema);
+        }
+
+        /// <summary>The definition kept for the procedure's result sets; empty when none is kept.</summary>
         public DataSet getResultSetDefDataset(VSConnection vsConnection, string schemaName, string procedureName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            DataSet definition = new DataSet();
+            string file = DefinitionFile(schemaName, procedureName);
+            if (File.Exists(file))
+                definition.ReadXml(file, XmlReadMode.ReadSchema);
+            return definition;
         }
 
+        /// <summary>
+        /// Makes a result-set DataSet fit to show and edit: tables without columns go, and the
+        /// constraints and keys the data set brought along are dropped.
+        /// </summary>
         public void cleanUpDatasetForMsBug(ref DataSet ds)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            ds.Relations.Clear();
+            for (int i = ds.Tables.Count - 1; i >= 0; i--)
+            {
+                DataTable table = ds.Tables[i];
+                table.Constraints.Clear();
+                table.PrimaryKey = null;
+                if (table.Columns.Count == 0)
+                    ds.Tables.RemoveAt(i);
+            }
         }
 
+        /// <summary>The columns of the procedure's result set of that name.</summary>
         public DataReader GetDataReaderRSDetails(string schemaName, string procName, string owner)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            DataSet resultSets = DeriveResultSetsDS(schemaName, procName);
+            if (!resultSets.Tables.Contains(owner))
+                throw new VSCommandException();
+            return new AdoDotNetDataTableReader(resultSets.Tables[owner]);
         }
 
+        /// <summary>The names of the procedure's result sets, separated by commas; empty when it has none or they cannot be derived.</summary>
         public string GetRoutineResultSets(string schemaName, string procName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            try
+            {
+                return string.Join(",", DeriveResultSetsDS(schemaName, procName).Tables.Cast<DataTable>().Select(t => t.TableName));
+            }
+            catch (DbException)
+            {
+                return "";
+            }
         }
 
+        /// <summary>The procedure's catalog row: PROCSCHEMA, PROCNAME, SPECIFICNAME, RESULT_SETS.</summary>
         public DbObject GetDbObject(string schemaName, string procName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            VSCommand command = m_vsConn.CreateCommand("SELECT ROUTINESCHEMA AS PROCSCHEMA, ROUTINENAME AS PROCNAME, SPECIFICNAME, RESULT_SETS FROM SYSCAT.ROUTINES " +
+                "WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = 'P'");
+            AddParameters(command, Unmarked(schemaName), Unmarked(procName));
+            return new DbObject(command);
         }
 
         public string DeriveVersions(string schemaName, string name)
