@@ -57,7 +57,8 @@ namespace IBM.Data.Tools.GUI.Designers
                 case "B7420DCC":
                     return new ViewDesigner();
                 case "D7C2005F":
-                    return new ProcedureDesigner();
+                case "B6C55FCB":
+                    return new RoutineDesigner();
                 default:
                     throw new NotImplementedException("designer " + designerGuid + ": issues 4 to 10");
             }

@@ -8,19 +8,10 @@ namespace IBM.Data.Tools.IBMObjects
 {
     /// <summary>
     /// A procedure as the procedure designer, the script views and the result-set dialogs work
-    /// on it, loaded from the procedure's XML (VSProc.GetXmlDbObjectDetailsDeep): its schema,
-    /// specific name, definer, language, origin, text and parameters.
+    /// on it, loaded from the procedure's XML (VSProc.GetXmlDbObjectDetailsDeep).
     /// </summary>
-    public class AlterProcedure : Core
+    public class AlterProcedure : RoutineObject
     {
-        private readonly List<XmlElement> m_parameters = new List<XmlElement>();
-        private string m_schema;
-        private string m_specificName;
-        private string m_definer;
-        private string m_origin;
-        private string m_version;
-        private string m_signature;
-
         public AlterProcedure()
         {
         }
@@ -32,29 +23,6 @@ namespace IBM.Data.Tools.IBMObjects
 
         /// <summary>Why the procedure was opened.</summary>
         public InvocationMenus InvocationMenu { get; set; }
-
-        /// <summary>The procedure's CREATE statement.</summary>
-        public string Text { get; private set; }
-
-        /// <summary>The parameters, each with name, ordinal, rowtype (P in, O out, B both) and typename.</summary>
-        public List<XmlElement> Parameters
-        {
-            get { return m_parameters; }
-        }
-
-        protected override void Load(XmlElement root)
-        {
-            m_schema = root.GetAttribute("schema");
-            m_specificName = root.GetAttribute("specificname");
-            m_definer = root.GetAttribute("definer");
-            m_origin = root.GetAttribute("origin");
-            m_version = root.GetAttribute("version");
-            XmlNode text = root.SelectSingleNode("text");
-            Text = text == null ? "" : text.InnerText;
-            m_parameters.Clear();
-            foreach (XmlElement parameter in root.SelectNodes("parameter"))
-                m_parameters.Add(parameter);
-        }
 
         public void From_XML(string xml, DesignerOpenMode mode)
         {
@@ -73,23 +41,18 @@ namespace IBM.Data.Tools.IBMObjects
 
         public string getSchema()
         {
-            return m_schema;
+            return Schema;
         }
 
         /// <summary>The procedure's name qualified by its schema, each part an SQL identifier.</summary>
         public string getnativeProcName()
         {
-            return SQLIdentifierFormatter.FormatModelIdentifier(m_schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(Name);
+            return SQLIdentifierFormatter.FormatModelIdentifier(Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(Name);
         }
 
         public void setSignature(string signature)
         {
             m_signature = signature;
-        }
-
-        public string getSignature()
-        {
-            return m_signature;
         }
 
         /// <summary>The user of the connection the procedure was read through.</summary>
@@ -100,19 +63,13 @@ namespace IBM.Data.Tools.IBMObjects
 
         public string getSpecificName()
         {
-            return m_specificName;
+            return SpecificName;
         }
 
         /// <summary>The version of a z/OS native procedure the object holds.</summary>
         public string getVersion()
         {
             return m_version;
-        }
-
-        /// <summary>Whether the procedure is external (ORIGIN E): recorded by the server, its body elsewhere.</summary>
-        public bool IsExternal
-        {
-            get { return m_origin == "E"; }
         }
 
         public enum InvocationMenus

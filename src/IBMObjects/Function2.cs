@@ -1,10 +1,7 @@
-
 namespace IBM.Data.Tools.IBMObjects
 {
-    public class Function2 : Core
+    /// <summary>An OLE DB table function, an external routine whose CREATE statement the server keeps.</summary>
+    public class Function2 : RoutineObject
     {
-        public Function2()
-        {
-        }
     }
 }

@@ -1,9 +1,13 @@
-using System;
+using System.Text.RegularExpressions;
 using IBM.Data.Tools.Provider.Common;
 
 namespace IBM.Data.Tools.IBMObjects
 {
-    public class Function3 : Core
+    /// <summary>
+    /// A function as the function designer and the script views work on it, loaded from the
+    /// function's XML (VSFunc.GetXmlDbObjectDetailsDeep).
+    /// </summary>
+    public class Function3 : RoutineObject
     {
         public Function3()
         {
@@ -14,51 +18,55 @@ namespace IBM.Data.Tools.IBMObjects
             Parent = parent;
         }
 
+        public string ReturnClause { get; set; }
+
         public void LoadDetailsXml(string xml, DesignerOpenMode mode)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            SetXML(xml, mode);
         }
 
         public string GetSchemaName()
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return Schema;
         }
 
         public void SetSchemaName(string schemaName)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            Schema = schemaName;
         }
 
         public string GetLanguage()
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return Language;
         }
 
         public void SetLanguage(string language)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            Language = language;
         }
 
+        /// <summary>The function's body: what follows its options in the CREATE statement.</summary>
         public void SetRoutineBody(string body)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            Text = body;
         }
 
-        public string ReturnClause { get; set; }
-
+        /// <summary>The columns of a table function's RETURNS TABLE clause, also handed back in returnColumns.</summary>
         public string GetReturnColumns(VSConnection vsConn, out string returnColumns)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            Match columns = Regex.Match(Text ?? "", @"\bRETURNS\s+TABLE\s*\((.*?)\)\s*(?:LANGUAGE|AS|RETURN|BEGIN|$)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            returnColumns = columns.Success ? columns.Groups[1].Value.Trim() : "";
+            return returnColumns;
         }
 
         public void SetSignature(string signature)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            m_signature = signature;
         }
 
         public string GetConnectionName()
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return ((DataConn)Parent).ConnectionName;
         }
     }
 }

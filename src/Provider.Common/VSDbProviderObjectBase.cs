@@ -98,6 +98,42 @@ namespace IBM.Data.Tools.Provider.Common
             return doc;
         }
 
+        /// <summary>
+        /// The definition of a routine (P procedure, F function) named by its specific name, its
+        /// name, or its signature name(types): its LANGUAGE first, then name, schema, specific
+        /// name, definer, origin and number of result sets, its text and its parameters.
+        /// </summary>
+        protected string RoutineDetailsXml(string routineType, string schemaName, string key)
+        {
+            if (key.IndexOf('(') >= 0)
+                key = key.Substring(0, key.IndexOf('(')).Trim();
+            DataTable routine = Query("SELECT ROUTINENAME, SPECIFICNAME, DEFINER, LANGUAGE, ORIGIN, RESULT_SETS, TEXT FROM SYSCAT.ROUTINES " +
+                "WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = @p2", schemaName, key, routineType);
+            if (routine.Rows.Count == 0)
+                throw new VSCommandException();
+            DataRow row = routine.Rows[0];
+            XmlDocument doc = new XmlDocument();
+            XmlElement root = doc.CreateElement(routineType == "P" ? "procedure" : "function");
+            doc.AppendChild(root);
+            root.AppendChild(doc.CreateElement("LANGUAGE")).InnerText = (string)row["LANGUAGE"];
+            root.SetAttribute("name", (string)row["ROUTINENAME"]);
+            root.SetAttribute("schema", schemaName);
+            root.SetAttribute("specificname", (string)row["SPECIFICNAME"]);
+            root.SetAttribute("definer", (string)row["DEFINER"]);
+            root.SetAttribute("origin", (string)row["ORIGIN"]);
+            root.SetAttribute("resultsets", row["RESULT_SETS"].ToString());
+            root.AppendChild(doc.CreateElement("text")).InnerText = (string)row["TEXT"];
+            foreach (DataRow parameter in Query("SELECT PARMNAME, ORDINAL, ROWTYPE, TYPENAME FROM SYSCAT.ROUTINEPARMS WHERE ROUTINESCHEMA = @p0 AND SPECIFICNAME = @p1 ORDER BY ORDINAL",
+                schemaName, row["SPECIFICNAME"]).Rows)
+            {
+                XmlElement element = doc.CreateElement("parameter");
+                foreach (DataColumn column in parameter.Table.Columns)
+                    element.SetAttribute(column.ColumnName.ToLowerInvariant(), parameter[column].ToString());
+                root.AppendChild(element);
+            }
+            return doc.OuterXml;
+        }
+
         /// <summary>Adds the node of a new object to the connection's explorer tree.</summary>
         protected void AddNode(string folder, string schemaName, string objectName)
         {

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using IBM.Data.Tools.db2vcmui.nongui.utilities;
+using IBM.Data.Tools.Utilities.Common;
 using IBM.Data.Tools.IBMObjects;
 
 namespace IBM.Data.Tools.Provider.Common
@@ -9,44 +12,57 @@ namespace IBM.Data.Tools.Provider.Common
         {
         }
 
+        /// <summary>Functions are named by their specific names on every platform of the server.</summary>
         public bool SupportsSpecificName()
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return true;
         }
 
+        /// <summary>The function's definition (see RoutineDetailsXml).</summary>
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return RoutineDetailsXml("F", SQLObjectListBuilder.UnquoteIdentifier(schemaName), objectName.IndexOf('(') < 0 ? SQLObjectListBuilder.UnquoteIdentifier(objectName) : objectName);
         }
 
+        /// <summary>Drops the function named by its specific name, its name or its signature.</summary>
         public void ExecuteDropObject(string schemaName, string objectName)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            m_vsConn.CreateCommand(objectName.IndexOf('(') < 0
+                ? "DROP SPECIFIC FUNCTION " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(objectName)
+                : "DROP FUNCTION " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + objectName).ExecuteCommand();
         }
 
+        /// <summary>The function's CREATE statement, ended by the statement separator.</summary>
         public string GenerateShowScript(Function3 func)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return func.Text + "\r\n" + Core.StatementSeparator + "\r\n";
         }
 
         public string GenerateShowScript(Function3 func, string schemaName, string signature)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return GenerateShowScript(func);
         }
 
+        /// <summary>The OLE DB function's CREATE statement, ended by the statement separator.</summary>
         public string GenerateShowScript(Function2 func)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return func.Text + "\r\n" + Core.StatementSeparator + "\r\n";
         }
 
+        /// <summary>A file holding the function's source, its CREATE statement ended by the statement separator.</summary>
         public string GetRoutineSource(string schemaName, string uniqueName, string nodeID)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            Function3 function = new Function3(m_vsConn.DataConn);
+            function.SetXML(GetXmlDbObjectDetailsDeep(schemaName, uniqueName));
+            string file = Path.Combine(Path.GetTempPath(), "db2source_" + Guid.NewGuid().ToString("N") + ".sql");
+            File.WriteAllText(file, GenerateShowScript(function));
+            return file;
         }
 
+        /// <summary>The function's source on z/OS, kept as on the other platforms.</summary>
         public string GetRoutineSource(string schemaName, string uniqueName, string nodeID, bool onOS390)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return GetRoutineSource(schemaName, uniqueName, nodeID);
         }
 
         public void DeployMSWebService(string schemaName, string nodeID, string specificName, string routineType)

@@ -24,40 +24,10 @@ namespace IBM.Data.Tools.Provider.Common
             return true;
         }
 
-        /// <summary>
-        /// The procedure's definition: name, schema, specific name, definer, language, origin,
-        /// number of result sets, its text and its parameters. The procedure is named by its
-        /// specific name, its name, or its signature name(types); the names may be in quotes.
-        /// </summary>
+        /// <summary>The procedure's definition (see RoutineDetailsXml).</summary>
         public override string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            string schema = Unmarked(schemaName);
-            string key = objectName.IndexOf('(') < 0 ? Unmarked(objectName) : objectName.Substring(0, objectName.IndexOf('(')).Trim();
-            DataTable routine = Query("SELECT ROUTINENAME, SPECIFICNAME, DEFINER, LANGUAGE, ORIGIN, RESULT_SETS, TEXT FROM SYSCAT.ROUTINES " +
-                "WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = 'P'", schema, key);
-            if (routine.Rows.Count == 0)
-                throw new VSCommandException();
-            DataRow row = routine.Rows[0];
-            XmlDocument doc = new XmlDocument();
-            XmlElement root = doc.CreateElement("procedure");
-            doc.AppendChild(root);
-            root.SetAttribute("name", (string)row["ROUTINENAME"]);
-            root.SetAttribute("schema", schema);
-            root.SetAttribute("specificname", (string)row["SPECIFICNAME"]);
-            root.SetAttribute("definer", (string)row["DEFINER"]);
-            root.SetAttribute("language", (string)row["LANGUAGE"]);
-            root.SetAttribute("origin", (string)row["ORIGIN"]);
-            root.SetAttribute("resultsets", row["RESULT_SETS"].ToString());
-            root.AppendChild(doc.CreateElement("text")).InnerText = (string)row["TEXT"];
-            foreach (DataRow parameter in Query("SELECT PARMNAME, ORDINAL, ROWTYPE, TYPENAME FROM SYSCAT.ROUTINEPARMS WHERE ROUTINESCHEMA = @p0 AND SPECIFICNAME = @p1 ORDER BY ORDINAL",
-                schema, row["SPECIFICNAME"]).Rows)
-            {
-                XmlElement element = doc.CreateElement("parameter");
-                foreach (DataColumn column in parameter.Table.Columns)
-                    element.SetAttribute(column.ColumnName.ToLowerInvariant(), parameter[column].ToString());
-                root.AppendChild(element);
-            }
-            return doc.OuterXml;
+            return RoutineDetailsXml("P", Unmarked(schemaName), objectName.IndexOf('(') < 0 ? Unmarked(objectName) : objectName);
         }
 
         public string GetXmlDbObjectDetails(string schemaName, string procedureName)

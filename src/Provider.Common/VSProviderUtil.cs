@@ -1,4 +1,5 @@
 using System;
+using IBM.Data.Tools.IBMObjects;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -6,14 +7,16 @@ namespace IBM.Data.Tools.Provider.Common
 {
     public static class VSProviderUtil
     {
+        /// <summary>The line that tells a script's reader which statement separator it uses.</summary>
         public static string GenerateSeparatorStatement()
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return "--#SET TERMINATOR " + Core.StatementSeparator + "\r\n";
         }
 
+        /// <summary>The drop part of a script: the text on lines of its own.</summary>
         public static string GenerateDrop(string dropText)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            return dropText.TrimEnd() + "\r\n";
         }
 
         /// <summary>The same GUID for every connection with the same connection string.</summary>

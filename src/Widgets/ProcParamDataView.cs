@@ -11,7 +11,8 @@ namespace IBM.Data.Tools.Widgets
 {
     /// <summary>
     /// The parameters of a routine in a grid (name, type, direction, value) and the run of the
-    /// routine with the values entered: a procedure is called, a function selected. A procedure's
+    /// routine with the values entered: a procedure is called, a function selected (the columns
+    /// a table function returns are not among its parameters). A procedure's
     /// result sets (its cursor parameters) and OUT values make up the Result.
     /// </summary>
     public class ProcParamDataView : UserControl
@@ -47,7 +48,8 @@ namespace IBM.Data.Tools.Widgets
             Parameters.Columns.Add("Direction", typeof(string)).ReadOnly = true;
             Parameters.Columns.Add("Value", typeof(string));
             foreach (DataRow parm in parms.Rows)
-                Parameters.Rows.Add(parm["PARMNAME"], parm["TYPENAME"], parm["ROWTYPE"].ToString() == "P" ? "IN" : parm["ROWTYPE"].ToString() == "O" ? "OUT" : "INOUT", null);
+                if (mode != MODE.VIEW_EDIT || parm["ROWTYPE"].ToString() != "O")
+                    Parameters.Rows.Add(parm["PARMNAME"], parm["TYPENAME"], parm["ROWTYPE"].ToString() == "P" ? "IN" : parm["ROWTYPE"].ToString() == "O" ? "OUT" : "INOUT", null);
             Controls.Add(new DataGridView { Dock = DockStyle.Fill, DataSource = Parameters });
         }
 

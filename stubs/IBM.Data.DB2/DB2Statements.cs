@@ -88,10 +88,10 @@ namespace IBM.Data.DB2
             if (!body.Success)
                 return m.Value;
             string header = rest.Substring(0, body.Index);
-            string returns = Regex.Match(header, @"\bRETURNS\s+(TABLE\s*\(.*?\)\s*(?=[A-Z]|$)|[\w ]+?(?:\s*\([\d, ]+\))?)(?=\s+[A-Z]+|\s*$)", Options).Value;
+            string returns = Regex.Match(header, @"\bRETURNS\s+(TABLE\s*\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\)|[\w ]+?(?:\s*\([\d, ]+\))?(?=\s+[A-Z]+|\s*$))", Options).Value;
             string head = "CREATE " + m.Groups[1].Value + kind + " " + m.Groups[3].Value + (m.Groups[4].Value.Length > 0 ? m.Groups[4].Value : "()") + " " + returns;
             if (kind == "FUNCTION")
-                return head + " LANGUAGE SQL " + Regex.Replace(body.Value.Trim(), @"^RETURN\s+(SELECT\b.*)$", "BEGIN ATOMIC $1; END", Options);
+                return head + " LANGUAGE SQL " + Regex.Replace(body.Value.Trim(), @"^RETURN\s+(SELECT\b.*)$", "AS $db2$ $1 $db2$", Options);
             string block = body.Value.Trim();
             List<string> declarations = new List<string>();
             block = Regex.Replace(block, @"\bDECLARE\s+(\w+)\s+(?!CURSOR\b|CONTINUE\b|EXIT\b)([^;]+);", d =>

@@ -40,7 +40,7 @@ namespace DbExtension.Tests
         {
             Assert.True(new Procedures().Enable_NewProc(Explorer.Connect(), "", "Procedures", null, null, 1));
             DbExplorer.Program.Run(Explorer.ConnectionString, "Procedures", "NewProc", new Dictionary<string, string>());
-            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
             Assert.StartsWith("CREATE PROCEDURE PROCEDURE1 (IN PARM1 INTEGER)\r\nLANGUAGE SQL\r\nBEGIN", view.TextBox.Text);
             view.TextBox.Text = "CREATE PROCEDURE db2admin.proc_new (IN P1 INTEGER) LANGUAGE SQL BEGIN DECLARE V INTEGER; SET V = P1; END";
             view.Deploy();
@@ -123,7 +123,7 @@ namespace DbExtension.Tests
         {
             string specific = Create("proc_open");
             DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcOpenDefn", Node("proc_open", specific));
-            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
             Assert.Contains("OPEN rs FOR SELECT deptno", view.TextBox.Text);
             view.TextBox.Text = view.TextBox.Text.Replace("ORDER BY deptno", "ORDER BY deptno DESC");
             view.Deploy();
@@ -136,7 +136,7 @@ namespace DbExtension.Tests
         {
             string specific = Create("proc_orig");
             DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcClone", Node("proc_orig", specific));
-            ProcedureDesigner.ProcedureTextView view = (ProcedureDesigner.ProcedureTextView)Ui.TakeDesigner<ProcedureDesigner>().ListOfDesignerViews[0];
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
             Assert.StartsWith("CREATE PROCEDURE db2admin.proc_orig(", view.TextBox.Text);
             view.TextBox.Text = view.TextBox.Text.Replace("db2admin.proc_orig(", "db2admin.proc_copy(");
             view.Deploy();

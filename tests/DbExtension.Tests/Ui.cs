@@ -44,7 +44,7 @@ namespace DbExtension.Tests
                     }
                     // A dialog no step expects is dismissed, so that the test fails instead of waiting.
                     Button leave = next < steps.Length ? null : Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == "Cancel" || b.Text.Replace("&", "") == "OK");
-                    if (leave != null && form.Modal)
+                    if (leave != null && !(form is IBMVSDesigner))
                     {
                         form.BeginInvoke((Action)leave.PerformClick);
                         return;

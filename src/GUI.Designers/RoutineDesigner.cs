@@ -1,0 +1,96 @@
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using IBM.Data.Tools.IBMObjects;
+using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
+using IBM.Data.Tools.Utilities.Common;
+
+namespace IBM.Data.Tools.GUI.Designers
+{
+    /// <summary>
+    /// The procedure designer (D7C2005F) and the function designer (B6C55FCB): the routine's
+    /// CREATE statement to edit, and Deploy, which runs it and refreshes the routine's folder. A
+    /// new procedure (on an IBMCore) starts from a template for the server type handed in
+    /// UserData[2], a new function from one named by UserData[2]; on an opened routine Deploy
+    /// replaces it; a clone must be given a new name before it is deployed.
+    /// </summary>
+    public class RoutineDesigner : IBMVSScriptDesigner
+    {
+        protected override IBMVSDesignerView[] CreateViews()
+        {
+            return new IBMVSDesignerView[] { new RoutineTextView() };
+        }
+
+        public class RoutineTextView : IBMVSDesignerView
+        {
+            public readonly TextBox TextBox = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false };
+            public readonly Button DeployButton = new Button { Text = "Deploy", Dock = DockStyle.Bottom };
+
+            public RoutineTextView()
+            {
+                Controls.Add(TextBox);
+                Controls.Add(DeployButton);
+                DeployButton.Click += delegate { Deploy(); };
+            }
+
+            private VSConnection Connection
+            {
+                get { return ((DataConn)Designer.DesignerObject.Parent).VsConnInst; }
+            }
+
+            private bool IsClone
+            {
+                get { return Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.ClonePackage || Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.CLONE; }
+            }
+
+            /// <summary>Whether the routine was opened to be changed, so that Deploy replaces it.</summary>
+            private bool IsOpened
+            {
+                get
+                {
+                    AlterProcedure procedure = Designer.DesignerObject as AlterProcedure;
+                    return !IsClone && (procedure != null ? procedure.InvocationMenu == AlterProcedure.InvocationMenus.OPEN_DEFINITION : Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.OPEN);
+                }
+            }
+
+            public override void RefreshViewData()
+            {
+                RoutineObject routine = Designer.DesignerObject as RoutineObject;
+                string text;
+                if (routine == null)
+                    text = "CREATE PROCEDURE PROCEDURE1 (IN PARM1 INTEGER)\nLANGUAGE SQL\n" +
+                        ((string)Designer.UserData[2] == "OS390" ? "VERSION V1\nISOLATION LEVEL CS\n" : "") + "BEGIN\n  -- statements\nEND";
+                else if (routine.Text == null)
+                    text = "CREATE FUNCTION " + Designer.UserData[2] + " (PARM1 INTEGER)\nRETURNS INTEGER\nLANGUAGE SQL\nRETURN PARM1";
+                else if (IsClone)
+                    text = Regex.Replace(routine.Text, @"^\s*CREATE\s+OR\s+REPLACE\s+", "CREATE ", RegexOptions.IgnoreCase);
+                else
+                    text = routine.Text;
+                TextBox.Text = text.Replace("\r\n", "\n").Replace("\n", "\r\n");
+            }
+
+            public void Deploy()
+            {
+                RoutineObject routine = Designer.DesignerObject as RoutineObject;
+                string error = "";
+                if (IsOpened && !Regex.IsMatch(TextBox.Text, @"^\s*CREATE\s+OR\s+REPLACE\b", RegexOptions.IgnoreCase))
+                    error = Connection.ExecuteScriptNative("DROP SPECIFIC " + (routine is Function3 ? "FUNCTION " : "PROCEDURE ")
+                        + SQLIdentifierFormatter.FormatModelIdentifier(routine.Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routine.SpecificName));
+                if (error.Length == 0)
+                    error = Connection.ExecuteScript(TextBox.Text);
+                if (error.Length > 0)
+                {
+                    string message = CNLS.loadString("DB2_GENERAL_ERROR", new object[] { error });
+                    VSServiceProvider.OutputManagerInst.AddMessage(message);
+                    MessageBox.Show(message, Designer.Text);
+                    return;
+                }
+                VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("executedSuccessfully"));
+                if (routine is Function3)
+                    Connection.FuncFolderProvider.AddNodeToTree();
+                else
+                    Connection.ProceduresFolderProvider.AddNodeToTree();
+            }
+        }
+    }
+}
