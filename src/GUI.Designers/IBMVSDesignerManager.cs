@@ -58,6 +58,8 @@ namespace IBM.Data.Tools.GUI.Designers
                     return new ViewDesigner();
                 case "D7C2005F":
                 case "B6C55FCB":
+                case "B1ED73B1":
+                case "EC1137DA":
                     return new RoutineDesigner();
                 default:
                     throw new NotImplementedException("designer " + designerGuid + ": issues 4 to 10");

@@ -8,10 +8,12 @@ using IBM.Data.Tools.Utilities.Common;
 namespace IBM.Data.Tools.GUI.Designers
 {
     /// <summary>
-    /// The procedure designer (D7C2005F) and the function designer (B6C55FCB): the routine's
-    /// CREATE statement to edit, and Deploy, which runs it and refreshes the routine's folder. A
-    /// new procedure (on an IBMCore) starts from a template for the server type handed in
-    /// UserData[2], a new function from one named by UserData[2]; on an opened routine Deploy
+    /// The procedure designer (D7C2005F), the function designer (B6C55FCB), the OLE DB table
+    /// function designer (B1ED73B1) and the web-service function designer (EC1137DA): the
+    /// routine's CREATE statement to edit, and Deploy, which runs it and refreshes the routine's
+    /// folder. A new routine starts from a template: a procedure (on an IBMCore) for the server
+    /// type handed in UserData[2], a function named by UserData[2], an OLE DB function named by
+    /// UserData[0], a web-service function by its object's name. On an opened routine Deploy
     /// replaces it; a clone must be given a new name before it is deployed.
     /// </summary>
     public class RoutineDesigner : IBMVSScriptDesigner
@@ -57,7 +59,13 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 RoutineObject routine = Designer.DesignerObject as RoutineObject;
                 string text;
-                if (routine == null)
+                if (Designer.DesignerObject is TableFunction)
+                    text = "CREATE FUNCTION " + Designer.UserData[0] + " ()\nRETURNS TABLE (COLUMN1 VARCHAR(100))\nLANGUAGE OLEDB\n" +
+                        "EXTERNAL NAME '!TABLE1!Provider=PROVIDER;Data Source=SOURCE;'";
+                else if (Designer.DesignerObject is WSFunction)
+                    text = "CREATE FUNCTION " + Designer.DesignerObject.Name + " (PARM1 VARCHAR(100))\nRETURNS VARCHAR(3000)\nLANGUAGE SQL\n" +
+                        "RETURN DB2XML.SOAPHTTPNV('http://host/service', 'urn:operation', '<operation><parm1>' || PARM1 || '</parm1></operation>')";
+                else if (routine == null)
                     text = "CREATE PROCEDURE PROCEDURE1 (IN PARM1 INTEGER)\nLANGUAGE SQL\n" +
                         ((string)Designer.UserData[2] == "OS390" ? "VERSION V1\nISOLATION LEVEL CS\n" : "") + "BEGIN\n  -- statements\nEND";
                 else if (routine.Text == null)
@@ -86,7 +94,7 @@ namespace IBM.Data.Tools.GUI.Designers
                     return;
                 }
                 VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("executedSuccessfully"));
-                if (routine is Function3)
+                if (!(Designer.DesignerObject is AlterProcedure || Designer.DesignerObject is IBMCore))
                     Connection.FuncFolderProvider.AddNodeToTree();
                 else
                     Connection.ProceduresFolderProvider.AddNodeToTree();

@@ -22,7 +22,7 @@ CREATE VIEW syscat.tables AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
            CASE table_type WHEN 'VIEW' THEN 'V' ELSE 'T' END::char(1) AS type
     FROM information_schema.tables
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
 
 CREATE VIEW syscat.columns AS
     SELECT c.table_schema::varchar(128) AS tabschema, c.table_name::varchar(128) AS tabname,
@@ -41,7 +41,7 @@ CREATE VIEW syscat.columns AS
            ON t.table_schema = c.table_schema AND t.table_name = c.table_name AND t.constraint_type = 'PRIMARY KEY'
     LEFT JOIN information_schema.key_column_usage k
            ON k.constraint_schema = t.constraint_schema AND k.constraint_name = t.constraint_name AND k.column_name = c.column_name
-    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
 
 CREATE VIEW syscat.colidentattributes AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
@@ -54,7 +54,7 @@ CREATE VIEW syscat.views AS
     SELECT table_schema::varchar(128) AS viewschema, table_name::varchar(128) AS viewname,
            ('CREATE VIEW ' || table_schema || '.' || table_name || ' AS ' || view_definition)::text AS text
     FROM information_schema.views
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
 
 -- External routines (CLR, C, Java, OLE DB): recorded at CREATE time, as DB2 does, never run here
 CREATE TABLE sysibm.sysexternalroutines (
@@ -81,7 +81,7 @@ CREATE VIEW syscat.routines AS
            ''::varchar(1024) AS implementation, pg_get_functiondef(p.oid)::text AS text
     FROM information_schema.routines r
     JOIN pg_proc p ON r.specific_name = p.proname || '_' || p.oid
-    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws')
+    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml')
     UNION ALL
     SELECT routineschema, routinename, specificname, routinetype, language, 'E', 0, 0, current_user::varchar(128), externalname, text
     FROM sysibm.sysexternalroutines;
@@ -95,4 +95,12 @@ CREATE VIEW syscat.routineparms AS
                 WHEN 'int4' THEN 'INTEGER' WHEN 'int2' THEN 'SMALLINT' WHEN 'int8' THEN 'BIGINT' WHEN 'numeric' THEN 'DECIMAL'
                 ELSE upper(p.data_type) END::varchar(128) AS typename
     FROM information_schema.parameters p
-    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws');
+    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
+
+-- The SOAP call that web-service functions make. The web services they call can't be reached
+-- from the replacement: a call says so.
+CREATE SCHEMA db2xml;
+CREATE FUNCTION db2xml.soaphttpnv(endpoint varchar, action varchar, body varchar) RETURNS varchar LANGUAGE plpgsql AS $$
+BEGIN
+    RAISE EXCEPTION 'The web service at % cannot be reached from the DB2 replacement', endpoint;
+END $$;

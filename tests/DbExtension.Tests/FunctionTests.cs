@@ -115,5 +115,30 @@ namespace DbExtension.Tests
             Assert.Contains("GRANT EXECUTE ON SPECIFIC FUNCTION \"db2admin\".\"" + specific + "\" TO PUBLIC\r\n@", script);
             Explorer.Connect().ExecuteScript("DROP FUNCTION db2admin.func_script");
         }
+    
+        [Fact]
+        public void NewOLEDBTableFuncRecordsTheExternalFunction()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Functions", "NewOLEDBTableFunc", new Dictionary<string, string>());
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
+            Assert.Contains("LANGUAGE OLEDB", view.TextBox.Text);
+            view.TextBox.Text = "CREATE FUNCTION db2admin.func_oledb () RETURNS TABLE (ORDERID INTEGER) LANGUAGE OLEDB EXTERNAL NAME '!orders!Provider=SQLOLEDB;'";
+            view.Deploy();
+            Assert.Equal("!orders!Provider=SQLOLEDB;", Explorer.Connect().CreateCommand("SELECT IMPLEMENTATION FROM SYSCAT.ROUTINES WHERE ROUTINENAME = 'func_oledb' AND ROUTINETYPE = 'F' AND ORIGIN = 'E'").DbCommandInst.ExecuteScalar());
+            Explorer.Connect().ExecuteScript("DROP FUNCTION db2admin.func_oledb");
+            Assert.Equal(0, Count("func_oledb"));
+        }
+
+        [Fact]
+        public void NewWSFuncCreatesTheFunctionThatCallsTheServiceOperation()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Functions", "NewWSFunc", new Dictionary<string, string>());
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
+            Assert.Contains("DB2XML.SOAPHTTPNV('http://host/service', 'urn:operation'", view.TextBox.Text);
+            view.TextBox.Text = System.Text.RegularExpressions.Regex.Replace(view.TextBox.Text, @"^CREATE FUNCTION \w+", "CREATE FUNCTION db2admin.func_ws");
+            view.Deploy();
+            Assert.Equal(1, Count("func_ws"));
+            Explorer.Connect().ExecuteScript("DROP FUNCTION db2admin.func_ws");
+        }
     }
 }
