@@ -722,7 +722,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             path = path.Substring(0, path.LastIndexOf("\\"));
             // Copies the WPF sample template into the output folder. Every file edited below comes
             // from this copy.
-            SQLObjectListBuilder.XSaveNodeAsXmlFile(path + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", websvcpath);
+            Utils.DirCopy(path + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", websvcpath);
 
             RichTextBox rtf = new RichTextBox();
             rtf.LoadFile(databindingpath + "\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);

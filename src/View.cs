@@ -596,7 +596,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // project template lives.
             ccepath = ccepath.Substring(0, ccepath.LastIndexOf("\\"));
 
-            lib_Utils.CopyDirectory(ccepath + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", destn);
+            Utils.DirCopy(ccepath + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", destn);
 
             VSTable VSTableFldr = vsConn.TablesFolderProvider;
             string[] restrictions = new string[4];

@@ -102,7 +102,7 @@ namespace IBM.Data.Tools.Widgets
                     VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)outputs.Rows[0][i]));
                     fetch.DbCommandInst.Transaction = transaction;
                     DataTable rows = fetch.GetDataTable();
-                    rows.TableName = outputs.Columns[i].ColumnName;
+                    rows.TableName = "Result Set" + result.Tables.Count;
                     result.Tables.Add(rows);
                     outputs.Columns.RemoveAt(i);
                 }

@@ -13,10 +13,5 @@ namespace IBM.Data.Tools.db2vcmui.nongui.utilities
                 return identifier.Substring(1, identifier.Length - 2).Replace("\"\"", "\"");
             return identifier;
         }
-
-        public static void XSaveNodeAsXmlFile(string source, string destination)
-        {
-            throw new NotImplementedException("procedures (issue 6)");
-        }
     }
 }

@@ -111,6 +111,31 @@ namespace IBM.Data.DB2
             return new DB2Command(this);
         }
 
+        /// <summary>
+        /// The "Columns" collection: a COLUMN_NAME row for each column of the tables that the
+        /// restrictions (catalog, schema, table, column; names may be in quotes) leave, in
+        /// column order. Other collections are the replacement's own.
+        /// </summary>
+        public override DataTable GetSchema(string collectionName, string[] restrictionValues)
+        {
+            if (string.Compare(collectionName, "Columns", true) != 0)
+                return m_inner.GetSchema(collectionName, restrictionValues);
+            NpgsqlCommand command = m_inner.CreateCommand();
+            command.CommandText = "SELECT table_schema AS \"TABLE_SCHEMA\", table_name AS \"TABLE_NAME\", column_name AS \"COLUMN_NAME\", data_type AS \"DATA_TYPE\" " +
+                "FROM information_schema.columns WHERE (@schema IS NULL OR table_schema = @schema) AND (@table IS NULL OR table_name = @table) " +
+                "AND (@column IS NULL OR column_name = @column) ORDER BY table_schema, table_name, ordinal_position";
+            string[] names = { "catalog", "schema", "table", "column" };
+            for (int i = 1; i < names.Length; i++)
+            {
+                string value = restrictionValues != null && restrictionValues.Length > i ? restrictionValues[i] : null;
+                command.Parameters.Add(new NpgsqlParameter(names[i], NpgsqlTypes.NpgsqlDbType.Text) { Value = value == null ? (object)DBNull.Value : value.Trim('"') });
+            }
+            DataTable columns = new DataTable("Columns");
+            using (DbDataReader reader = command.ExecuteReader())
+                columns.Load(reader);
+            return columns;
+        }
+
         protected override DbProviderFactory DbProviderFactory
         {
             get { return DB2Factory.Instance; }

@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IBM.Data.Tools.Provider.Package.Common;
+using IBM.Data.Tools.Widgets;
+using Microsoft.VisualStudio.Data;
+using Xunit;
+
+namespace DbExtension.Tests
+{
+    public class XamlTests
+    {
+        private static string Sample(string name, string file)
+        {
+            return File.ReadAllText(Path.Combine("C:", "db2XamlHelperSample" + name, "IBMwpfddatabinding", file));
+        }
+
+        private static List<string> DteCalls()
+        {
+            return DteStandIn.Of(VSServiceProvider.DteInst).Calls;
+        }
+
+        [Fact]
+        public void TableNewXamlWritesTheSampleForTheTablesColumnsAndOpensIt()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableNewXaml", new Dictionary<string, string> { { "nodeID", "act" }, { "schemaName", "db2admin" }, { "nodeName", "Tables" } });
+            string xsd = Sample("act", "SampleDataSet.xsd");
+            Assert.Contains("SELECT * FROM \"db2admin\".\"act\"", xsd);
+            Assert.Contains("<Mapping SourceColumn=\"actkwd\" DataSetColumn=\"actkwd\" />", xsd);
+            Assert.Contains("<xs:element name=\"actdesc\"", xsd);
+            Assert.Contains("connectionString=\"" + Explorer.ConnectionString + "\"", Sample("act", "app.config"));
+            Assert.Contains("DisplayMemberPath=\"actno\"", Sample("act", "Window1.xaml"));
+            Assert.Contains(DteCalls(), c => c.StartsWith("DTE _Solution.Open(C:\\db2XamlHelperSampleact\\IBMWPFSampleApp.sln"));
+        }
+
+        [Fact]
+        public void ViewNewXamlWritesTheSampleForTheViewsColumns()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewNewXaml", new Dictionary<string, string> { { "nodeID", "vdepmg1" }, { "schemaName", "db2admin" }, { "nodeName", "Views" } });
+            Assert.Contains("<Mapping SourceColumn=\"lastname\" DataSetColumn=\"lastname\" />", Sample("vdepmg1", "SampleDataSet.xsd"));
+            Assert.Contains(DteCalls(), c => c.StartsWith("DTE _Solution.Open(C:\\db2XamlHelperSamplevdepmg1\\IBMWPFSampleApp.sln"));
+        }
+
+        [Fact]
+        public void ProcNewXamlWritesTheSampleForTheFirstResultSetOfARun()
+        {
+            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_xaml(IN p_from CHAR(3), INOUT rs refcursor DEFAULT NULL) LANGUAGE plpgsql AS $$ " +
+                "BEGIN OPEN rs FOR SELECT deptno, deptname FROM db2admin.department WHERE deptno >= p_from; END $$");
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcNewXaml", new Dictionary<string, string> { { "nodeID", "proc_xaml" },
+                { "schemaName", "db2admin" }, { "nodeName", "Procedures" }, { "uniqueName", "proc_xaml" }, { "SIGNATURE", "proc_xaml(CHARACTER, REFCURSOR)" } }),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "D01"));
+            string xsd = Sample("proc_xaml", "SampleDataSet.xsd");
+            Assert.Contains("<Mapping SourceColumn=\"deptname\" DataSetColumn=\"deptname\" />", xsd);
+            Assert.Contains("CommandType=\"StoredProcedure\"", xsd);
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_xaml");
+        }
+    }
+}
