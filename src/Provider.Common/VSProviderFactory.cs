@@ -31,14 +31,24 @@ namespace IBM.Data.Tools.Provider.Common
             throw new NotImplementedException("tables and views (issue 4)");
         }
 
+        /// <summary>The schemas the connection's schema filter names, separated by commas; empty without a filter.</summary>
         public static string getSchemaFilter(string connString, ConnFilterInfo filterInfo)
         {
-            throw new NotImplementedException("XML schemas (issue 10)");
+            return string.Join(",", filterInfo.SchemaFilter.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
+        /// <summary>
+        /// Adds to the condition a WHERE clause that keeps the rows whose column is one of the
+        /// schemas (upper-cased on iSeries, which keeps names so) and, when asked, leaves out the
+        /// system schemas (SYS...).
+        /// </summary>
         public static string addMultipleSchFiltering(string columnName, string filterCondition, string[] schemas, bool isAS400, bool excludeSystemSchemas, DbConnection connection)
         {
-            throw new NotImplementedException("XML schemas (issue 10)");
+            string[] literals = new string[schemas.Length];
+            for (int i = 0; i < schemas.Length; i++)
+                literals[i] = "'" + (isAS400 ? schemas[i].ToUpperInvariant() : schemas[i]).Trim().Replace("'", "''") + "'";
+            return filterCondition + " WHERE " + columnName + " IN (" + string.Join(", ", literals) + ")"
+                + (excludeSystemSchemas ? " AND UPPER(" + columnName + ") NOT LIKE 'SYS%'" : "");
         }
     }
 }
