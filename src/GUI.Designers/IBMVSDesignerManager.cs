@@ -56,6 +56,8 @@ namespace IBM.Data.Tools.GUI.Designers
                     return new TableDesigner();
                 case "B7420DCC":
                     return new ViewDesigner();
+                case "B555C92E":
+                    return new XmlSchemaDesigner();
                 case "D7C2005F":
                 case "B6C55FCB":
                 case "B1ED73B1":

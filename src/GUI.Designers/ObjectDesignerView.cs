@@ -34,15 +34,17 @@ namespace IBM.Data.Tools.GUI.Designers
             get { return ((DataConn)Designer.DesignerObject.Parent).VsConnInst; }
         }
 
-        /// <summary>The statement that creates the object as the user entered it.</summary>
-        protected abstract string CreateStatement();
 
         /// <summary>Adds the node of the created object to the explorer.</summary>
         protected abstract void AddNode(string schemaName, string name);
 
+        /// <summary>Creates the object on the server as the user entered it.</summary>
+        /// <returns>The server's message, or an empty string when it is created.</returns>
+        protected abstract string Create();
+
         public void Save()
         {
-            string error = Connection.ExecuteScript(CreateStatement());
+            string error = Create();
             if (error.Length > 0)
             {
                 string message = CNLS.loadString("DB2_GENERAL_ERROR", new object[] { error });

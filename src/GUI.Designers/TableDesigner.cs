@@ -54,7 +54,7 @@ namespace IBM.Data.Tools.GUI.Designers
             }
 
             /// <summary>The table as entered; an identity column keeps the start and increment it had, else 1 and 1.</summary>
-            protected override string CreateStatement()
+            protected override string Create()
             {
                 TableObj table = Table;
                 TableObj.Column[] before = table.Columns.ToArray();
@@ -78,7 +78,7 @@ namespace IBM.Data.Tools.GUI.Designers
                         Increment = old != null && old.Identity ? old.Increment : "1"
                     });
                 }
-                return table.GetCreateStatement();
+                return Connection.ExecuteScript(table.GetCreateStatement());
             }
 
             protected override void AddNode(string schemaName, string name)

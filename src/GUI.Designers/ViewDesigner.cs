@@ -41,10 +41,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 SqlBox.Text = IV.FullSelect(View.ViewShowSQL ?? View.Text);
             }
 
-            protected override string CreateStatement()
+            protected override string Create()
             {
-                return "CREATE VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(SchemaBox.Text) + "."
-                    + SQLIdentifierFormatter.FormatModelIdentifier(NameBox.Text) + " AS " + SqlBox.Text;
+                return Connection.ExecuteScript("CREATE VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(SchemaBox.Text) + "."
+                    + SQLIdentifierFormatter.FormatModelIdentifier(NameBox.Text) + " AS " + SqlBox.Text);
             }
 
             protected override void AddNode(string schemaName, string name)

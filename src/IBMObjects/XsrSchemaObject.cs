@@ -1,18 +1,15 @@
-using System;
-
 namespace IBM.Data.Tools.IBMObjects
 {
+    /// <summary>A registered XML schema, as the XML-schema designer shows it.</summary>
     public class XsrSchemaObject : Core
     {
-        public XsrSchemaObject()
-        {
-        }
-
         public string Comment { get; set; }
+
+        public string SchemaName { get; private set; }
 
         public void SetSchemaName(string schemaName)
         {
-            throw new NotImplementedException("XML schemas (issue 10)");
+            SchemaName = schemaName;
         }
     }
 }

@@ -22,7 +22,7 @@ CREATE VIEW syscat.tables AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
            CASE table_type WHEN 'VIEW' THEN 'V' ELSE 'T' END::char(1) AS type
     FROM information_schema.tables
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
 
 CREATE VIEW syscat.columns AS
     SELECT c.table_schema::varchar(128) AS tabschema, c.table_name::varchar(128) AS tabname,
@@ -41,7 +41,7 @@ CREATE VIEW syscat.columns AS
            ON t.table_schema = c.table_schema AND t.table_name = c.table_name AND t.constraint_type = 'PRIMARY KEY'
     LEFT JOIN information_schema.key_column_usage k
            ON k.constraint_schema = t.constraint_schema AND k.constraint_name = t.constraint_name AND k.column_name = c.column_name
-    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
+    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
 
 CREATE VIEW syscat.colidentattributes AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
@@ -54,7 +54,7 @@ CREATE VIEW syscat.views AS
     SELECT table_schema::varchar(128) AS viewschema, table_name::varchar(128) AS viewname,
            ('CREATE VIEW ' || table_schema || '.' || table_name || ' AS ' || view_definition)::text AS text
     FROM information_schema.views
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
 
 -- External routines (CLR, C, Java, OLE DB): recorded at CREATE time, as DB2 does, never run here
 CREATE TABLE sysibm.sysexternalroutines (
@@ -81,7 +81,7 @@ CREATE VIEW syscat.routines AS
            ''::varchar(1024) AS implementation, pg_get_functiondef(p.oid)::text AS text
     FROM information_schema.routines r
     JOIN pg_proc p ON r.specific_name = p.proname || '_' || p.oid
-    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml')
+    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc')
     UNION ALL
     SELECT routineschema, routinename, specificname, routinetype, language, 'E', 0, 0, current_user::varchar(128), externalname, text
     FROM sysibm.sysexternalroutines;
@@ -95,7 +95,7 @@ CREATE VIEW syscat.routineparms AS
                 WHEN 'int4' THEN 'INTEGER' WHEN 'int2' THEN 'SMALLINT' WHEN 'int8' THEN 'BIGINT' WHEN 'numeric' THEN 'DECIMAL'
                 ELSE upper(p.data_type) END::varchar(128) AS typename
     FROM information_schema.parameters p
-    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
+    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
 
 -- The SOAP call that web-service functions make. The web services they call can't be reached
 -- from the replacement: a call says so.
@@ -143,3 +143,35 @@ CREATE VIEW syscat.xsrobjects AS
     SELECT xsrobjectid AS objectid, xsrobjectschema AS objectschema, xsrobjectname AS objectname, targetnamespace, schemalocation,
            objectinfo, objecttype, owner, create_time, status, decomposition, remarks
     FROM sysibm.sysxsrobjects;
+
+-- Registering an XML schema as DB2's SYSPROC procedures do it: register the primary document,
+-- add the others, complete the object
+CREATE SCHEMA sysproc;
+CREATE PROCEDURE sysproc.xsr_register(rschema varchar, name varchar, schemalocation varchar, content bytea, docproperty bytea)
+LANGUAGE plpgsql AS $$
+DECLARE
+    object bigint;
+    document bigint;
+BEGIN
+    INSERT INTO sysibm.sysxsrobjects (xsrobjectschema, xsrobjectname, schemalocation, status) VALUES (rschema, name, schemalocation, 'I') RETURNING xsrobjectid INTO object;
+    INSERT INTO sysibm.sysxsrobjectcomponents (schemalocation, component) VALUES (schemalocation, content) RETURNING xsrcomponentid INTO document;
+    INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype, schemalocation) VALUES (object, document, 'P', schemalocation);
+END $$;
+CREATE PROCEDURE sysproc.xsr_addschemadoc(rschema varchar, name varchar, schemalocation varchar, content bytea, docproperty bytea)
+LANGUAGE plpgsql AS $$
+DECLARE
+    document bigint;
+BEGIN
+    INSERT INTO sysibm.sysxsrobjectcomponents (schemalocation, component) VALUES (schemalocation, content) RETURNING xsrcomponentid INTO document;
+    INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype, schemalocation)
+    SELECT xsrobjectid, document, 'D', schemalocation FROM sysibm.sysxsrobjects WHERE xsrobjectschema = rschema AND xsrobjectname = name;
+END $$;
+CREATE PROCEDURE sysproc.xsr_complete(rschema varchar, name varchar, schemaproperties bytea, isusedfordecomposition integer)
+LANGUAGE plpgsql AS $$
+BEGIN
+    UPDATE sysibm.sysxsrobjects SET status = 'C', decomposition = CASE isusedfordecomposition WHEN 1 THEN 'Y' ELSE 'N' END
+    WHERE xsrobjectschema = rschema AND xsrobjectname = name;
+    IF NOT FOUND THEN
+        RAISE EXCEPTION 'XML schema %.% is not registered', rschema, name;
+    END IF;
+END $$;

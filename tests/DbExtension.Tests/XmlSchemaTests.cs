@@ -29,6 +29,7 @@ namespace DbExtension.Tests
         public void EnumerateListsTheRegisteredSchemasWithTheirStatusSpelledOutWithinTheFilters()
         {
             VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
             Register(vsConn, "db2admin", "xsr_complete", "C");
             Register(vsConn, "db2admin", "xsr_incomplete", "I");
             Register(vsConn, "other", "xsr_other", "C");
@@ -38,6 +39,34 @@ namespace DbExtension.Tests
             VSConnection filtered = new VSProviderFactory().CreateConnection(Explorer.ConnectionString + ";SchemaFilter=db2admin;XmlSchemaFilter=xsr_c", "IBM.Data.DB2");
             Assert.Equal(new[] { "xsr_complete db2admin Complete" }, Rows(new XmlSchemas().Enumerate("XmlSchemas", filtered, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)).ToArray());
             filtered.DbConnectionInst.Close();
+            vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
+        }
+    
+        [Fact]
+        public void RegisterXSRRegistersTheSchemaCompleteAndOpenXSRDefnShowsIt()
+        {
+            string xsd = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dept.xsd");
+            System.IO.File.WriteAllText(xsd, "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"dept\" type=\"xs:string\"/></xs:schema>");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchemas", "RegisterXSR", new Dictionary<string, string> { { "nodeName", "XML Schemas" } });
+            IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner designer = System.Windows.Forms.Application.OpenForms.OfType<IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner>().Last();
+            IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner.XmlSchemaView view = (IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner.XmlSchemaView)designer.ListOfDesignerViews[0];
+            view.NameBox.Text = "xsr_dept";
+            view.FilesBox.Text = xsd;
+            view.RemarksBox.Text = "Departments";
+            Ui.Steps(view.Save);
+            Assert.False(designer.Visible);
+            VSConnection vsConn = Explorer.Connect();
+            Assert.Contains("xsr_dept db2admin Complete", Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)));
+
+            // The handler writes the document under C:\VSNETTEMPDIR, which Mono maps to C:/VSNETTEMPDIR in the current folder.
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "VSNETTEMPDIR"));
+            string id = vsConn.CreateCommand("SELECT XSROBJECTID FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = 'xsr_dept'").DbCommandInst.ExecuteScalar().ToString();
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "OpenXSRDefn", new Dictionary<string, string> { { "nodeID", "xsr_dept" }, { "nodeName", "XML Schemas" },
+                { "RelationalSchemaName", "db2admin" }, { "SqlIdentifier", id }, { "Status", "Complete" } });
+            view = (IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner.XmlSchemaView)Ui.TakeDesigner<IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner>().ListOfDesignerViews[0];
+            Assert.Equal("Departments", view.RemarksBox.Text);
+            Assert.Contains("name=\"dept\"", view.FilesBox.Text);
+            Assert.True(view.FilesBox.ReadOnly);
             vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
         }
     }
