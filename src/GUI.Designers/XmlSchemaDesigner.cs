@@ -114,13 +114,7 @@ namespace IBM.Data.Tools.GUI.Designers
             {
                 VSCommand command = Connection.CreateCommand(sql);
                 command.DbCommandInst.Transaction = transaction;
-                for (int i = 0; i < values.Length; i++)
-                {
-                    DbParameter parameter = command.DbCommandInst.CreateParameter();
-                    parameter.ParameterName = "p" + i;
-                    parameter.Value = values[i];
-                    command.DbCommandInst.Parameters.Add(parameter);
-                }
+                VSDbProviderObjectBase.AddParameters(command, values);
                 command.ExecuteCommand();
             }
 

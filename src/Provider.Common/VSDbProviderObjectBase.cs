@@ -65,8 +65,8 @@ namespace IBM.Data.Tools.Provider.Common
             return command.GetDataTable();
         }
 
-        /// <summary>Gives the command the values as its parameters @p0, @p1, ...</summary>
-        protected static void AddParameters(VSCommand command, params object[] values)
+        /// <summary>Gives the command the values as its parameters @p0, @p1, ... (null as NULL).</summary>
+        internal static void AddParameters(VSCommand command, params object[] values)
         {
             for (int i = 0; i < values.Length; i++)
             {

@@ -38,9 +38,7 @@ namespace IBM.Data.Tools.Widgets
             VSCommand command = vsConn.CreateCommand("SELECT p.PARMNAME, p.TYPENAME, p.ROWTYPE, r.ROUTINENAME FROM SYSCAT.ROUTINES r JOIN SYSCAT.ROUTINEPARMS p " +
                 "ON p.ROUTINESCHEMA = r.ROUTINESCHEMA AND p.SPECIFICNAME = r.SPECIFICNAME WHERE r.ROUTINESCHEMA = @p0 AND (r.SPECIFICNAME = @p1 OR r.ROUTINENAME = @p1) " +
                 "AND r.ROUTINETYPE = @p2 ORDER BY p.ORDINAL");
-            AddValue(command, "p0", m_schema);
-            AddValue(command, "p1", key);
-            AddValue(command, "p2", mode == MODE.VIEW_EDIT ? "F" : "P");
+            VSDbProviderObjectBase.AddParameters(command, m_schema, key, mode == MODE.VIEW_EDIT ? "F" : "P");
             DataTable parms = command.GetDataTable();
             m_name = parms.Rows.Count > 0 ? (string)parms.Rows[0]["ROUTINENAME"] : key;
             Parameters.Columns.Add("Name", typeof(string)).ReadOnly = true;
@@ -55,14 +53,6 @@ namespace IBM.Data.Tools.Widgets
 
         /// <summary>What the last run returned: a DataSet of the result sets and OUT values, a function's rows, or null.</summary>
         public object Result { get; private set; }
-
-        private static void AddValue(VSCommand command, string name, object value)
-        {
-            DbParameter parameter = command.DbCommandInst.CreateParameter();
-            parameter.ParameterName = name;
-            parameter.Value = value ?? DBNull.Value;
-            command.DbCommandInst.Parameters.Add(parameter);
-        }
 
         /// <summary>Runs the routine with the values entered; what the server refuses is thrown with its message.</summary>
         public void Run()
@@ -83,8 +73,7 @@ namespace IBM.Data.Tools.Widgets
             string routine = SQLIdentifierFormatter.FormatModelIdentifier(m_schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(m_name) + "(" + string.Join(", ", arguments) + ")";
             string sql = m_mode == MODE.VIEW_EDIT ? (m_table ? "SELECT * FROM " : "SELECT ") + routine : "CALL " + routine;
             vsCmd = m_vsConn.CreateCommand(sql);
-            for (int i = 0; i < values.Count; i++)
-                AddValue(vsCmd, "p" + i, values[i]);
+            VSDbProviderObjectBase.AddParameters(vsCmd, values.ToArray());
             if (m_mode == MODE.VIEW_EDIT)
             {
                 Result = vsCmd.GetDataTable();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using IBM.Data.Tools.Provider.Common;
 using IBM.Data.Tools.Provider.Package.Common;
 using Microsoft.VisualStudio.Data;
@@ -22,6 +23,15 @@ namespace DbExtension.Tests
         {
             VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
             return m_connection ?? (m_connection = new VSProviderFactory().CreateConnection(ConnectionString, "IBM.Data.DB2"));
+        }
+
+        /// <summary>The rows a folder's Enumerate returned, each as its values joined by blanks.</summary>
+        public static List<string> Rows(DataReader reader)
+        {
+            List<string> rows = new List<string>();
+            while (reader.Read())
+                rows.Add(string.Join(" ", System.Linq.Enumerable.Range(0, reader.ItemCount).Select(i => reader.GetItem(i).ToString())));
+            return rows;
         }
 
         public static DataViewHierarchyAccessor Node(IDictionary<string, object> properties)

@@ -11,35 +11,22 @@ namespace DbExtension.Tests
 {
     public class ExtensionBaseTests
     {
-        private static List<string> Rows(DataReader reader)
-        {
-            List<string> rows = new List<string>();
-            while (reader.Read())
-            {
-                List<string> items = new List<string>();
-                for (int i = 0; i < reader.ItemCount; i++)
-                    items.Add(reader.GetName(i) + "=" + reader.GetItem(i));
-                rows.Add(string.Join(" ", items));
-            }
-            return rows;
-        }
-
         [Fact]
         public void WebServiceEnumerateListsTheServices()
         {
             DataReader reader = new WebService().Enumerate("WebService", Explorer.Connect(), "WebService", new object[0], null);
-            Assert.Equal(new[] { "WSName=DepartmentTableService", "WSName=GetEmployees", "WSName=UpdateEmployeeService" }, Rows(reader));
+            Assert.Equal(new[] { "DepartmentTableService", "GetEmployees", "UpdateEmployeeService" }, Explorer.Rows(reader));
         }
 
         [Fact]
         public void WebMethodEnumerateListsTheMethodsOfEachService()
         {
             VSConnection vsConn = Explorer.Connect();
-            Assert.Equal(new[] { "WMName=Select WSName=DepartmentTableService", "WMName=Insert WSName=DepartmentTableService",
-                "WMName=Update WSName=DepartmentTableService", "WMName=Delete WSName=DepartmentTableService" },
-                Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "DepartmentTableService" }, null)));
-            Assert.Equal(new[] { "WMName=Select WSName=GetEmployees" }, Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "GetEmployees" }, null)));
-            Assert.Equal(new[] { "WMName=Update WSName=UpdateEmployeeService" }, Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "UpdateEmployeeService" }, null)));
+            Assert.Equal(new[] { "Select DepartmentTableService", "Insert DepartmentTableService",
+                "Update DepartmentTableService", "Delete DepartmentTableService" },
+                Explorer.Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "DepartmentTableService" }, null)));
+            Assert.Equal(new[] { "Select GetEmployees" }, Explorer.Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "GetEmployees" }, null)));
+            Assert.Equal(new[] { "Update UpdateEmployeeService" }, Explorer.Rows(new WebMethod().Enumerate("WebMethod", vsConn, "WebMethod", new object[] { "UpdateEmployeeService" }, null)));
         }
 
         [Fact]

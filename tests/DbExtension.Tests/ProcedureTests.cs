@@ -145,14 +145,6 @@ namespace DbExtension.Tests
             Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_copy@DROP PROCEDURE db2admin.proc_orig");
         }
     
-        private static List<string> Rows(Microsoft.VisualStudio.Data.DataReader reader)
-        {
-            List<string> rows = new List<string>();
-            while (reader.Read())
-                rows.Add(string.Join(" ", Enumerable.Range(0, reader.ItemCount).Select(i => reader.GetItem(i).ToString())));
-            return rows;
-        }
-
         [Fact]
         public void OpenRSDefnKeepsTheDerivedResultSetsForTheResultSetNodes()
         {
@@ -162,10 +154,10 @@ namespace DbExtension.Tests
             Ui.Steps(() => new Procedure().Click_OpenRSDefn(vsConn, "proc_rs", "Procedures", null, "db2admin", Explorer.Node(new Dictionary<string, object>()), 1, specific),
                 Ui.On<ResultsetDefdlg>("OK", d => shown = string.Join(" ", d.Definition.Tables[0].Rows[0].ItemArray)));
             Assert.Equal("deptno CHARACTER(3)", shown);
-            Assert.Equal(new[] { "RESULTSET db2admin.IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504 proc_rs " }, Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "" }, null)));
-            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Rows(new ProcedureRSet().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
-            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "RESULTSET1" }, null)));
-            Assert.Equal(new[] { "ResultSet db2admin proc_rs " }, Rows(new ProcedureRSets().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
+            Assert.Equal(new[] { "RESULTSET db2admin.IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504 proc_rs " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "" }, null)));
+            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSet().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
+            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "RESULTSET1" }, null)));
+            Assert.Equal(new[] { "ResultSet db2admin proc_rs " }, Explorer.Rows(new ProcedureRSets().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_rs");
         }
 
@@ -175,7 +167,7 @@ namespace DbExtension.Tests
             VSConnection vsConn = Explorer.Connect();
             vsConn.ExecuteScript("CREATE PROCEDURE db2admin.proc_fails(INOUT rs refcursor DEFAULT NULL) LANGUAGE plpgsql AS $$ BEGIN RAISE EXCEPTION 'no rows for you'; END $$");
             bool asked = false;
-            Ui.Steps(() => Assert.Empty(Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_fails", "" }, null))),
+            Ui.Steps(() => Assert.Empty(Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_fails", "" }, null))),
                 Ui.On<ResultsetDefdlg>("Cancel", d => asked = true));
             Assert.True(asked);
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_fails");

@@ -9,14 +9,6 @@ namespace DbExtension.Tests
 {
     public class XmlSchemaTests
     {
-        private static List<string> Rows(DataReader reader)
-        {
-            List<string> rows = new List<string>();
-            while (reader.Read())
-                rows.Add(string.Join(" ", Enumerable.Range(0, reader.ItemCount).Select(i => reader.GetItem(i).ToString())));
-            return rows;
-        }
-
         private static void Register(VSConnection vsConn, string schema, string name, string status)
         {
             Assert.Equal("", vsConn.ExecuteScript("INSERT INTO sysibm.sysxsrobjects (xsrobjectschema, xsrobjectname, status) VALUES ('" + schema + "', '" + name + "', '" + status + "')@" +
@@ -33,11 +25,11 @@ namespace DbExtension.Tests
             Register(vsConn, "db2admin", "xsr_complete", "C");
             Register(vsConn, "db2admin", "xsr_incomplete", "I");
             Register(vsConn, "other", "xsr_other", "C");
-            List<string> rows = Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)).ToList();
+            List<string> rows = Explorer.Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)).ToList();
             Assert.Equal(new[] { "xsr_complete db2admin Complete", "xsr_incomplete db2admin Incomplete", "xsr_other other Complete" }, rows.OrderBy(r => r).ToArray());
 
             VSConnection filtered = new VSProviderFactory().CreateConnection(Explorer.ConnectionString + ";SchemaFilter=db2admin;XmlSchemaFilter=xsr_c", "IBM.Data.DB2");
-            Assert.Equal(new[] { "xsr_complete db2admin Complete" }, Rows(new XmlSchemas().Enumerate("XmlSchemas", filtered, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)).ToArray());
+            Assert.Equal(new[] { "xsr_complete db2admin Complete" }, Explorer.Rows(new XmlSchemas().Enumerate("XmlSchemas", filtered, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)).ToArray());
             filtered.DbConnectionInst.Close();
             vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
         }
@@ -56,7 +48,7 @@ namespace DbExtension.Tests
             Ui.Steps(view.Save);
             Assert.False(designer.Visible);
             VSConnection vsConn = Explorer.Connect();
-            Assert.Contains("xsr_dept db2admin Complete", Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)));
+            Assert.Contains("xsr_dept db2admin Complete", Explorer.Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)));
 
             // The handler writes the document under C:\VSNETTEMPDIR, which Mono maps to C:/VSNETTEMPDIR in the current folder.
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "VSNETTEMPDIR"));
