@@ -61,5 +61,39 @@ namespace DbExtension.Tests
             Assert.True(view.FilesBox.ReadOnly);
             vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
         }
+    
+        private const string DeptSchema = "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"dept\"><xs:complexType><xs:sequence>" +
+            "<xs:element name=\"deptno\" type=\"xs:string\"/><xs:element name=\"size\" type=\"xs:int\"/></xs:sequence><xs:attribute name=\"kind\">" +
+            "<xs:simpleType><xs:restriction base=\"xs:string\"><xs:enumeration value=\"staff\"/></xs:restriction></xs:simpleType></xs:attribute></xs:complexType></xs:element></xs:schema>";
+
+        private static Dictionary<string, string> RegisteredNode(VSConnection vsConn, string name)
+        {
+            vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
+            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', '" + name + "', 'dept.xsd', convert_to('" + DeptSchema + "', 'UTF8'), NULL)@" +
+                "CALL SYSPROC.XSR_COMPLETE('db2admin', '" + name + "', NULL, 0)"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "VSNETTEMPDIR"));
+            string id = vsConn.CreateCommand("SELECT XSROBJECTID FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = '" + name + "'").DbCommandInst.ExecuteScalar().ToString();
+            return new Dictionary<string, string> { { "nodeID", name }, { "nodeName", "XML Schemas" }, { "RelationalSchemaName", "db2admin" }, { "SqlIdentifier", id }, { "Status", "Complete" } };
+        }
+
+        [Fact]
+        public void ViewXMLSchemaWritesTheSchemaToAFileAndOpensIt()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "ViewXMLSchema", RegisteredNode(Explorer.Connect(), "xsr_view"));
+            string opened = DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last();
+            Assert.StartsWith("DTE ItemOperations.OpenFile(C:\\VSNETTEMPDIR\\xsr_view.xsd", opened);
+            Assert.Contains("name=\"deptno\"", System.IO.File.ReadAllText(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_view.xsd")));
+        }
+
+        [Fact]
+        public void GenSampleWritesASampleInstanceOfTheSchemaAndOpensIt()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "GenSample", RegisteredNode(Explorer.Connect(), "xsr_sample"));
+            string opened = DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last();
+            Assert.Contains("xsr_sample.sample.xml", opened);
+            System.Xml.XmlDocument sample = new System.Xml.XmlDocument();
+            sample.Load(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_sample.sample.xml"));
+            Assert.Equal("<dept kind=\"staff\"><deptno>string</deptno><size>1</size></dept>", sample.DocumentElement.OuterXml);
+        }
     }
 }
