@@ -196,7 +196,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // Drops the last path segment of the tools install path, so the template is looked up
             // one level up under tools\vsnet\projecttemplates.
             toolsinstallPat = toolsinstallPat.Substring(0, toolsinstallPat.LastIndexOf("\\"));
-            IBMFileOperations.CopyDir(toolsinstallPat + @"\tools\vsnet\projecttemplates\db2XmlHelperSample", helperFilePath);
+            Utils.DirCopy(toolsinstallPat + @"\tools\vsnet\projecttemplates\db2XmlHelperSample", helperFilePath);
             try
             {
                 // If opening fails the copied files stay in place and the message tells the user

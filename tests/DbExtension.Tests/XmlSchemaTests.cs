@@ -95,5 +95,13 @@ namespace DbExtension.Tests
             sample.Load(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_sample.sample.xml"));
             Assert.Equal("<dept kind=\"staff\"><deptno>string</deptno><size>1</size></dept>", sample.DocumentElement.OuterXml);
         }
+    
+        [Fact]
+        public void GenerateXMLHelperCodeCopiesTheHelperSampleAndOpensItsSolution()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchemas", "cmdGenerateXMLHelperCode", new Dictionary<string, string> { { "nodeName", "XML Schemas" } });
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine("C:", "db2XmlHelperSample", "db2XmlHelperSample", "XmlHelper.cs")));
+            Assert.Equal("DTE _Solution.Open(C:\\db2XmlHelperSample\\db2XmlHelperSample.sln)", DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last());
+        }
     }
 }
