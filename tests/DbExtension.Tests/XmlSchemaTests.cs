@@ -103,5 +103,25 @@ namespace DbExtension.Tests
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine("C:", "db2XmlHelperSample", "db2XmlHelperSample", "XmlHelper.cs")));
             Assert.Equal("DTE _Solution.Open(C:\\db2XmlHelperSample\\db2XmlHelperSample.sln)", DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last());
         }
+    
+        [Fact]
+        public void CompareXMLSchemasWritesTheDifferencesWithAnotherSchemaAndHandsThemToTheHost()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_left");
+            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', 'xsr_right', 'dept.xsd', convert_to('" + DeptSchema.Replace("xs:int", "xs:long") + "', 'UTF8'), NULL)@" +
+                "CALL SYSPROC.XSR_COMPLETE('db2admin', 'xsr_right', NULL, 0)"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "temp"));
+            object picked = null;
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "CompareXMLSchemas", node),
+                Ui.On<IBM.Data.Tools.Widgets.Xml.XmlCompare>("Compare", c => picked = c.OtherBox.SelectedItem));
+            Assert.Equal("db2admin.xsr_right", picked);
+            List<string> calls = DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls;
+            Assert.Equal("DTE DTE.ExecuteCommand(View.WebBrowser, )", calls[calls.Count - 2]);
+            string file = calls.Last().Substring(calls.Last().IndexOf("207, ") + 5).Split(',')[0];
+            string diff = System.IO.File.ReadAllText(file);
+            Assert.Contains("- &lt;xs:element name=&quot;size&quot; type=&quot;xs:int&quot; /&gt;", diff);
+            Assert.Contains("+ &lt;xs:element name=&quot;size&quot; type=&quot;xs:long&quot; /&gt;", diff);
+        }
     }
 }
