@@ -21,6 +21,9 @@ namespace IBM.Data.DB2
                 @"\s+(REFERENCING\s+.*?)?FOR\s+EACH\s+(ROW|STATEMENT)\s+(?:MODE\s+DB2SQL\s+)?(.*)$", Options);
             if (m.Success)
                 return Trigger(m);
+            m = Regex.Match(sql, @"^\s*DROP\s+XSROBJECT\s+" + Name + @"\s*$", Options);
+            if (m.Success)
+                return DropXsrObject(Schema(m.Groups[1].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[1].Value));
             m = Regex.Match(sql, @"^\s*DROP\s+TRIGGER\s+" + Name + @"\s*$", Options);
             if (m.Success)
                 return DropTrigger(Schema(m.Groups[1].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[1].Value));
@@ -59,6 +62,15 @@ namespace IBM.Data.DB2
                 "DELETE FROM sysibm.sysexternalroutines WHERE " + where + "; ELSE SELECT p.oid::regprocedure INTO STRICT r FROM pg_proc p " +
                 "JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = " + (schema.Length > 0 ? Literal(schema) : "current_schema") +
                 " AND (p.proname || '_' || p.oid = " + Literal(name) + " OR p.proname = " + Literal(name) + "); EXECUTE 'DROP ROUTINE ' || r; END IF; END $db2$";
+        }
+
+        /// <summary>An XML schema leaves the repository with its documents.</summary>
+        private static string DropXsrObject(string schema, string name)
+        {
+            string where = "xsrobjectschema = " + (schema.Length > 0 ? Literal(schema) : "current_schema") + " AND xsrobjectname = " + Literal(name);
+            return "DO $db2$ BEGIN DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid IN (SELECT h.xsrcomponentid FROM sysibm.sysxsrobjecthierarchies h " +
+                "JOIN sysibm.sysxsrobjects o ON o.xsrobjectid = h.xsrobjectid WHERE " + where + "); DELETE FROM sysibm.sysxsrobjects WHERE " + where + "; " +
+                "IF NOT FOUND THEN RAISE EXCEPTION 'XML schema %.% is not registered', " + Literal(schema) + ", " + Literal(name) + "; END IF; END $db2$";
         }
 
         /// <summary>A DB2 trigger is dropped with the trigger function made for it.</summary>

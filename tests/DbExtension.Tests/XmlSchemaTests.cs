@@ -123,5 +123,17 @@ namespace DbExtension.Tests
             Assert.Contains("- &lt;xs:element name=&quot;size&quot; type=&quot;xs:int&quot; /&gt;", diff);
             Assert.Contains("+ &lt;xs:element name=&quot;size&quot; type=&quot;xs:long&quot; /&gt;", diff);
         }
+    
+        [Fact]
+        public void UnRegisterXSRDropsTheSchemaAndItsNodeAfterYes()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_drop");
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(node.ToDictionary(p => p.Key, p => (object)p.Value));
+            Ui.Answer("Yes", () => new XmlSchema().Click_UnRegisterXSR(vsConn, "xsr_drop", "XML Schemas", null, "db2admin", hier, 1));
+            Assert.False(hier.Contains(1));
+            Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = 'xsr_drop'").DbCommandInst.ExecuteScalar());
+            Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTCOMPONENTS").DbCommandInst.ExecuteScalar());
+        }
     }
 }
