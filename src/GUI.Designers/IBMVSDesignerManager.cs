@@ -58,6 +58,8 @@ namespace IBM.Data.Tools.GUI.Designers
                     return new ViewDesigner();
                 case "B555C92E":
                     return new XmlSchemaDesigner();
+                case "B8F265F8":
+                    return new SchemaCompareDesigner();
                 case "D7C2005F":
                 case "B6C55FCB":
                 case "B1ED73B1":

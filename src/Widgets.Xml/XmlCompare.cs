@@ -72,17 +72,25 @@ namespace IBM.Data.Tools.Widgets.Xml
             original.Load(XdiffOrigFileName.Replace('\\', Path.DirectorySeparatorChar));
             XmlDocument compared = new XmlDocument();
             compared.LoadXml(Encoding.UTF8.GetString((byte[])row["component"]));
-            List<string> originalLines = Lines(original);
-            List<string> comparedLines = Lines(compared);
             StringBuilder html = new StringBuilder("<html><body><h1>" + Escape(OriginalXsrObjectName) + " : " + Escape(other) + "</h1><pre>");
-            foreach (string line in originalLines.Where(l => !comparedLines.Contains(l)))
-                html.Append("- ").Append(Escape(line)).Append("\n");
-            foreach (string line in comparedLines.Where(l => !originalLines.Contains(l)))
-                html.Append("+ ").Append(Escape(line)).Append("\n");
+            foreach (string line in Differences(original, compared))
+                html.Append(Escape(line)).Append("\n");
             html.Append("</pre></body></html>");
             XdiffFileName = Path.Combine(Path.GetTempPath(), "xsrdiff_" + OriginalXsrObjectName + "_" + other + ".html");
             File.WriteAllText(XdiffFileName, html.ToString());
             DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>
+        /// The lines the first document has and the second has not ("- " before them), then those
+        /// only the second has ("+ "), both documents indented the same way.
+        /// </summary>
+        public static List<string> Differences(XmlDocument first, XmlDocument second)
+        {
+            List<string> firstLines = Lines(first);
+            List<string> secondLines = Lines(second);
+            return firstLines.Where(l => !secondLines.Contains(l)).Select(l => "- " + l)
+                .Concat(secondLines.Where(l => !firstLines.Contains(l)).Select(l => "+ " + l)).ToList();
         }
 
         /// <summary>The document's lines, indented the same way for both documents.</summary>

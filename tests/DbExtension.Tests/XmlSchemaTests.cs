@@ -135,5 +135,34 @@ namespace DbExtension.Tests
             Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = 'xsr_drop'").DbCommandInst.ExecuteScalar());
             Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTCOMPONENTS").DbCommandInst.ExecuteScalar());
         }
+    
+        [Fact]
+        public void CompareXSRsShowsTheLinesInWhichTwoRegisteredSchemasDiffer()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            RegisteredNode(vsConn, "xsr_a");
+            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', 'xsr_b', 'dept.xsd', convert_to('" + DeptSchema.Replace("xs:int", "xs:long") + "', 'UTF8'), NULL)@" +
+                "CALL SYSPROC.XSR_COMPLETE('db2admin', 'xsr_b', NULL, 0)"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchemas", "CompareXSRs", new Dictionary<string, string> { { "nodeName", "XML Schemas" } });
+            IBM.Data.Tools.GUI.Designers.SchemaCompareDesigner.CompareView view = (IBM.Data.Tools.GUI.Designers.SchemaCompareDesigner.CompareView)
+                Ui.TakeDesigner<IBM.Data.Tools.GUI.Designers.SchemaCompareDesigner>().ListOfDesignerViews[0];
+            view.FirstBox.SelectedItem = "db2admin.xsr_a";
+            view.SecondBox.SelectedItem = "db2admin.xsr_b";
+            view.Compare();
+            Assert.Equal("- <xs:element name=\"size\" type=\"xs:int\" />\r\n+ <xs:element name=\"size\" type=\"xs:long\" />", view.DifferencesBox.Text);
+        }
+    
+        [Fact]
+        public void XSRCloneComparesTheSchemaWithAnotherAndHandsTheDifferencesToTheHost()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_src");
+            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', 'xsr_dst', 'dept.xsd', convert_to('" + DeptSchema + "', 'UTF8'), NULL)@" +
+                "CALL SYSPROC.XSR_COMPLETE('db2admin', 'xsr_dst', NULL, 0)"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "temp"));
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "XSRClone", node), Ui.On<IBM.Data.Tools.Widgets.Xml.XmlCompare>("Compare"));
+            string raised = DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last();
+            Assert.Contains("xsrdiff_db2admin.xsr_src_db2admin.xsr_dst.html", raised);
+        }
     }
 }
