@@ -66,7 +66,7 @@ namespace IBM.Data.Tools.GUI.Designers
                 case "EC1137DA":
                     return new RoutineDesigner();
                 default:
-                    throw new NotImplementedException("designer " + designerGuid + ": issues 4 to 10");
+                    throw new NotImplementedException("designer " + designerGuid + ": web services (issue 9)");
             }
         }
     }

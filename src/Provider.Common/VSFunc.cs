@@ -67,12 +67,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void DeployMSWebService(string schemaName, string nodeID, string specificName, string routineType)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void DeployIBMWebService(string schemaName, string nodeID, string routineType)
         {
-            throw new NotImplementedException("functions (issue 8)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void AddNodeToTree()

@@ -67,22 +67,22 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void DeployMSWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void DeployIBMWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void QueryStatusDebug(string nodeID, string schemaName, string uniqueName, out bool isSupported, out bool isEnabledForDebug)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
 
         public void LaunchDebugger(string nodeID, string schemaName, string uniqueName)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
 
         public void LaunchDebugger(string procName, string schemaName, string specificName, string versionId)

@@ -26,9 +26,15 @@ namespace IBM.Data.Tools.Provider.Common
             return new VSConnection(connection, invariantName, connectionName);
         }
 
+        /// <summary>
+        /// Whether a z/OS server has the feature (named as the ProviderFeature in capitals): the
+        /// XML schema repository and its objects come with DB2 9 for z/OS.
+        /// </summary>
         public static bool isZOSFeatureSupported(DB2Connection connection, string feature)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            string version = connection.ServerVersion;
+            bool xmlSchemas = feature == "PROVIDER_FEATURE_XML_SCHEMA" || feature == "SUPPORTSZOSXSROBJECTS";
+            return xmlSchemas && version.StartsWith("DSN") && int.Parse(version.Substring(3, 2)) >= 9;
         }
 
         /// <summary>The schemas the connection's schema filter names, separated by commas; empty without a filter.</summary>

@@ -46,12 +46,12 @@ namespace IBM.Data.Tools.Provider.Common
 
         public void DeployMSWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void DeployIBMWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            throw new NotImplementedException("web services (issue 9)");
         }
 
         public void AddNodeToTree()

@@ -7,12 +7,12 @@ namespace IBM.Data.Tools.Provider.Package.Common
     {
         public static bool GetServiceGuidForDbProvider(DataProviderManager manager, string invariantName, out Guid providerGuid)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
 
         public static bool Test_DB_Connectivity(DataConnectionFactory factory, Guid providerGuid, string encryptedConnectionString, ref string message)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
     }
 }

@@ -7,7 +7,7 @@ namespace IBM.Data.Tools.db2vcmui.gui
     {
         public static DataSet ReadBinary(string path)
         {
-            throw new NotImplementedException("tables and views (issue 4)");
+            throw new NotImplementedException("web services (issue 9)");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace IBM.Data.Tools.db2vcmui.gui
     {
         public frmPackageVar(VSConnection vsConn, string schemaName, string routineName, string specificName, string version, string connectionName, string packageCollection, string packageOwner)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace IBM.Data.Tools.db2vcmui.gui
     {
         public frmdeploy(VSConnection vsConn, string schemaName, string routineName, string specificName, string version, string connectionName, string script)
         {
-            throw new NotImplementedException("procedures (issue 6)");
+            throw new NotImplementedException("z/OS native procedures (issue 7)");
         }
     }
 }
