@@ -75,7 +75,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 string connName = vsConn.DataConn.ConnectionName;
                 string procName = GetObjectName(hier, itemId, "ROUTINE");
-                string specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+                string specName = GetObjectName(hier, itemId, "SpecificName");
                 if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
                 {
                     vsConn.DataConn.ConnectionName = connName;
@@ -141,7 +141,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         {
             string connName = vsConn.DataConn.ConnectionName;
             string routName = GetObjectName(hier, itemId, "ROUTINE");
-            string specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+            string specName = GetObjectName(hier, itemId, "SpecificName");
             if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
             {
                 vsConn.DataConn.ConnectionName = connName;
@@ -261,7 +261,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             au = new AlterProcedure();
             string strVerXml = null;
             RoutName = GetObjectName(hier, itemId, "ROUTINE");
-            specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+            specName = GetObjectName(hier, itemId, "SpecificName");
             if (!vsConn.ProceduresFolderProvider.SupportsSpecificName())
             {
                 strVerXml = vsConn.ProceduresFolderProvider.DeriveVersions(schemaName, RoutName);
@@ -285,7 +285,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 string procName, specName;
                 procName = GetObjectName(hier, itemId, "ROUTINE");
-                specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+                specName = GetObjectName(hier, itemId, "SpecificName");
 
                 // These Trim calls come before the null checks, so a null schema or version ends
                 // in a NullReferenceException rather than the ArgumentException below.
@@ -399,7 +399,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
 
             string procName = GetObjectName(hier, itemId, "ROUTINE");
-            string specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+            string specName = GetObjectName(hier, itemId, "SpecificName");
             string objConnName = nodeID;
 
             if (specName == null || specName.Length == 0)
@@ -422,7 +422,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 string connName = vsConn.DataConn.ConnectionName;
                 string procName = GetObjectName(hier, itemId, "ROUTINE");
-                string specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+                string specName = GetObjectName(hier, itemId, "SpecificName");
                 if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
                 {
                     vsConn.DataConn.ConnectionName = connName;
@@ -480,7 +480,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 string connName = vsConn.DataConn.ConnectionName;
                 string procName = GetObjectName(hier, itemId, "ROUTINE");
-                string specName = GetObjectName(hier, itemId, "SPECIFICNAME ");
+                string specName = GetObjectName(hier, itemId, "SpecificName");
                 if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
                 {
                     vsConn.DataConn.ConnectionName = connName;
@@ -599,7 +599,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     {
                         RoutineName = oRoutine.ToString().Trim();
                     }
-                    object oSpecific = hier.GetObjectProperty(itemId, "SPECIFICNAME ");
+                    object oSpecific = hier.GetObjectProperty(itemId, "SpecificName");
                     if (oSpecific != null && oSpecific.ToString().Trim().Length > 0)
                     {
                         SpecificName = oSpecific.ToString().Trim();
@@ -643,7 +643,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     {
                         RoutineName = oRoutine.ToString().Trim();
                     }
-                    object oSpecific = hier.GetObjectProperty(itemId, "SPECIFICNAME ");
+                    object oSpecific = hier.GetObjectProperty(itemId, "SpecificName");
                     if (oSpecific != null && oSpecific.ToString().Trim().Length > 0)
                     {
                         SpecificName = oSpecific.ToString().Trim();
@@ -687,8 +687,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         }
         /// <summary>
         /// Reads one property of the hierarchy node and returns it trimmed, or null when the
-        /// property is missing or only whitespace. Callers pass "SPECIFICNAME " with a trailing
-        /// space, and the key is passed as written.
+        /// property is missing or only whitespace. Callers pass "SpecificName", the property the
+        /// versions enumerator sets.
         /// </summary>
         private string GetObjectName(Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier, int itemId, string propID)
         {

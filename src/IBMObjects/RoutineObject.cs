@@ -5,7 +5,8 @@ namespace IBM.Data.Tools.IBMObjects
 {
     /// <summary>
     /// A routine (procedure or function) loaded from its XML: schema, specific name, definer,
-    /// language, origin, its CREATE statement and its parameters.
+    /// language, origin, its CREATE statement and its parameters; or one version of a native
+    /// procedure, loaded from its VERSION element (VSProc.DeriveVersions).
     /// </summary>
     public abstract class RoutineObject : Core
     {
@@ -42,7 +43,8 @@ namespace IBM.Data.Tools.IBMObjects
             SpecificName = root.GetAttribute("specificname");
             m_definer = root.GetAttribute("definer");
             m_origin = root.GetAttribute("origin");
-            m_version = root.GetAttribute("version");
+            XmlNode version = root.SelectSingleNode("VERSION");
+            m_version = version == null ? root.GetAttribute("version") : version.InnerText;
             Language = root.SelectSingleNode("LANGUAGE").InnerText;
             Text = root.SelectSingleNode("text").InnerText;
             m_parameters.Clear();

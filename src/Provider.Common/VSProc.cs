@@ -218,14 +218,34 @@ namespace IBM.Data.Tools.Provider.Common
             return new DbObject(command);
         }
 
+        /// <summary>The versions of the native procedure as XML: NewDataSet/VERSION elements (see DeriveVersionsDS).</summary>
         public string DeriveVersions(string schemaName, string name)
         {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            return DeriveVersionsDS(schemaName, name).GetXml();
         }
 
+        /// <summary>
+        /// The versions of the native procedure named by its name or specific name: a table
+        /// VERSION with VERSION, Active (Y/N), CREATEDTS, CREATEDBY, SPECIFICNAME, LANGUAGE,
+        /// PARM_STYLE, FENCED, PARM_COUNT, ORIGIN, DEBUG_MODE and the version's text.
+        /// </summary>
         public DataSet DeriveVersionsDS(string schemaName, string routineName)
         {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            DataTable versions = Query("SELECT VERSION AS \"VERSION\", ACTIVE AS \"Active\", CREATEDTS AS \"CREATEDTS\", CREATEDBY AS \"CREATEDBY\", " +
+                "SPECIFICNAME AS \"SPECIFICNAME\", LANGUAGE AS \"LANGUAGE\", PARM_STYLE AS \"PARM_STYLE\", FENCED AS \"FENCED\", PARM_COUNT AS \"PARM_COUNT\", " +
+                "ORIGIN AS \"ORIGIN\", DEBUG_MODE AS \"DEBUG_MODE\", TEXT AS \"text\" FROM SYSIBM.SYSROUTINEVERSIONS " +
+                "WHERE ROUTINESCHEMA = @p0 AND (ROUTINENAME = @p1 OR SPECIFICNAME = @p1) ORDER BY VERSION", Unmarked(schemaName), Unmarked(routineName));
+            versions.TableName = "VERSION";
+            DataSet result = new DataSet("NewDataSet");
+            result.Tables.Add(versions);
+            return result;
+        }
+
+        /// <summary>Drops a version of the native procedure.</summary>
+        public override void ExecuteDropObject(string schemaName, string routineName, string versionId)
+        {
+            m_vsConn.CreateCommand("ALTER PROCEDURE " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routineName)
+                + " DROP VERSION " + versionId).ExecuteCommand();
         }
 
         public void AddNodeToTree()

@@ -30,7 +30,10 @@ namespace IBM.Data.DB2
             m = Regex.Match(sql, @"^\s*DROP\s+(SPECIFIC\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*$", Options);
             if (m.Success)
                 return DropRoutine(Schema(m.Groups[3].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[3].Value));
-            m = Regex.Match(sql, @"^\s*CREATE\s+(OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?(.*)$", Options);
+            m = Regex.Match(sql, @"^\s*ALTER\s+PROCEDURE\s+" + Name + @"\s+(.*)$", Options);
+            if (m.Success)
+                return AlterVersion(m.Groups[1].Value, m.Groups[2].Value.Trim());
+            m = Regex.Match(sql, @"^(?:--db2version\n)?\s*CREATE\s+(OR\s+REPLACE\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?(.*)$", Options);
             if (m.Success)
                 return Routine(m);
             return sql;
@@ -64,6 +67,50 @@ namespace IBM.Data.DB2
                 " AND (p.proname || '_' || p.oid = " + Literal(name) + " OR p.proname = " + Literal(name) + "); EXECUTE 'DROP ROUTINE ' || r; END IF; END $db2$";
         }
 
+        /// <summary>The catalog row of a version of a native procedure.</summary>
+        private static string RecordVersion(string routine, string version, string text, string pgtext, bool active)
+        {
+            string schema = Schema(routine).TrimEnd('.').Trim('"');
+            string schemaValue = schema.Length > 0 ? Literal(schema) : "current_schema";
+            string name = Unqualified(routine);
+            return "INSERT INTO sysibm.sysroutineversions (routineschema, routinename, version, specificname, active, parm_count, text, pgtext) " +
+                "SELECT " + schemaValue + ", " + Literal(name) + ", " + Literal(version) + ", max(p.proname || '_' || p.oid), " + Literal(active ? "Y" : "N") + ", max(p.pronargs), " +
+                Literal(text) + ", " + Literal(pgtext) + " FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = " + schemaValue + " AND p.proname = " + Literal(name);
+        }
+
+        /// <summary>
+        /// What z/OS does to the versions of a native procedure: ADD VERSION records one,
+        /// ACTIVATE VERSION makes it the procedure that runs, ALTER [ACTIVE] VERSION ... DEBUG MODE
+        /// sets its debug mode, DROP VERSION removes one that is not active.
+        /// </summary>
+        private static string AlterVersion(string routine, string clause)
+        {
+            string schema = Schema(routine).TrimEnd('.').Trim('"');
+            string where = "routineschema = " + (schema.Length > 0 ? Literal(schema) : "current_schema") + " AND routinename = " + Literal(Unqualified(routine));
+            Match m = Regex.Match(clause, @"^ADD\s+VERSION\s+(\w+)\s*(.*)$", Options);
+            if (m.Success)
+            {
+                string text = "CREATE PROCEDURE " + routine + " " + m.Groups[2].Value.Trim();
+                text = Regex.Replace(text, @"^(CREATE PROCEDURE \S+\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?)", "$1 VERSION " + m.Groups[1].Value, Options);
+                return RecordVersion(routine, m.Groups[1].Value, text, Translate("--db2version\n" + text.Replace("CREATE PROCEDURE", "CREATE OR REPLACE PROCEDURE")), false);
+            }
+            m = Regex.Match(clause, @"^ACTIVATE\s+VERSION\s+(\w+)$", Options);
+            if (m.Success)
+                return "DO $db2v$ DECLARE statement text; BEGIN SELECT pgtext INTO STRICT statement FROM sysibm.sysroutineversions WHERE " + where +
+                    " AND version = " + Literal(m.Groups[1].Value) + "; EXECUTE statement; UPDATE sysibm.sysroutineversions SET active = CASE version WHEN " +
+                    Literal(m.Groups[1].Value) + " THEN 'Y' ELSE 'N' END WHERE " + where + "; END $db2v$";
+            m = Regex.Match(clause, @"^ALTER\s+(ACTIVE\s+VERSION|VERSION\s+(\w+))\s+(ALLOW|DISALLOW|DISABLE)\s+DEBUG\s+MODE$", Options);
+            if (m.Success)
+                return "DO $db2v$ BEGIN UPDATE sysibm.sysroutineversions SET debug_mode = " + Literal(m.Groups[3].Value.ToUpperInvariant()) + " WHERE " + where +
+                    (m.Groups[2].Success ? " AND version = " + Literal(m.Groups[2].Value) : " AND active = 'Y'") +
+                    "; IF NOT FOUND THEN RAISE EXCEPTION 'No such version of %', " + Literal(routine) + "; END IF; END $db2v$";
+            m = Regex.Match(clause, @"^DROP\s+VERSION\s+(\w+)$", Options);
+            if (m.Success)
+                return "DO $db2v$ BEGIN DELETE FROM sysibm.sysroutineversions WHERE " + where + " AND version = " + Literal(m.Groups[1].Value) +
+                    " AND active = 'N'; IF NOT FOUND THEN RAISE EXCEPTION 'Version % of % is active or does not exist', " + Literal(m.Groups[1].Value) + ", " + Literal(routine) + "; END IF; END $db2v$";
+            return "ALTER PROCEDURE " + routine + " " + clause;
+        }
+
         /// <summary>An XML schema leaves the repository with its documents.</summary>
         private static string DropXsrObject(string schema, string name)
         {
@@ -83,7 +130,8 @@ namespace IBM.Data.DB2
         }
 
         /// <summary>
-        /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body;
+        /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body and
+        /// its SET assignments made PL/pgSQL ones;
         /// an SQL function keeps its body without the options PostgreSQL does not know. A routine
         /// written in the replacement's own SQL (AS $...$) goes through as it is.
         /// </summary>
@@ -104,7 +152,14 @@ namespace IBM.Data.DB2
             string head = "CREATE " + m.Groups[1].Value + kind + " " + m.Groups[3].Value + (m.Groups[4].Value.Length > 0 ? m.Groups[4].Value : "()") + " " + returns;
             if (kind == "FUNCTION")
                 return head + " LANGUAGE SQL " + Regex.Replace(body.Value.Trim(), @"^RETURN\s+(SELECT\b.*)$", "AS $db2$ $1 $db2$", Options);
-            string block = body.Value.Trim();
+            Match version = Regex.Match(header, @"\bVERSION\s+(\w+)", RegexOptions.IgnoreCase);
+            if (kind == "PROCEDURE" && version.Success && !m.Value.StartsWith("--db2version"))
+            {
+                string routine = m.Groups[3].Value;
+                string replace = Translate("--db2version\n" + Regex.Replace(m.Value, @"^\s*CREATE\s+(OR\s+REPLACE\s+)?", "CREATE OR REPLACE ", RegexOptions.IgnoreCase));
+                return replace + ";\n" + RecordVersion(routine, version.Groups[1].Value, m.Value.Trim(), replace, true);
+            }
+            string block = Regex.Replace(body.Value.Trim(), @"(^|;|\bBEGIN\b|\bTHEN\b|\bELSE\b|\bDO\b)(\s*)SET\s+(\w+)\s*=", "$1$2$3 :=", RegexOptions.IgnoreCase);
             List<string> declarations = new List<string>();
             block = Regex.Replace(block, @"\bDECLARE\s+(\w+)\s+(?!CURSOR\b|CONTINUE\b|EXIT\b)([^;]+);", d =>
             {

@@ -175,3 +175,24 @@ BEGIN
         RAISE EXCEPTION 'XML schema %.% is not registered', rschema, name;
     END IF;
 END $$;
+
+-- Versions of z/OS native SQL procedures: each with its DB2 text and, ready to run, the
+-- replacement's form of it; the active one is the procedure that runs
+CREATE TABLE sysibm.sysroutineversions (
+    routineschema varchar(128) NOT NULL,
+    routinename varchar(128) NOT NULL,
+    version varchar(64) NOT NULL,
+    specificname varchar(128),
+    active char(1) NOT NULL DEFAULT 'N',
+    createdts timestamp NOT NULL DEFAULT current_timestamp,
+    createdby varchar(128) NOT NULL DEFAULT current_user,
+    language varchar(8) NOT NULL DEFAULT 'SQL',
+    parm_style varchar(10) NOT NULL DEFAULT 'SQL',
+    fenced char(1) NOT NULL DEFAULT 'N',
+    parm_count smallint NOT NULL DEFAULT 0,
+    origin char(1) NOT NULL DEFAULT 'N',
+    debug_mode varchar(10) NOT NULL DEFAULT 'DISALLOW',
+    text text NOT NULL,
+    pgtext text NOT NULL,
+    PRIMARY KEY (routineschema, routinename, version)
+);
