@@ -73,5 +73,16 @@ namespace DbExtension.Tests
             string script = ((ScriptViewDesigner.ScriptTextView)Ui.TakeDesigner<ScriptViewDesigner>().ListOfDesignerViews[0]).ScriptText;
             Assert.StartsWith("CREATE PROCEDURE db2admin.proc_ver (IN P1 INTEGER) VERSION V2 LANGUAGE SQL BEGIN DECLARE Y INTEGER;", script);
         }
+    
+        [Fact]
+        public void NativeProcEnableAndDisableDebuggingSetTheActiveVersionsDebugMode()
+        {
+            VSConnection vsConn = Versions();
+            Dictionary<string, string> procedure = new Dictionary<string, string> { { "nodeID", "proc_ver" }, { "nodeName", "Procedures" }, { "schemaName", "db2admin" }, { "uniqueName", "proc_ver" } };
+            DbExplorer.Program.Run(ZosConnection, "Procedure", "NativeProcEnableDebugging", procedure);
+            Assert.Equal("ALLOW DISALLOW", string.Join(" ", vsConn.CreateCommand("SELECT DEBUG_MODE FROM SYSIBM.SYSROUTINEVERSIONS ORDER BY VERSION").GetDataTable().Rows.Cast<System.Data.DataRow>().Select(r => r[0])));
+            DbExplorer.Program.Run(ZosConnection, "Procedure", "NativeProcDisableDebugging", procedure);
+            Assert.Equal("DISALLOW", vsConn.CreateCommand("SELECT DEBUG_MODE FROM SYSIBM.SYSROUTINEVERSIONS WHERE VERSION = 'V1'").DbCommandInst.ExecuteScalar());
+        }
     }
 }
