@@ -1,8 +1,5 @@
 using System.Windows.Forms;
-using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Common;
-using IBM.Data.Tools.Provider.Package.Common;
-using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.GUI.Designers
 {
@@ -44,15 +41,8 @@ namespace IBM.Data.Tools.GUI.Designers
 
         public void Save()
         {
-            string error = Create();
-            if (error.Length > 0)
-            {
-                string message = CNLS.loadString("DB2_GENERAL_ERROR", new object[] { error });
-                VSServiceProvider.OutputManagerInst.AddMessage(message);
-                MessageBox.Show(message, Designer.Text);
+            if (!ReportDeployment(Create()))
                 return;
-            }
-            VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("executedSuccessfully"));
             AddNode(SchemaBox.Text, NameBox.Text);
             Designer.Close();
         }

@@ -2,7 +2,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Common;
-using IBM.Data.Tools.Provider.Package.Common;
 using IBM.Data.Tools.Utilities.Common;
 
 namespace IBM.Data.Tools.GUI.Designers
@@ -86,14 +85,8 @@ namespace IBM.Data.Tools.GUI.Designers
                         + SQLIdentifierFormatter.FormatModelIdentifier(routine.Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routine.SpecificName));
                 if (error.Length == 0)
                     error = Connection.ExecuteScript(TextBox.Text);
-                if (error.Length > 0)
-                {
-                    string message = CNLS.loadString("DB2_GENERAL_ERROR", new object[] { error });
-                    VSServiceProvider.OutputManagerInst.AddMessage(message);
-                    MessageBox.Show(message, Designer.Text);
+                if (!ReportDeployment(error))
                     return;
-                }
-                VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("executedSuccessfully"));
                 if (!(Designer.DesignerObject is AlterProcedure || Designer.DesignerObject is IBMCore))
                     Connection.FuncFolderProvider.AddNodeToTree();
                 else

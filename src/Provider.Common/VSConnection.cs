@@ -17,6 +17,7 @@ namespace IBM.Data.Tools.Provider.Common
         private readonly string m_invariantName;
         private readonly DataConn m_dataConn;
         private readonly ProviderFeatureList m_features;
+        private readonly ConnFilterInfo m_filters;
         private VSTable m_tables;
         private VSView m_views;
         private VSProc m_procedures;
@@ -29,6 +30,7 @@ namespace IBM.Data.Tools.Provider.Common
             m_invariantName = invariantName;
             m_dataConn = new DataConn(this, connectionName);
             m_features = new ProviderFeatureList(m_dataConn);
+            m_filters = new ConnFilterInfo(dbConnection.ConnectionString);
         }
 
         /// <summary>The explorer tree of the connection, handed in by the host.</summary>
@@ -51,7 +53,7 @@ namespace IBM.Data.Tools.Provider.Common
 
         public ConnFilterInfo ConnFilterInfo
         {
-            get { return new ConnFilterInfo(m_dbConnection.ConnectionString); }
+            get { return m_filters; }
         }
 
         public ProviderFeatureList ListOfFeatures

@@ -146,6 +146,14 @@ namespace IBM.Data.Tools.Provider.Common
             m_vsConn.Hierarchy.RefreshFolder(folder);
         }
 
+        /// <summary>Drops a routine (PROCEDURE or FUNCTION) named by its specific name, or by its signature name(types).</summary>
+        protected void DropRoutine(string kind, string schemaName, string objectName)
+        {
+            m_vsConn.CreateCommand(objectName.IndexOf('(') < 0
+                ? "DROP SPECIFIC " + kind + " " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(objectName)
+                : "DROP " + kind + " " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + objectName).ExecuteCommand();
+        }
+
         /// <summary>Drops a table or view.</summary>
         protected void DropObject(string kind, string schemaName, string objectName)
         {

@@ -27,15 +27,13 @@ namespace IBM.Data.Tools.Provider.Common
         /// <summary>Drops the function named by its specific name, its name or its signature.</summary>
         public void ExecuteDropObject(string schemaName, string objectName)
         {
-            m_vsConn.CreateCommand(objectName.IndexOf('(') < 0
-                ? "DROP SPECIFIC FUNCTION " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(objectName)
-                : "DROP FUNCTION " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + objectName).ExecuteCommand();
+            DropRoutine("FUNCTION", schemaName, objectName);
         }
 
         /// <summary>The function's CREATE statement, ended by the statement separator.</summary>
         public string GenerateShowScript(Function3 func)
         {
-            return func.Text + "\r\n" + Core.StatementSeparator + "\r\n";
+            return Script(func);
         }
 
         public string GenerateShowScript(Function3 func, string schemaName, string signature)
@@ -46,7 +44,12 @@ namespace IBM.Data.Tools.Provider.Common
         /// <summary>The OLE DB function's CREATE statement, ended by the statement separator.</summary>
         public string GenerateShowScript(Function2 func)
         {
-            return func.Text + "\r\n" + Core.StatementSeparator + "\r\n";
+            return Script(func);
+        }
+
+        private static string Script(RoutineObject routine)
+        {
+            return routine.Text + "\r\n" + Core.StatementSeparator + "\r\n";
         }
 
         /// <summary>A file holding the function's source, its CREATE statement ended by the statement separator.</summary>

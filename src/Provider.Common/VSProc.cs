@@ -38,9 +38,7 @@ namespace IBM.Data.Tools.Provider.Common
         /// <summary>Drops the procedure named by its specific name, its name or its signature.</summary>
         public void ExecuteDropObject(string schemaName, string objectName)
         {
-            m_vsConn.CreateCommand(objectName.IndexOf('(') < 0
-                ? "DROP SPECIFIC PROCEDURE " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(objectName)
-                : "DROP PROCEDURE " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + objectName).ExecuteCommand();
+            DropRoutine("PROCEDURE", schemaName, objectName);
         }
 
         /// <summary>The procedure's CREATE statement, ended by the statement separator.</summary>

@@ -97,24 +97,14 @@ namespace IBM.Data.DB2
     {
     }
 
-    /// <summary>Makes the provider's objects.</summary>
+    /// <summary>Makes the provider's data adapters.</summary>
     public sealed class DB2Factory : DbProviderFactory
     {
         public static readonly DB2Factory Instance = new DB2Factory();
 
-        public override DbConnection CreateConnection()
-        {
-            return new DB2Connection();
-        }
-
         public override DbDataAdapter CreateDataAdapter()
         {
             return new DB2DataAdapter();
-        }
-
-        public override DbParameter CreateParameter()
-        {
-            return new NpgsqlParameter();
         }
     }
 }
