@@ -13,7 +13,8 @@ namespace IBM.Data.Tools.GUI.Designers
     /// folder. A new routine starts from a template: a procedure (on an IBMCore) for the server
     /// type handed in UserData[2], a function named by UserData[2], an OLE DB function named by
     /// UserData[0], a web-service function by its object's name. On an opened routine Deploy
-    /// replaces it; a clone must be given a new name before it is deployed.
+    /// replaces it; a clone must be given a new name before it is deployed. A version of a z/OS
+    /// native procedure, opened or added, is deployed by the ALTER PROCEDURE that replaces or adds it.
     /// </summary>
     public class RoutineDesigner : IBMVSScriptDesigner
     {
@@ -69,6 +70,8 @@ namespace IBM.Data.Tools.GUI.Designers
                         ((string)Designer.UserData[2] == "OS390" ? "VERSION V1\nISOLATION LEVEL CS\n" : "") + "BEGIN\n  -- statements\nEND";
                 else if (routine.Text == null)
                     text = "CREATE FUNCTION " + Designer.UserData[2] + " (PARM1 INTEGER)\nRETURNS INTEGER\nLANGUAGE SQL\nRETURN PARM1";
+                else if (Designer.DesignerObject is AlterProcedure && (((AlterProcedure)routine).InvocationMenu == AlterProcedure.InvocationMenus.ADD_VERSION || !string.IsNullOrEmpty(((AlterProcedure)routine).getVersion())))
+                    text = VersionText((AlterProcedure)routine);
                 else if (IsClone)
                     text = Regex.Replace(routine.Text, @"^\s*CREATE\s+OR\s+REPLACE\s+", "CREATE ", RegexOptions.IgnoreCase);
                 else
@@ -76,11 +79,24 @@ namespace IBM.Data.Tools.GUI.Designers
                 TextBox.Text = text.Replace("\r\n", "\n").Replace("\n", "\r\n");
             }
 
+            /// <summary>
+            /// A version of a z/OS native procedure as the ALTER PROCEDURE that changes it (REPLACE
+            /// VERSION), or that adds a new one (ADD VERSION NEWVERSION, the id to be changed).
+            /// </summary>
+            private static string VersionText(AlterProcedure procedure)
+            {
+                bool add = procedure.InvocationMenu == AlterProcedure.InvocationMenus.ADD_VERSION;
+                Match create = Regex.Match(procedure.Text, @"^\s*CREATE\s+(?:OR\s+REPLACE\s+)?PROCEDURE\s+(?:""[^""]+""|\w+)(?:\s*\.\s*(?:""[^""]+""|\w+))?\s*" +
+                    @"(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                return "ALTER PROCEDURE " + procedure.getnativeProcName() + (add ? " ADD VERSION NEWVERSION " : " REPLACE VERSION " + procedure.getVersion() + " ")
+                    + create.Groups[1].Value + new Regex(@"\s*\bVERSION\s+\w+", RegexOptions.IgnoreCase).Replace(create.Groups[2].Value, "", 1);
+            }
+
             public void Deploy()
             {
                 RoutineObject routine = Designer.DesignerObject as RoutineObject;
                 string error = "";
-                if (IsOpened && !Regex.IsMatch(TextBox.Text, @"^\s*CREATE\s+OR\s+REPLACE\b", RegexOptions.IgnoreCase))
+                if (IsOpened && !Regex.IsMatch(TextBox.Text, @"^\s*(CREATE\s+OR\s+REPLACE|ALTER)\b", RegexOptions.IgnoreCase))
                     error = Connection.ExecuteScriptNative("DROP SPECIFIC " + (routine is Function3 ? "FUNCTION " : "PROCEDURE ")
                         + SQLIdentifierFormatter.FormatModelIdentifier(routine.Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routine.SpecificName));
                 if (error.Length == 0)

@@ -9,6 +9,7 @@ using IBM.Data.Tools.Utilities.Common;
 using System.Data;
 using IBM.Data.Tools.IBMObjects;
 using Microsoft.VisualStudio.Data;
+using IBM.Data.Tools.Provider.Package.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -73,19 +74,42 @@ namespace IBM.Data.Tools.Provider.Common
             throw new NotImplementedException("web services (issue 9)");
         }
 
+        /// <summary>
+        /// Routines are debugged on z/OS, where each version of a native procedure has its debug
+        /// mode: the procedure is enabled for debug when its active version allows it.
+        /// </summary>
         public void QueryStatusDebug(string nodeID, string schemaName, string uniqueName, out bool isSupported, out bool isEnabledForDebug)
         {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            isSupported = m_vsConn.DataConn.DbPlatformName == "OS390";
+            isEnabledForDebug = isSupported && DebugMode(schemaName, uniqueName, null) == "ALLOW";
         }
 
+        /// <summary>Debugs the procedure's active version; uniqueName is its specific name or signature.</summary>
         public void LaunchDebugger(string nodeID, string schemaName, string uniqueName)
         {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            LaunchDebugger(nodeID, schemaName, uniqueName, null);
         }
 
+        /// <summary>
+        /// Hands the debug session of the version (the active one when versionId is null) to the
+        /// host's debugger, when the version is enabled for debug; else says it is not.
+        /// </summary>
         public void LaunchDebugger(string procName, string schemaName, string specificName, string versionId)
         {
-            throw new NotImplementedException("z/OS native procedures (issue 7)");
+            string routine = Unmarked(schemaName) + "." + Unmarked(specificName) + (versionId == null ? "" : " VERSION " + versionId);
+            if (DebugMode(schemaName, specificName, versionId) == "ALLOW")
+                VSServiceProvider.DteInst.ExecuteCommand("Debug.StepInto", routine);
+            else
+                VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DebugNotEnabled", new string[] { routine }));
+        }
+
+        /// <summary>The debug mode of the version (the active one when versionId is null) of the procedure named by its specific name or signature.</summary>
+        private string DebugMode(string schemaName, string uniqueName, string versionId)
+        {
+            string name = Unmarked(uniqueName.IndexOf('(') < 0 ? uniqueName : uniqueName.Substring(0, uniqueName.IndexOf('(')).Trim());
+            DataTable version = Query("SELECT DEBUG_MODE FROM SYSIBM.SYSROUTINEVERSIONS WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND " +
+                (versionId == null ? "ACTIVE = 'Y'" : "VERSION = @p2"), versionId == null ? new object[] { Unmarked(schemaName), name } : new object[] { Unmarked(schemaName), name, versionId });
+            return version.Rows.Count == 0 ? null : version.Rows[0][0] as string;
         }
 
         /// <summary>
@@ -225,15 +249,18 @@ namespace IBM.Data.Tools.Provider.Common
         /// <summary>
         /// The versions of the native procedure named by its name or specific name: a table
         /// VERSION with VERSION, Active (Y/N), CREATEDTS, CREATEDBY, SPECIFICNAME, LANGUAGE,
-        /// PARM_STYLE, FENCED, PARM_COUNT, ORIGIN, DEBUG_MODE and the version's text.
+        /// PARM_STYLE, FENCED, PARM_COUNT, ORIGIN, DEBUG_MODE and the version's text, the
+        /// procedure's schema and name as attributes.
         /// </summary>
         public DataSet DeriveVersionsDS(string schemaName, string routineName)
         {
             DataTable versions = Query("SELECT VERSION AS \"VERSION\", ACTIVE AS \"Active\", CREATEDTS AS \"CREATEDTS\", CREATEDBY AS \"CREATEDBY\", " +
                 "SPECIFICNAME AS \"SPECIFICNAME\", LANGUAGE AS \"LANGUAGE\", PARM_STYLE AS \"PARM_STYLE\", FENCED AS \"FENCED\", PARM_COUNT AS \"PARM_COUNT\", " +
-                "ORIGIN AS \"ORIGIN\", DEBUG_MODE AS \"DEBUG_MODE\", TEXT AS \"text\" FROM SYSIBM.SYSROUTINEVERSIONS " +
+                "ORIGIN AS \"ORIGIN\", DEBUG_MODE AS \"DEBUG_MODE\", TEXT AS \"text\", ROUTINESCHEMA AS \"schema\", ROUTINENAME AS \"name\" FROM SYSIBM.SYSROUTINEVERSIONS " +
                 "WHERE ROUTINESCHEMA = @p0 AND (ROUTINENAME = @p1 OR SPECIFICNAME = @p1) ORDER BY VERSION", Unmarked(schemaName), Unmarked(routineName));
             versions.TableName = "VERSION";
+            versions.Columns["schema"].ColumnMapping = MappingType.Attribute;
+            versions.Columns["name"].ColumnMapping = MappingType.Attribute;
             DataSet result = new DataSet("NewDataSet");
             result.Tables.Add(versions);
             return result;

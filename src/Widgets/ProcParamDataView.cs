@@ -27,6 +27,9 @@ namespace IBM.Data.Tools.Widgets
         /// <summary>The command of the last run.</summary>
         public VSCommand vsCmd;
 
+        /// <summary>The version of a z/OS native procedure a run calls; the active one when null.</summary>
+        public string Version;
+
         /// <param name="key">The routine's specific name, name or signature name(types).</param>
         public ProcParamDataView(MODE mode, VSConnection vsConn, string schemaName, string key, bool table)
         {
@@ -82,6 +85,13 @@ namespace IBM.Data.Tools.Widgets
             using (DbTransaction transaction = m_vsConn.DbConnectionInst.BeginTransaction())
             {
                 vsCmd.DbCommandInst.Transaction = transaction;
+                if (m_vsConn.DataConn.DbPlatformName == "OS390")
+                {
+                    VSCommand version = m_vsConn.CreateCommand("SET CURRENT ROUTINE VERSION = @p0");
+                    VSDbProviderObjectBase.AddParameters(version, Version ?? "");
+                    version.DbCommandInst.Transaction = transaction;
+                    version.ExecuteCommand();
+                }
                 DataTable outputs = vsCmd.GetDataTable();
                 DataSet result = new DataSet();
                 for (int i = outputs.Columns.Count - 1; i >= 0; i--)

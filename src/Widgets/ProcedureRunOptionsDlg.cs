@@ -22,10 +22,11 @@ namespace IBM.Data.Tools.Widgets
         {
         }
 
-        /// <summary>A version of a procedure, named by its specific name.</summary>
+        /// <summary>A version of a z/OS native procedure, named by its specific name.</summary>
         public ProcedureRunOptionsDlg(ProcParamDataView.MODE mode, VSConnection vsConn, string schemaName, string specificName, string procName, string version)
             : this(new ProcParamDataView(mode, vsConn, schemaName, specificName, false), procName + " " + version)
         {
+            m_widget.Version = version;
         }
 
         /// <summary>A function, scalar or table.</summary>

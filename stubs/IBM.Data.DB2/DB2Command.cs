@@ -2,6 +2,7 @@
 // replacement, after DB2Statements has turned what only DB2 knows into what the replacement runs.
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Npgsql;
 
 namespace IBM.Data.DB2
@@ -73,7 +74,29 @@ namespace IBM.Data.DB2
         private NpgsqlCommand Translated()
         {
             m_inner.CommandText = CommandType == CommandType.Text ? DB2Statements.Translate(CommandText) : CommandText;
+            Match call = Regex.Match(m_inner.CommandText, @"^\s*CALL\s+(""[^""]+""|\w+)\s*\.\s*(""[^""]+""|\w+)(\s*\(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (call.Success && CreateVersion(call.Groups[1].Value.Trim('"'), call.Groups[2].Value.Trim('"')))
+                m_inner.CommandText = "CALL pg_temp." + call.Groups[2].Value + call.Groups[3].Value;
             return m_inner;
+        }
+
+        /// <summary>
+        /// z/OS runs the version of a native procedure that CURRENT ROUTINE VERSION names, when the
+        /// procedure has one by that name: when it is not the active one, the replacement makes it
+        /// in the session's own schema to be called there.
+        /// </summary>
+        private bool CreateVersion(string schema, string name)
+        {
+            NpgsqlCommand version = new NpgsqlCommand("SELECT pgtext FROM sysibm.sysroutineversions WHERE routineschema = @s AND routinename = @n " +
+                "AND version = current_setting('db2.routine_version', true) AND active = 'N'", m_inner.Connection, m_inner.Transaction);
+            version.Parameters.AddWithValue("s", schema);
+            version.Parameters.AddWithValue("n", name);
+            string text = version.ExecuteScalar() as string;
+            if (text == null)
+                return false;
+            version.CommandText = Regex.Replace(text, @"(CREATE\s+OR\s+REPLACE\s+PROCEDURE\s+)(?:""[^""]+""|\w+)\s*\.\s*", "$1pg_temp.", RegexOptions.IgnoreCase);
+            version.ExecuteNonQuery();
+            return true;
         }
 
         public override int ExecuteNonQuery()

@@ -30,6 +30,10 @@ namespace IBM.Data.DB2
             m = Regex.Match(sql, @"^\s*DROP\s+(SPECIFIC\s+)?(PROCEDURE|FUNCTION)\s+" + Name + @"\s*$", Options);
             if (m.Success)
                 return DropRoutine(Schema(m.Groups[3].Value).TrimEnd('.').Trim('"'), Unqualified(m.Groups[3].Value));
+            // The version of a native procedure that a CALL runs is kept in the session (see DB2Command).
+            m = Regex.Match(sql, @"^\s*SET\s+CURRENT\s+ROUTINE\s+VERSION\s*=?\s*(.+?)\s*$", Options);
+            if (m.Success)
+                return "SELECT set_config('db2.routine_version', CAST(" + m.Groups[1].Value + " AS text), false)";
             m = Regex.Match(sql, @"^\s*ALTER\s+PROCEDURE\s+" + Name + @"\s+(.*)$", Options);
             if (m.Success)
                 return AlterVersion(m.Groups[1].Value, m.Groups[2].Value.Trim());
@@ -79,7 +83,8 @@ namespace IBM.Data.DB2
         }
 
         /// <summary>
-        /// What z/OS does to the versions of a native procedure: ADD VERSION records one,
+        /// What z/OS does to the versions of a native procedure: ADD VERSION records one, REPLACE
+        /// VERSION changes one (and the procedure that runs, when it is the active one),
         /// ACTIVATE VERSION makes it the procedure that runs, ALTER [ACTIVE] VERSION ... DEBUG MODE
         /// sets its debug mode, DROP VERSION removes one that is not active.
         /// </summary>
@@ -87,12 +92,17 @@ namespace IBM.Data.DB2
         {
             string schema = Schema(routine).TrimEnd('.').Trim('"');
             string where = "routineschema = " + (schema.Length > 0 ? Literal(schema) : "current_schema") + " AND routinename = " + Literal(Unqualified(routine));
-            Match m = Regex.Match(clause, @"^ADD\s+VERSION\s+(\w+)\s*(.*)$", Options);
+            Match m = Regex.Match(clause, @"^(ADD|REPLACE)\s+VERSION\s+(\w+)\s*(.*)$", Options);
             if (m.Success)
             {
-                string text = "CREATE PROCEDURE " + routine + " " + m.Groups[2].Value.Trim();
-                text = Regex.Replace(text, @"^(CREATE PROCEDURE \S+\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?)", "$1 VERSION " + m.Groups[1].Value, Options);
-                return RecordVersion(routine, m.Groups[1].Value, text, Translate("--db2version\n" + text.Replace("CREATE PROCEDURE", "CREATE OR REPLACE PROCEDURE")), false);
+                string text = "CREATE PROCEDURE " + routine + " " + m.Groups[3].Value.Trim();
+                text = Regex.Replace(text, @"^(CREATE PROCEDURE \S+\s*(\((?>[^()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!))\))?)", "$1 VERSION " + m.Groups[2].Value, Options);
+                string pgtext = Translate("--db2version\n" + text.Replace("CREATE PROCEDURE", "CREATE OR REPLACE PROCEDURE"));
+                if (m.Groups[1].Value.ToUpperInvariant() == "ADD")
+                    return RecordVersion(routine, m.Groups[2].Value, text, pgtext, false);
+                return "DO $db2v$ DECLARE flag char(1); BEGIN UPDATE sysibm.sysroutineversions SET text = " + Literal(text) + ", pgtext = " + Literal(pgtext) + " WHERE " + where +
+                    " AND version = " + Literal(m.Groups[2].Value) + " RETURNING active INTO flag; IF NOT FOUND THEN RAISE EXCEPTION 'No such version of %', " + Literal(routine) +
+                    "; ELSIF flag = 'Y' THEN EXECUTE " + Literal(pgtext) + "; END IF; END $db2v$";
             }
             m = Regex.Match(clause, @"^ACTIVATE\s+VERSION\s+(\w+)$", Options);
             if (m.Success)

@@ -70,18 +70,42 @@ CREATE TABLE sysibm.sysexternalroutines (
     PRIMARY KEY (routineschema, specificname)
 );
 
--- Routines: PostgreSQL's own (ORIGIN Q, written in its SQL) and the external ones recorded above
--- (ORIGIN E). A PostgreSQL routine's specific name is information_schema's.
+-- Versions of z/OS native SQL procedures: each with its DB2 text and, ready to run, the
+-- replacement's form of it; the active one is the procedure that runs
+CREATE TABLE sysibm.sysroutineversions (
+    routineschema varchar(128) NOT NULL,
+    routinename varchar(128) NOT NULL,
+    version varchar(64) NOT NULL,
+    specificname varchar(128),
+    active char(1) NOT NULL DEFAULT 'N',
+    createdts timestamp NOT NULL DEFAULT current_timestamp,
+    createdby varchar(128) NOT NULL DEFAULT current_user,
+    language varchar(8) NOT NULL DEFAULT 'SQL',
+    parm_style varchar(10) NOT NULL DEFAULT 'SQL',
+    fenced char(1) NOT NULL DEFAULT 'N',
+    parm_count smallint NOT NULL DEFAULT 0,
+    origin char(1) NOT NULL DEFAULT 'N',
+    debug_mode varchar(10) NOT NULL DEFAULT 'DISALLOW',
+    text text NOT NULL,
+    pgtext text NOT NULL,
+    PRIMARY KEY (routineschema, routinename, version)
+);
+
+-- Routines: PostgreSQL's own (ORIGIN Q, written in its SQL; a z/OS native procedure's text is
+-- its active version's) and the external ones recorded above (ORIGIN E). A PostgreSQL routine's
+-- specific name is information_schema's.
 CREATE VIEW syscat.routines AS
     SELECT r.routine_schema::varchar(128) AS routineschema, r.routine_name::varchar(128) AS routinename,
            r.specific_name::varchar(128) AS specificname, CASE p.prokind WHEN 'p' THEN 'P' ELSE 'F' END::char(1) AS routinetype,
            'SQL'::varchar(8) AS language, 'Q'::char(1) AS origin,
            (SELECT count(*) FROM unnest(p.proargtypes) t WHERE t = 'refcursor'::regtype)::smallint AS result_sets,
            p.pronargs::smallint AS parm_count, pg_get_userbyid(p.proowner)::varchar(128) AS definer,
-           ''::varchar(1024) AS implementation, pg_get_functiondef(p.oid)::text AS text
+           ''::varchar(1024) AS implementation,
+           coalesce((SELECT v.text FROM sysibm.sysroutineversions v WHERE v.routineschema = r.routine_schema AND v.routinename = r.routine_name AND v.active = 'Y'),
+                    pg_get_functiondef(p.oid))::text AS text
     FROM information_schema.routines r
     JOIN pg_proc p ON r.specific_name = p.proname || '_' || p.oid
-    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc')
+    WHERE r.routine_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml')
     UNION ALL
     SELECT routineschema, routinename, specificname, routinetype, language, 'E', 0, 0, current_user::varchar(128), externalname, text
     FROM sysibm.sysexternalroutines;
@@ -95,7 +119,7 @@ CREATE VIEW syscat.routineparms AS
                 WHEN 'int4' THEN 'INTEGER' WHEN 'int2' THEN 'SMALLINT' WHEN 'int8' THEN 'BIGINT' WHEN 'numeric' THEN 'DECIMAL'
                 ELSE upper(p.data_type) END::varchar(128) AS typename
     FROM information_schema.parameters p
-    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
+    WHERE p.specific_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml');
 
 -- The SOAP call that web-service functions make. The web services they call can't be reached
 -- from the replacement: a call says so.
@@ -175,24 +199,50 @@ BEGIN
         RAISE EXCEPTION 'XML schema %.% is not registered', rschema, name;
     END IF;
 END $$;
+-- z/OS and iSeries remove an XML schema through SYSPROC.XSR_REMOVE
+CREATE PROCEDURE sysproc.xsr_remove(rschema varchar, name varchar)
+LANGUAGE plpgsql AS $$
+BEGIN
+    DELETE FROM sysibm.sysxsrobjectcomponents WHERE xsrcomponentid IN (SELECT h.xsrcomponentid FROM sysibm.sysxsrobjecthierarchies h
+        JOIN sysibm.sysxsrobjects o ON o.xsrobjectid = h.xsrobjectid WHERE o.xsrobjectschema = rschema AND o.xsrobjectname = name);
+    DELETE FROM sysibm.sysxsrobjects WHERE xsrobjectschema = rschema AND xsrobjectname = name;
+    IF NOT FOUND THEN
+        RAISE EXCEPTION 'XML schema %.% is not registered', rschema, name;
+    END IF;
+END $$;
 
--- Versions of z/OS native SQL procedures: each with its DB2 text and, ready to run, the
--- replacement's form of it; the active one is the procedure that runs
-CREATE TABLE sysibm.sysroutineversions (
-    routineschema varchar(128) NOT NULL,
-    routinename varchar(128) NOT NULL,
+-- z/OS packages: those bound as copies of a native procedure's version (package variations)
+CREATE TABLE sysibm.syspackage (
+    collid varchar(128) NOT NULL,
+    name varchar(128) NOT NULL,
     version varchar(64) NOT NULL,
-    specificname varchar(128),
-    active char(1) NOT NULL DEFAULT 'N',
-    createdts timestamp NOT NULL DEFAULT current_timestamp,
-    createdby varchar(128) NOT NULL DEFAULT current_user,
-    language varchar(8) NOT NULL DEFAULT 'SQL',
-    parm_style varchar(10) NOT NULL DEFAULT 'SQL',
-    fenced char(1) NOT NULL DEFAULT 'N',
-    parm_count smallint NOT NULL DEFAULT 0,
-    origin char(1) NOT NULL DEFAULT 'N',
-    debug_mode varchar(10) NOT NULL DEFAULT 'DISALLOW',
-    text text NOT NULL,
-    pgtext text NOT NULL,
-    PRIMARY KEY (routineschema, routinename, version)
+    owner varchar(128) NOT NULL,
+    creator varchar(128) NOT NULL DEFAULT current_user,
+    bindtime timestamp NOT NULL DEFAULT current_timestamp,
+    PRIMARY KEY (collid, name, version)
 );
+
+-- The DSN commands z/OS takes through SYSPROC.ADMIN_COMMAND_DSN, as far as the files send them:
+-- BIND PACKAGE(collection) COPY(schema.procedure) [COPYVER(version)] [OWNER(owner)] binds a copy
+-- of the package of a native procedure's version (the active one without COPYVER)
+CREATE PROCEDURE sysproc.admin_command_dsn(command varchar, OUT message varchar)
+LANGUAGE plpgsql AS $$
+DECLARE
+    collection text[] := regexp_match(command, '^\s*BIND\s+PACKAGE\s*\(\s*([^)\s]+)\s*\)', 'i');
+    copy text[] := regexp_match(command, '\sCOPY\s*\(\s*([^.)\s]+)\.([^)\s]+)\s*\)', 'i');
+    copyver text[] := regexp_match(command, '\sCOPYVER\s*\(\s*([^)\s]+)\s*\)', 'i');
+    owner text[] := regexp_match(command, '\sOWNER\s*\(\s*([^)\s]+)\s*\)', 'i');
+    found_version varchar;
+BEGIN
+    IF collection IS NULL OR copy IS NULL THEN
+        RAISE EXCEPTION 'DSN command not supported: %', command;
+    END IF;
+    SELECT v.version INTO found_version FROM sysibm.sysroutineversions v
+    WHERE v.routineschema = copy[1] AND (v.specificname = copy[2] OR v.routinename = copy[2])
+      AND (v.version = copyver[1] OR copyver IS NULL AND v.active = 'Y');
+    IF found_version IS NULL THEN
+        RAISE EXCEPTION 'BIND for package %.% version % unsuccessful: no such package', copy[1], copy[2], coalesce(copyver[1], '(active)');
+    END IF;
+    INSERT INTO sysibm.syspackage (collid, name, version, owner) VALUES (collection[1], copy[2], found_version, coalesce(owner[1], current_user));
+    message := 'BIND for package ' || collection[1] || '.' || copy[2] || ' version ' || found_version || ' successful';
+END $$;

@@ -137,6 +137,17 @@ namespace DbExtension.Tests
         }
     
         [Fact]
+        public void UnRegisterXSROnZosRemovesTheSchemaThroughXsrRemove()
+        {
+            VSConnection vsConn = new VSProviderFactory().CreateConnection(Explorer.ConnectionString + ";Platform=OS390", "IBM.Data.DB2");
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_remove");
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(node.ToDictionary(p => p.Key, p => (object)p.Value));
+            Ui.Answer("Yes", () => new XmlSchema().Click_UnRegisterXSR(vsConn, "xsr_remove", "XML Schemas", null, "db2admin", hier, 1));
+            Assert.False(hier.Contains(1));
+            Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = 'xsr_remove'").DbCommandInst.ExecuteScalar());
+        }
+
+        [Fact]
         public void CompareXSRsShowsTheLinesInWhichTwoRegisteredSchemasDiffer()
         {
             VSConnection vsConn = Explorer.Connect();
