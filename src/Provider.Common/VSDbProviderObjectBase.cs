@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Data.Common;
 using System.Xml;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
@@ -55,6 +59,162 @@ namespace IBM.Data.Tools.Provider.Common
                 "ON i.TABSCHEMA = c.TABSCHEMA AND i.TABNAME = c.TABNAME AND i.COLNAME = c.COLNAME " +
                 "WHERE c.TABSCHEMA = @p0 AND c.TABNAME = @p1 ORDER BY c.COLNO",
                 SQLObjectListBuilder.UnquoteIdentifier(schemaName), SQLObjectListBuilder.UnquoteIdentifier(objectName));
+        }
+
+        /// <summary>
+        /// Where web services are deployed: the folder the setting DB2_WS_DEPLOY_PATH names, else
+        /// DbExtension\WebServices under the user's temp folder. It stands in for the web server,
+        /// which can't be had here: each service is the files deployment generates for it.
+        /// </summary>
+        public static string WebServiceDeployPath
+        {
+            get { return Environment.GetEnvironmentVariable("DB2_WS_DEPLOY_PATH") ?? Path.Combine(Path.GetTempPath(), "DbExtension", "WebServices"); }
+        }
+
+        /// <summary>An operation of a web service: its statement, with an @name marker for each of its parameters (name and SQL type).</summary>
+        protected class WebServiceOperation
+        {
+            public string Name;
+            public string Statement;
+            public readonly List<KeyValuePair<string, string>> Parameters = new List<KeyValuePair<string, string>>();
+            /// <summary>The parameters whose values the service fixes, with their values.</summary>
+            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
+        }
+
+        /// <summary>The name of the web service made from an object: its name as an identifier, with Service after it.</summary>
+        protected static string ServiceName(string objectName)
+        {
+            return Regex.Replace(SQLObjectListBuilder.UnquoteIdentifier(objectName), @"\W", "_") + "Service";
+        }
+
+        private static string Qualified(string schemaName, string objectName)
+        {
+            return SQLIdentifierFormatter.FormatModelIdentifier(SQLObjectListBuilder.UnquoteIdentifier(schemaName)) + "."
+                + SQLIdentifierFormatter.FormatModelIdentifier(SQLObjectListBuilder.UnquoteIdentifier(objectName));
+        }
+
+        /// <summary>Select; for a table also insert, and update and delete by its primary key (by all its columns when it has none).</summary>
+        protected List<WebServiceOperation> TableOperations(string schemaName, string objectName, bool table)
+        {
+            string qualified = Qualified(schemaName, objectName);
+            List<WebServiceOperation> operations = new List<WebServiceOperation> { new WebServiceOperation { Name = "select", Statement = "SELECT * FROM " + qualified } };
+            if (!table)
+                return operations;
+            WebServiceOperation insert = new WebServiceOperation { Name = "insert" }, update = new WebServiceOperation { Name = "update" }, delete = new WebServiceOperation { Name = "delete" };
+            DataTable columns = GetDataTableDbObjectDetails(schemaName, objectName);
+            DataRow[] keys = columns.Select("KEYSEQ > 0", "KEYSEQ");
+            List<string> names = new List<string>(), sets = new List<string>(), conditions = new List<string>();
+            foreach (DataRow column in columns.Rows)
+            {
+                KeyValuePair<string, string> parameter = new KeyValuePair<string, string>((string)column["COLNAME"], (string)column["TYPENAME"]);
+                string condition = SQLIdentifierFormatter.FormatModelIdentifier(parameter.Key) + " = @" + parameter.Key;
+                names.Add(SQLIdentifierFormatter.FormatModelIdentifier(parameter.Key));
+                insert.Parameters.Add(parameter);
+                update.Parameters.Add(parameter);
+                if (keys.Length == 0 || Array.IndexOf(keys, column) >= 0)
+                {
+                    conditions.Add(condition);
+                    delete.Parameters.Add(parameter);
+                }
+                else
+                    sets.Add(condition);
+            }
+            insert.Statement = "INSERT INTO " + qualified + " (" + string.Join(", ", names) + ") VALUES (@" + string.Join(", @", insert.Parameters.ConvertAll(p => p.Key)) + ")";
+            update.Statement = "UPDATE " + qualified + " SET " + string.Join(", ", sets.Count > 0 ? sets : conditions) + " WHERE " + string.Join(" AND ", conditions);
+            delete.Statement = "DELETE FROM " + qualified + " WHERE " + string.Join(" AND ", conditions);
+            operations.AddRange(new[] { insert, update, delete });
+            return operations;
+        }
+
+        /// <summary>
+        /// The call of a procedure (OUT parameters given as NULL), or of a scalar or table function,
+        /// named by its specific name or name, with its parameters.
+        /// </summary>
+        protected WebServiceOperation RoutineOperation(string schemaName, string routineName, bool procedure, bool table)
+        {
+            WebServiceOperation operation = new WebServiceOperation { Name = SQLObjectListBuilder.UnquoteIdentifier(routineName) };
+            DataTable parameters = Query("SELECT r.ROUTINESCHEMA, r.ROUTINENAME, p.PARMNAME, p.TYPENAME, p.ROWTYPE FROM SYSCAT.ROUTINES r LEFT JOIN SYSCAT.ROUTINEPARMS p " +
+                "ON p.ROUTINESCHEMA = r.ROUTINESCHEMA AND p.SPECIFICNAME = r.SPECIFICNAME WHERE r.ROUTINESCHEMA IN (@p0, LOWER(@p0)) " +
+                "AND (r.SPECIFICNAME = @p1 OR r.ROUTINENAME IN (@p1, LOWER(@p1))) AND r.ROUTINETYPE = @p2 ORDER BY p.ORDINAL", SQLObjectListBuilder.UnquoteIdentifier(schemaName), operation.Name, procedure ? "P" : "F");
+            if (parameters.Rows.Count == 0)
+                throw new VSCommandException();
+            List<string> arguments = new List<string>();
+            foreach (DataRow parameter in parameters.Rows)
+            {
+                if (parameter["PARMNAME"] is DBNull)
+                    continue;
+                if (parameter["ROWTYPE"].ToString() == "O")
+                {
+                    if (procedure)
+                        arguments.Add("NULL");
+                    continue;
+                }
+                arguments.Add("@" + parameter["PARMNAME"]);
+                operation.Parameters.Add(new KeyValuePair<string, string>((string)parameter["PARMNAME"], (string)parameter["TYPENAME"]));
+            }
+            string call = Qualified((string)parameters.Rows[0]["ROUTINESCHEMA"], (string)parameters.Rows[0]["ROUTINENAME"]) + "(" + string.Join(", ", arguments) + ")";
+            operation.Statement = procedure ? "CALL " + call : table ? "SELECT * FROM " + call : "SELECT " + call + " FROM SYSIBM.SYSDUMMY1";
+            return operation;
+        }
+
+        /// <summary>
+        /// Deploys the operations as a Microsoft (ASP.NET) web service: in its folder, NAME.asmx
+        /// with a web method for each operation, and web.config with the connection.
+        /// </summary>
+        protected void WriteMSWebService(string serviceName, List<WebServiceOperation> operations)
+        {
+            string folder = Path.Combine(WebServiceDeployPath, serviceName);
+            Directory.CreateDirectory(folder);
+            StringBuilder code = new StringBuilder("<%@ WebService Language=\"C#\" Class=\"" + serviceName + "\" %>\nusing System.Configuration;\nusing System.Data;\n" +
+                "using System.Web.Services;\nusing IBM.Data.DB2;\n\n[WebService(Namespace = \"http://tempuri.org/\")]\npublic class " + serviceName + " : WebService\n{\n");
+            foreach (WebServiceOperation operation in operations)
+            {
+                code.Append("    [WebMethod]\n    public DataSet " + operation.Name + "(" + string.Join(", ", operation.Parameters.FindAll(p => !operation.Values.ContainsKey(p.Key)).ConvertAll(p => "string " + p.Key)) + ")\n    {\n" +
+                    "        DB2Command command = new DB2Command(\"" + operation.Statement.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\", Connection());\n");
+                foreach (KeyValuePair<string, string> parameter in operation.Parameters)
+                    code.Append("        command.Parameters.Add(\"@" + parameter.Key + "\", " + (operation.Values.ContainsKey(parameter.Key)
+                        ? "\"" + operation.Values[parameter.Key].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" : parameter.Key) + ");\n");
+                code.Append("        DataSet result = new DataSet();\n        new DB2DataAdapter(command).Fill(result);\n        return result;\n    }\n\n");
+            }
+            code.Append("    private static DB2Connection Connection()\n    {\n        return new DB2Connection(ConfigurationManager.ConnectionStrings[\"DB2\"].ConnectionString);\n    }\n}\n");
+            File.WriteAllText(Path.Combine(folder, serviceName + ".asmx"), code.ToString());
+            XmlDocument config = new XmlDocument();
+            config.LoadXml("<configuration><connectionStrings><add name=\"DB2\" providerName=\"IBM.Data.DB2\"/></connectionStrings></configuration>");
+            ((XmlElement)config.SelectSingleNode("//add")).SetAttribute("connectionString", m_vsConn.DataConn.ConnString);
+            config.Save(Path.Combine(folder, "web.config"));
+        }
+
+        /// <summary>
+        /// Deploys the operations as an IBM (WORF) web service: its DADX file in the deploy
+        /// folder's worf group, recorded for the connection with its endpoint, WSDL location, test
+        /// page and the object it was made from (source: kind, schema, name, routine type).
+        /// </summary>
+        protected void WriteIBMWebService(string serviceName, List<WebServiceOperation> operations, params string[] source)
+        {
+            string folder = Path.Combine(WebServiceDeployPath, "worf");
+            Directory.CreateDirectory(folder);
+            XmlDocument dadx = new XmlDocument();
+            XmlElement root = (XmlElement)dadx.AppendChild(dadx.CreateElement("DADX", "http://schemas.ibm.com/db2/dxx/dadx"));
+            foreach (WebServiceOperation operation in operations)
+            {
+                XmlElement element = (XmlElement)root.AppendChild(dadx.CreateElement("operation", root.NamespaceURI));
+                element.SetAttribute("name", operation.Name);
+                bool query = operation.Statement.StartsWith("SELECT");
+                XmlElement kind = (XmlElement)element.AppendChild(dadx.CreateElement(query ? "query" : operation.Statement.StartsWith("CALL") ? "call" : "update", root.NamespaceURI));
+                kind.AppendChild(dadx.CreateElement(query ? "SQL_query" : operation.Statement.StartsWith("CALL") ? "SQL_call" : "SQL_update", root.NamespaceURI)).InnerText = Regex.Replace(operation.Statement, @"@(\w+)", ":$1");
+                foreach (KeyValuePair<string, string> parameter in operation.Parameters)
+                {
+                    XmlElement parameterElement = (XmlElement)kind.AppendChild(dadx.CreateElement("parameter", root.NamespaceURI));
+                    parameterElement.SetAttribute("name", parameter.Key);
+                    parameterElement.SetAttribute("type", parameter.Value);
+                }
+            }
+            string file = Path.Combine(folder, serviceName + ".dadx");
+            dadx.Save(file);
+            string endpoint = new Uri(file).AbsoluteUri;
+            Dictionary<string, string> properties = new Dictionary<string, string> { { CNLS.loadString("WEB_SERVICES_END_PT"), endpoint },
+                { CNLS.loadString("WEB_SERVICES_WSDL_LOCN"), endpoint + "/WSDL" }, { "TestUrl", endpoint + "/TEST" }, { "source", string.Join("|", source) } };
+            VSCache.Model.createMaster().SetVSSpecialObject(m_vsConn.WebServiceFolderProvider, serviceName, properties);
         }
 
         /// <summary>Runs a catalog query; the values are its parameters @p0, @p1, ...</summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
@@ -68,14 +69,16 @@ namespace IBM.Data.Tools.Provider.Common
             return GetRoutineSource(schemaName, uniqueName, nodeID);
         }
 
+        /// <summary>Deploys the function (a table function when routineType is T) as a Microsoft web service with one method, its call.</summary>
         public void DeployMSWebService(string schemaName, string nodeID, string specificName, string routineType)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteMSWebService(ServiceName(nodeID), new List<WebServiceOperation> { RoutineOperation(schemaName, specificName ?? nodeID, false, routineType == "T") });
         }
 
+        /// <summary>Deploys the function (a table function when routineType is T) as an IBM (WORF) web service with one operation, its call.</summary>
         public void DeployIBMWebService(string schemaName, string nodeID, string routineType)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteIBMWebService(ServiceName(nodeID), new List<WebServiceOperation> { RoutineOperation(schemaName, nodeID, false, routineType == "T") }, "FUNCTION", schemaName, nodeID, routineType);
         }
 
         public void AddNodeToTree()

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Data.Common;
 using System.IO;
@@ -64,14 +65,16 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
 
+        /// <summary>Deploys the procedure as a Microsoft web service with one method, its call.</summary>
         public void DeployMSWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteMSWebService(ServiceName(objectName), new List<WebServiceOperation> { RoutineOperation(schemaName, objectName, true, false) });
         }
 
+        /// <summary>Deploys the procedure as an IBM (WORF) web service with one operation, its call.</summary>
         public void DeployIBMWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteIBMWebService(ServiceName(objectName), new List<WebServiceOperation> { RoutineOperation(schemaName, objectName, true, false) }, "PROCEDURE", schemaName, objectName);
         }
 
         /// <summary>

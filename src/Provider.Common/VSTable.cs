@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.Data;
 using System.Data.Common;
@@ -44,14 +45,16 @@ namespace IBM.Data.Tools.Provider.Common
             return doc.OuterXml;
         }
 
+        /// <summary>Deploys the table as a Microsoft web service (see TableOperations).</summary>
         public void DeployMSWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteMSWebService(ServiceName(objectName), TableOperations(schemaName, objectName, true));
         }
 
+        /// <summary>Deploys the table as an IBM (WORF) web service (see TableOperations).</summary>
         public void DeployIBMWebService(string schemaName, string objectName)
         {
-            throw new NotImplementedException("web services (issue 9)");
+            WriteIBMWebService(ServiceName(objectName), TableOperations(schemaName, objectName, true), "TABLE", schemaName, objectName);
         }
 
         public void AddNodeToTree()

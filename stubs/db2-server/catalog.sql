@@ -199,6 +199,13 @@ BEGIN
         RAISE EXCEPTION 'XML schema %.% is not registered', rschema, name;
     END IF;
 END $$;
+-- Decomposing an XML document into tables by an annotated XML schema is DB2's own engine, not
+-- rebuilt here: the procedure has DB2's parameters and says so when called
+CREATE PROCEDURE sysproc.xdbdecompxml(rschema varchar, xmlschemaname varchar, xmldoc bytea, documentid varchar, validation integer)
+LANGUAGE plpgsql AS $$
+BEGIN
+    RAISE EXCEPTION 'XML decomposition (%.%) is not available on the DB2 replacement', rschema, xmlschemaname;
+END $$;
 -- z/OS and iSeries remove an XML schema through SYSPROC.XSR_REMOVE
 CREATE PROCEDURE sysproc.xsr_remove(rschema varchar, name varchar)
 LANGUAGE plpgsql AS $$

@@ -148,6 +148,17 @@ namespace DbExtension.Tests
         }
 
         [Fact]
+        public void GenerateWebMethodDeploysTheDecompositionCallForTheSchema()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_ws");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "GenerateWebMethod", node);
+            string service = System.IO.File.ReadAllText(System.IO.Path.Combine(VSDbProviderObjectBase.WebServiceDeployPath, "xsr_wsService", "xsr_wsService.asmx"));
+            Assert.Contains("public DataSet XDBDECOMPXML(string xmldoc, string documentid, string validation)", service);
+            Assert.Contains("command.Parameters.Add(\"@xmlschemaname\", \"" + node["SqlIdentifier"] + "\");", service);
+        }
+
+        [Fact]
         public void CompareXSRsShowsTheLinesInWhichTwoRegisteredSchemasDiffer()
         {
             VSConnection vsConn = Explorer.Connect();

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IBM.Data.Tools.db2vcmui.gui;
+using IBM.Data.Tools.ModelExtension.DbExtension;
+using IBM.Data.Tools.Provider.Common;
+using IBM.Data.Tools.Provider.Package.Common;
+using Xunit;
+
+namespace DbExtension.Tests
+{
+    public class WebServiceTests
+    {
+        private static readonly string Deploy = Path.Combine(Path.GetTempPath(), "DbExtension.Tests", "WebServices");
+        private const string ZosConnection = Explorer.ConnectionString + ";Platform=OS390";
+
+        static WebServiceTests()
+        {
+            Environment.SetEnvironmentVariable("DB2_WS_DEPLOY_PATH", Deploy);
+            Explorer.Connect().ExecuteScript("CREATE OR REPLACE FUNCTION db2admin.fn_ws(x INTEGER) RETURNS INTEGER LANGUAGE SQL RETURN x * 2@" +
+                "CREATE OR REPLACE PROCEDURE db2admin.proc_ws(IN p_dept CHAR(3), OUT p_name VARCHAR(36)) LANGUAGE plpgsql AS $$ BEGIN " +
+                "SELECT deptname INTO p_name FROM db2admin.department WHERE deptno = p_dept; END $$");
+        }
+
+        private static Dictionary<string, string> Node(string name, string folder, params string[] properties)
+        {
+            Dictionary<string, string> node = new Dictionary<string, string> { { "nodeID", name }, { "nodeName", folder }, { "schemaName", "db2admin" }, { "uniqueName", name } };
+            for (int i = 0; i < properties.Length; i += 2)
+                node[properties[i]] = properties[i + 1];
+            return node;
+        }
+
+        private static string Read(params string[] path)
+        {
+            return File.ReadAllText(Path.Combine(new[] { Deploy }.Concat(path).ToArray()));
+        }
+
+        [Fact]
+        public void TableMSWSGeneratesSelectInsertUpdateAndDeleteByTheKey()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableMSWS", Node("department", "Tables"));
+            string service = Read("departmentService", "departmentService.asmx");
+            Assert.Contains("public DataSet update(string deptno, string deptname, string mgrno, string admrdept, string location)", service);
+            Assert.Contains("new DB2Command(\"DELETE FROM \\\"db2admin\\\".\\\"department\\\" WHERE \\\"deptno\\\" = @deptno\"", service);
+            Assert.Contains("connectionString=\"" + Explorer.ConnectionString + "\"", Read("departmentService", "web.config"));
+        }
+
+        [Fact]
+        public void ViewMSWSGeneratesTheSelect()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewMSWS", Node("vdepmg1", "Views"));
+            string service = Read("vdepmg1Service", "vdepmg1Service.asmx");
+            Assert.Contains("public DataSet select()", service);
+            Assert.DoesNotContain("insert", service);
+        }
+
+        [Fact]
+        public void ProcMSWSGeneratesTheCallAndAMissingProcedureIsReported()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcMSWS", Node("proc_ws", "Procedures"));
+            Assert.Contains("new DB2Command(\"CALL \\\"db2admin\\\".\\\"proc_ws\\\"(@p_dept, NULL)\"", Read("proc_wsService", "proc_wsService.asmx"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcMSWS", Node("proc_none", "Procedures"));
+            Assert.Equal("The web service could not be generated.", VSServiceProvider.OutputManagerInst.Messages.Last());
+            Assert.False(Directory.Exists(Path.Combine(Deploy, "proc_noneService")));
+        }
+
+        [Fact]
+        public void FuncMSWSGeneratesTheFunctionsSelect()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Function", "FuncMSWS", Node("fn_ws", "Functions", "FunctionType", "S"));
+            Assert.Contains("public DataSet fn_ws(string x)", Read("fn_wsService", "fn_wsService.asmx"));
+            Assert.Contains("SELECT \\\"db2admin\\\".\\\"fn_ws\\\"(@x) FROM SYSIBM.SYSDUMMY1", Read("fn_wsService", "fn_wsService.asmx"));
+        }
+
+        [Fact]
+        public void TableIBMWSDeploysTheDadxAndTheServiceIsListed()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableIBMWS", Node("employee", "Tables"));
+            Assert.Contains("<SQL_update>DELETE FROM \"db2admin\".\"employee\" WHERE \"empno\" = :empno</SQL_update>", Read("worf", "employeeService.dadx"));
+            List<string> rows = Explorer.Rows(new WebServices().Enumerate("", Explorer.Connect(), "", null));
+            string endpoint = new Uri(Path.Combine(Deploy, "worf", "employeeService.dadx")).AbsoluteUri;
+            Assert.Contains(rows, r => r.StartsWith(" employeeService  " + endpoint + "/WSDL " + endpoint + " "));
+        }
+
+        [Fact]
+        public void ViewProcAndFuncIBMWSDeployTheirOperations()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewIBMWS", Node("vdepmg1", "Views"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcIBMWS", Node("proc_ws", "Procedures"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Function", "FuncIBMWS", Node("fn_ws", "Functions", "FunctionType", "S"));
+            Assert.Contains("<SQL_query>SELECT * FROM \"db2admin\".\"vdepmg1\"</SQL_query>", Read("worf", "vdepmg1Service.dadx"));
+            Assert.Contains("<SQL_call>CALL \"db2admin\".\"proc_ws\"(:p_dept, NULL)</SQL_call>", Read("worf", "proc_wsService.dadx"));
+            Assert.Contains("<parameter name=\"x\" type=\"INTEGER\" />", Read("worf", "fn_wsService.dadx"));
+        }
+
+        [Fact]
+        public void NewDB2WSDeploysTheDepartmentTableOfTheCurrentSchema()
+        {
+            File.Delete(Path.Combine(Deploy, "worf", "departmentService.dadx"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "WebServices", "NewDB2WS", new Dictionary<string, string> { { "nodeID", "WebServices" }, { "nodeName", "WebServices" } });
+            Assert.Contains("<SQL_query>SELECT * FROM \"db2admin\".\"department\"</SQL_query>", Read("worf", "departmentService.dadx"));
+        }
+
+        [Fact]
+        public void RedeployAndDeleteOfAWorfServiceOnZos()
+        {
+            VSConnection vsConn = new VSProviderFactory().CreateConnection(ZosConnection, "IBM.Data.DB2");
+            vsConn.TablesFolderProvider.DeployIBMWebService("db2admin", "act");
+            string dadx = Path.Combine(Deploy, "worf", "actService.dadx");
+            File.Delete(dadx);
+            DbExplorer.Program.Run(ZosConnection, "WebService", "RedeployIBMWS", Node("actService", "WebServices"));
+            Assert.True(File.Exists(dadx));
+
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(new Dictionary<string, object> { { "Id", "" } });
+            Ui.Answer("Yes", () => new WebService().Click_DeleteIBMWS(vsConn, "actService", "WebServices", null, "db2admin", hier, 1));
+            Assert.False(hier.Contains(1));
+            Assert.False(File.Exists(dadx));
+            Assert.DoesNotContain(Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null)), r => r.Contains("actService"));
+        }
+
+        [Fact]
+        public void EnableDbRemembersTheDatabaseAndShowsItNextTime()
+        {
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "WebServices", "EnableDb", Node("WebServices", "WebServices")),
+                Ui.On<EnableWSDialog>("OK", f => { f.ServerName = "localhost:50000"; f.Database = "TARGET"; f.UserName = "db2admin"; f.Password = "db2admin"; }));
+            VSConnection enabled;
+            Assert.True(WebServices.getEnableInfo(out enabled));
+            Assert.Equal("TARGET", enabled.DataConn.DatabaseAliasName);
+            string shown = null;
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "WebServices", "EnableDb", Node("WebServices", "WebServices")),
+                Ui.On<EnableWSDialog>("Cancel", f => shown = f.ConnectionString));
+            Assert.Equal("Server=localhost:50000;Database=TARGET;UID=db2admin;PWD=db2admin", shown);
+        }
+    }
+}
