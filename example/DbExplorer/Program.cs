@@ -8,6 +8,7 @@
 //   restrictions=a,b,...: the restrictions handed to Enumerate.
 // The command SignUpFeatureList prints the features the class signs up for.
 using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -26,6 +27,12 @@ namespace DbExplorer
 
         /// <summary>The explorer's connections: one for each connection string, kept open.</summary>
         private static readonly Dictionary<string, VSConnection> m_connections = new Dictionary<string, VSConnection>();
+
+        /// <summary>The browser the handlers start (IExplore.exe) is the stand-in beside the start.</summary>
+        static Program()
+        {
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "browser") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
 
         [STAThread]
         public static int Main(string[] args)

@@ -65,8 +65,10 @@ namespace IBM.Data.Tools.GUI.Designers
                 case "B1ED73B1":
                 case "EC1137DA":
                     return new RoutineDesigner();
+                case "18A6DB3F":
+                    return new DataWebServiceDesigner();
                 default:
-                    throw new NotImplementedException("designer " + designerGuid + ": web services (issue 9)");
+                    throw new NotImplementedException("designer " + designerGuid);
             }
         }
     }

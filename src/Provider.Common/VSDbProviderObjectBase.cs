@@ -158,6 +158,24 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
         /// <summary>
+        /// The operations of a data web service over the object of the folder (Tables, Views,
+        /// Procedures, Functions; a table function when routineType is T): NAME, STATEMENT and
+        /// PARAMETERS ("name type" for each, separated by commas).
+        /// </summary>
+        public DataTable DataWebServiceOperations(string folder, string schemaName, string objectName, string routineType)
+        {
+            List<WebServiceOperation> operations = folder == "Tables" || folder == "Views" ? TableOperations(schemaName, objectName, folder == "Tables")
+                : new List<WebServiceOperation> { RoutineOperation(schemaName, objectName, folder == "Procedures", routineType == "T") };
+            DataTable table = new DataTable("OPERATIONS");
+            table.Columns.Add("NAME");
+            table.Columns.Add("STATEMENT");
+            table.Columns.Add("PARAMETERS");
+            foreach (WebServiceOperation operation in operations)
+                table.Rows.Add(operation.Name, operation.Statement, string.Join(", ", operation.Parameters.ConvertAll(p => p.Key + " " + p.Value)));
+            return table;
+        }
+
+        /// <summary>
         /// Deploys the operations as a Microsoft (ASP.NET) web service: in its folder, NAME.asmx
         /// with a web method for each operation, and web.config with the connection.
         /// </summary>

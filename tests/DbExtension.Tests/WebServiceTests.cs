@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Data;
+using IBM.Data.Tools.GUI.Designers;
+using IBM.Data.Tools.GUI.Dialogs;
 using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.ModelExtension.DbExtension;
 using IBM.Data.Tools.Provider.Common;
@@ -29,6 +32,17 @@ namespace DbExtension.Tests
             for (int i = 0; i < properties.Length; i += 2)
                 node[properties[i]] = properties[i + 1];
             return node;
+        }
+
+        /// <summary>
+        /// The rows of the web-services folder. Mono maps the handlers' C:\testbinaryret.bin to
+        /// C:/testbinaryret.bin when it writes the file but not when it deletes it, so the file an
+        /// earlier listing left is removed first.
+        /// </summary>
+        private static List<string> Listed(VSConnection vsConn)
+        {
+            File.Delete("C:/testbinaryret.bin");
+            return Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null));
         }
 
         private static string Read(params string[] path)
@@ -78,7 +92,7 @@ namespace DbExtension.Tests
         {
             DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableIBMWS", Node("employee", "Tables"));
             Assert.Contains("<SQL_update>DELETE FROM \"db2admin\".\"employee\" WHERE \"empno\" = :empno</SQL_update>", Read("worf", "employeeService.dadx"));
-            List<string> rows = Explorer.Rows(new WebServices().Enumerate("", Explorer.Connect(), "", null));
+            List<string> rows = Listed(Explorer.Connect());
             string endpoint = new Uri(Path.Combine(Deploy, "worf", "employeeService.dadx")).AbsoluteUri;
             Assert.Contains(rows, r => r.StartsWith(" employeeService  " + endpoint + "/WSDL " + endpoint + " "));
         }
@@ -116,7 +130,7 @@ namespace DbExtension.Tests
             Ui.Answer("Yes", () => new WebService().Click_DeleteIBMWS(vsConn, "actService", "WebServices", null, "db2admin", hier, 1));
             Assert.False(hier.Contains(1));
             Assert.False(File.Exists(dadx));
-            Assert.DoesNotContain(Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null)), r => r.Contains("actService"));
+            Assert.DoesNotContain(Listed(vsConn), r => r.Contains("actService"));
         }
 
         [Fact]
@@ -131,6 +145,108 @@ namespace DbExtension.Tests
             Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "WebServices", "EnableDb", Node("WebServices", "WebServices")),
                 Ui.On<EnableWSDialog>("Cancel", f => shown = f.ConnectionString));
             Assert.Equal("Server=localhost:50000;Database=TARGET;UID=db2admin;PWD=db2admin", shown);
+        }
+
+        private static DataWebServiceDesigner.ServiceView DesignerView()
+        {
+            return (DataWebServiceDesigner.ServiceView)System.Windows.Forms.Application.OpenForms.OfType<DataWebServiceDesigner>().Last().ListOfDesignerViews[0];
+        }
+
+        /// <summary>Deploys a data web service over the function fn_ws from its node, and returns its id.</summary>
+        private static string DeployFunctionService(string name)
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("DELETE FROM SYSWS.DTWSPRJ95");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Function", "FuncDWS", Node("fn_ws", "Functions", "FunctionType", "S"));
+            DataWebServiceDesigner.ServiceView view = DesignerView();
+            view.NameBox.Text = name;
+            view.Deploy();
+            view.Designer.Close();
+            return (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar();
+        }
+
+        [Fact]
+        public void TableDWSDeploysTheServiceWhichIsListedWithItsOperations()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("DELETE FROM SYSWS.DTWSPRJ95");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableDWS", Node("department", "Tables"));
+            DataWebServiceDesigner.ServiceView view = DesignerView();
+            Assert.Equal(new[] { "select", "insert", "update", "delete" }, view.Operations.Rows.Cast<DataRow>().Select(r => (string)r["NAME"]).ToArray());
+            view.NameBox.Text = "deptService";
+            view.Deploy();
+            view.Designer.Close();
+            string location = new Uri(Path.Combine(Deploy, "dws", "deptService.xml")).AbsoluteUri;
+            Assert.Contains(Listed(vsConn), r => r.Contains(" deptService Y " + location + " " + location + " "));
+            string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar();
+            File.Delete("C:/testbinaryret.bin");
+            List<string> operations = Explorer.Rows(new WebServiceOperations().Enumerate("", vsConn, "", new object[] { id }, null));
+            Assert.Equal(4, operations.Count);
+            Assert.Contains(operations, r => r.Contains(" delete DELETE FROM \"db2admin\".\"department\" WHERE \"deptno\" = @deptno"));
+        }
+
+        [Fact]
+        public void ViewAndProcDWSOpenTheDesignerOnTheirOperations()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewDWS", Node("vdepmg1", "Views"));
+            Assert.Equal("SELECT * FROM \"db2admin\".\"vdepmg1\"", DesignerView().Operations.Rows[0]["STATEMENT"]);
+            DesignerView().Designer.Close();
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcDWS", Node("proc_ws", "Procedures"));
+            Assert.Equal("p_dept CHARACTER", DesignerView().Operations.Rows[0]["PARAMETERS"]);
+            DesignerView().Designer.Close();
+        }
+
+        [Fact]
+        public void RunIBMWSInvokesTheChosenOperationWithTheValueEntered()
+        {
+            string id = DeployFunctionService("fnService");
+            object result = null;
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "WebService", "RunIBMWS",
+                Node("fnService", "Web Services", "Id", id, "Wsdl Location", new Uri(Path.Combine(Deploy, "dws", "fnService.xml")).AbsoluteUri)),
+                Ui.On<webServiceInvocationDlgWindow>("Invoke", f => f.Values.Rows[0]["Value"] = "21"),
+                Ui.On<webServiceInvocationDlgWindow>("Cancel", f => result = ((DataTable)f.ResultGrid.DataSource).Rows[0][0]));
+            Assert.Equal(42, result);
+        }
+
+        [Fact]
+        public void WSOpenDefnOpensTheDeployedServiceAndDeleteRemovesItAfterYes()
+        {
+            string id = DeployFunctionService("fnOpened");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "WebService", "WSOpenDefn", Node("fnOpened", "Web Services", "Id", id));
+            Assert.Equal("fnOpened", DesignerView().NameBox.Text);
+            Assert.Equal("x INTEGER", DesignerView().Operations.Rows[0]["PARAMETERS"]);
+            DesignerView().Designer.Close();
+
+            VSConnection vsConn = Explorer.Connect();
+            Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier = Explorer.Node(new Dictionary<string, object> { { "Id", id } });
+            Ui.Answer("Yes", () => new WebService().Click_DeleteIBMWS(vsConn, "fnOpened", "Web Services", null, "db2admin", hier, 1));
+            Assert.False(hier.Contains(1));
+            Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar());
+        }
+
+        [Fact]
+        public void CreateDeployDWSDeploysANewServiceByItsDefaultName()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("DELETE FROM SYSWS.DTWSPRJ95");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "WebServices", "CreateDeployDWS", Node("WebServices", "Web Services"));
+            DataWebServiceDesigner.ServiceView view = DesignerView();
+            Assert.StartsWith("WebServiceFunction", view.NameBox.Text);
+            view.Deploy();
+            view.Designer.Close();
+            Assert.Equal(view.NameBox.Text, vsConn.CreateCommand("SELECT SVCNAME FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar());
+        }
+
+        [Fact]
+        public void RunIBMWSOfAWorfServiceOpensItsTestPageInTheBrowser()
+        {
+            string log = Path.Combine(Deploy, "browser.log");
+            File.Delete(log);
+            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+            DbExplorer.Program.Run(ZosConnection, "WebService", "RunIBMWS", Node("actService", "Web Services", "Id", "", "TestUrl", "file:///worf/actService.dadx/TEST"));
+            for (int i = 0; i < 100 && !File.Exists(log); i++)
+                System.Threading.Thread.Sleep(50);
+            Assert.Equal("IExplore file:///worf/actService.dadx/TEST", File.ReadAllText(log).Trim());
         }
     }
 }
