@@ -32,12 +32,12 @@ namespace IBM.Data.Tools.Provider.Common
         /// <summary>The object's definition as XML, with its parts (columns, parameters, ...).</summary>
         public virtual string GetXmlDbObjectDetailsDeep(string schemaName, string objectName)
         {
-            throw new NotImplementedException(GetType().Name + ": web services (issue 9)");
+            throw new NotSupportedException(GetType().Name + " has no object definitions");
         }
 
         public virtual void ExecuteDropObject(string schemaName, string routineName, string versionId)
         {
-            throw new NotImplementedException(GetType().Name + ": z/OS native procedures (issue 7)");
+            throw new NotSupportedException(GetType().Name + " has no versions to drop");
         }
 
         /// <summary>The clause that limits a SELECT to its first rows.</summary>
