@@ -248,5 +248,13 @@ namespace DbExtension.Tests
                 System.Threading.Thread.Sleep(50);
             Assert.Equal("IExplore file:///worf/actService.dadx/TEST", File.ReadAllText(log).Trim());
         }
+
+        [Fact]
+        public void TableDSWSShowsItsMessage()
+        {
+            bool shown = false;
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableDSWS", Node("department", "Tables")), f => shown = Ui.MessageOk()(f));
+            Assert.True(shown);
+        }
     }
 }
