@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Windows.Forms;
-using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.Provider.Common;
 
 namespace IBM.Data.Tools.GUI.Dialogs
@@ -44,7 +43,9 @@ namespace IBM.Data.Tools.GUI.Dialogs
             InvokeButton.Click += delegate { InvokeOperation(); };
             Load += delegate
             {
-                m_operations = DWSUtility.ReadBinary(new Uri(wsURL).LocalPath).Tables[0];
+                DataSet definition = new DataSet();
+                definition.ReadXml(new Uri(wsURL).LocalPath, XmlReadMode.ReadSchema);
+                m_operations = definition.Tables[0];
                 foreach (DataRow operation in m_operations.Rows)
                     OperationBox.Items.Add(operation["NAME"]);
                 if (OperationBox.Items.Count > 0)

@@ -1,4 +1,5 @@
 using System.Data;
+using System.IO;
 
 namespace IBM.Data.Tools.db2vcmui.gui
 {
@@ -7,12 +8,14 @@ namespace IBM.Data.Tools.db2vcmui.gui
         /// <summary>
         /// A data web service's definition as SYSWS.DTWSPRJ95 keeps it in SVCINFO (the data set
         /// written with its schema): its operations (name, statement, parameters) and its
-        /// locations (service, WSDL location, endpoint, server).
+        /// locations (service, WSDL location, endpoint, server). The file is the one its callers
+        /// write for it alone, and it is removed once read.
         /// </summary>
         public static DataSet ReadBinary(string path)
         {
             DataSet definition = new DataSet();
-            definition.ReadXml(path, XmlReadMode.ReadSchema);
+            using (FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose))
+                definition.ReadXml(file, XmlReadMode.ReadSchema);
             return definition;
         }
     }

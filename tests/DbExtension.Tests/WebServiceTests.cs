@@ -34,14 +34,9 @@ namespace DbExtension.Tests
             return node;
         }
 
-        /// <summary>
-        /// The rows of the web-services folder. Mono maps the handlers' C:\testbinaryret.bin to
-        /// C:/testbinaryret.bin when it writes the file but not when it deletes it, so the file an
-        /// earlier listing left is removed first.
-        /// </summary>
+        /// <summary>The rows of the web-services folder.</summary>
         private static List<string> Listed(VSConnection vsConn)
         {
-            File.Delete("C:/testbinaryret.bin");
             return Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null));
         }
 
@@ -176,10 +171,15 @@ namespace DbExtension.Tests
             view.NameBox.Text = "deptService";
             view.Deploy();
             view.Designer.Close();
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewDWS", Node("vdepmg1", "Views"));
+            DesignerView().NameBox.Text = "managerService";
+            DesignerView().Deploy();
+            DesignerView().Designer.Close();
             string location = new Uri(Path.Combine(Deploy, "dws", "deptService.xml")).AbsoluteUri;
-            Assert.Contains(Listed(vsConn), r => r.Contains(" deptService Y " + location + " " + location + " "));
-            string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar();
-            File.Delete("C:/testbinaryret.bin");
+            List<string> services = Listed(vsConn);
+            Assert.Contains(services, r => r.Contains(" deptService Y " + location + " " + location + " "));
+            Assert.Contains(services, r => r.Contains(" managerService Y "));
+            string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95 WHERE SVCNAME = 'deptService'").DbCommandInst.ExecuteScalar();
             List<string> operations = Explorer.Rows(new WebServiceOperations().Enumerate("", vsConn, "", new object[] { id }, null));
             Assert.Equal(4, operations.Count);
             Assert.Contains(operations, r => r.Contains(" delete DELETE FROM \"db2admin\".\"department\" WHERE \"deptno\" = @deptno"));
