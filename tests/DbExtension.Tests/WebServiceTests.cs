@@ -244,7 +244,7 @@ namespace DbExtension.Tests
             File.Delete(log);
             Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
             DbExplorer.Program.Run(ZosConnection, "WebService", "RunIBMWS", Node("actService", "Web Services", "Id", "", "TestUrl", "file:///worf/actService.dadx/TEST"));
-            for (int i = 0; i < 100 && !File.Exists(log); i++)
+            for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).EndsWith("\n")); i++)
                 System.Threading.Thread.Sleep(50);
             Assert.Equal("IExplore file:///worf/actService.dadx/TEST", File.ReadAllText(log).Trim());
         }
