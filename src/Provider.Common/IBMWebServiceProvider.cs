@@ -1,9 +1,11 @@
+using System;
+using System.Data;
 using System.IO;
 using System.Xml;
 
 namespace IBM.Data.Tools.Provider.Common
 {
-    /// <summary>The IBM (WORF) web services deployed from a connection.</summary>
+    /// <summary>The IBM web services (WORF and data web services) deployed from a connection.</summary>
     public class IBMWebServiceProvider
     {
         private readonly VSConnection m_vsConn;
@@ -13,7 +15,11 @@ namespace IBM.Data.Tools.Provider.Common
             m_vsConn = vsConn;
         }
 
-        /// <summary>Deploys the service again from the object it was made from, as recorded with it.</summary>
+        /// <summary>
+        /// Deploys the service again: a WORF service from the object it was made from, as recorded
+        /// with it; a data web service from its definition in SYSWS.DTWSPRJ95, written back to its
+        /// WSDL location.
+        /// </summary>
         public void ReplaceIBMWebService(string name)
         {
             XmlDocument services;
@@ -33,7 +39,23 @@ namespace IBM.Data.Tools.Provider.Common
                     m_vsConn.FuncFolderProvider.DeployIBMWebService(source[1], source[2], source[3]);
                 return;
             }
-            throw new VSCommandException();
+            VSCommand command = m_vsConn.CreateCommand("SELECT ID, SVCINFO FROM SYSWS.DTWSPRJ95 WHERE SVCNAME = @p0");
+            VSDbProviderObjectBase.AddParameters(command, name);
+            DataTable dataServices = command.GetDataTable();
+            if (dataServices.Rows.Count == 0)
+                throw new VSCommandException();
+            foreach (DataRow dataService in dataServices.Rows)
+            {
+                byte[] definition = (byte[])dataService["SVCINFO"];
+                DataSet info = new DataSet();
+                info.ReadXml(new MemoryStream(definition), XmlReadMode.ReadSchema);
+                string file = new Uri((string)info.Tables[1].Rows[0]["WSDLLOCATION"]).LocalPath;
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllBytes(file, definition);
+                VSCommand deployed = m_vsConn.CreateCommand("UPDATE SYSWS.DTWSPRJ95 SET ISDEPLOYED = 'Y' WHERE ID = @p0 AND SVCNAME = @p1");
+                VSDbProviderObjectBase.AddParameters(deployed, dataService["ID"], name);
+                deployed.ExecuteCommand();
+            }
         }
 
         /// <summary>Takes the service's definition out of the deploy folder; false when it is not deployed.</summary>

@@ -34,9 +34,10 @@ namespace DbExtension.Tests
             return node;
         }
 
-        /// <summary>The rows of the web-services folder.</summary>
+        /// <summary>The rows of the web-services folder; the handler writes C:\testbinaryret.bin, which Mono maps to C:/testbinaryret.bin.</summary>
         private static List<string> Listed(VSConnection vsConn)
         {
+            Directory.CreateDirectory("C:");
             return Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null));
         }
 
@@ -180,6 +181,7 @@ namespace DbExtension.Tests
             Assert.Contains(services, r => r.Contains(" deptService Y " + location + " " + location + " "));
             Assert.Contains(services, r => r.Contains(" managerService Y "));
             string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95 WHERE SVCNAME = 'deptService'").DbCommandInst.ExecuteScalar();
+            Directory.CreateDirectory("C:");
             List<string> operations = Explorer.Rows(new WebServiceOperations().Enumerate("", vsConn, "", new object[] { id }, null));
             Assert.Equal(4, operations.Count);
             Assert.Contains(operations, r => r.Contains(" delete DELETE FROM \"db2admin\".\"department\" WHERE \"deptno\" = @deptno"));
@@ -209,9 +211,12 @@ namespace DbExtension.Tests
         }
 
         [Fact]
-        public void WSOpenDefnOpensTheDeployedServiceAndDeleteRemovesItAfterYes()
+        public void ADataWebServiceIsRedeployedOpenedAndDeletedAfterYes()
         {
             string id = DeployFunctionService("fnOpened");
+            File.Delete(Path.Combine(Deploy, "dws", "fnOpened.xml"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "WebService", "RedeployIBMWS", Node("fnOpened", "Web Services", "Id", id));
+            Assert.True(File.Exists(Path.Combine(Deploy, "dws", "fnOpened.xml")));
             DbExplorer.Program.Run(Explorer.ConnectionString, "WebService", "WSOpenDefn", Node("fnOpened", "Web Services", "Id", id));
             Assert.Equal("fnOpened", DesignerView().NameBox.Text);
             Assert.Equal("x INTEGER", DesignerView().Operations.Rows[0]["PARAMETERS"]);
