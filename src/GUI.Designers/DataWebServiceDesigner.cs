@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
+using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.IBMObjects;
 using IBM.Data.Tools.Provider.Common;
 
@@ -55,22 +56,13 @@ namespace IBM.Data.Tools.GUI.Designers
                     doc.LoadXml(service.Xml);
                     m_id = doc.DocumentElement.GetAttribute("id");
                     NameBox.Text = service.Name;
-                    DataSet definition = new DataSet();
-                    definition.ReadXml(new StringReader(doc.DocumentElement.InnerText), XmlReadMode.ReadSchema);
-                    Operations = definition.Tables[0];
+                    Operations = DWSUtility.ReadBinary(new MemoryStream(Encoding.UTF8.GetBytes(doc.DocumentElement.InnerText))).Tables[0];
                 }
                 else
                 {
                     m_id = Guid.NewGuid().ToString("N");
                     NameBox.Text = (string)Designer.UserData[2];
-                    if (Designer.UserData[5] != null)
-                        Operations = Connection.WebServiceFolderProvider.DataWebServiceOperations((string)Designer.UserData[3], (string)Designer.UserData[4], (string)Designer.UserData[5], (string)Designer.UserData[7]);
-                    else
-                    {
-                        Operations = new DataTable("OPERATIONS");
-                        foreach (string column in new[] { "NAME", "STATEMENT", "PARAMETERS" })
-                            Operations.Columns.Add(column);
-                    }
+                    Operations = Connection.WebServiceFolderProvider.DataWebServiceOperations((string)Designer.UserData[3], (string)Designer.UserData[4], (string)Designer.UserData[5], (string)Designer.UserData[7]);
                 }
                 OperationsGrid.DataSource = Operations;
             }
@@ -86,15 +78,17 @@ namespace IBM.Data.Tools.GUI.Designers
                 foreach (string column in new[] { "SVCNAME", "WSDLLOCATION", "ENDPOINT", "DEPSRVR" })
                     locations.Columns.Add(column);
                 locations.Rows.Add(name, location, location, VSDbProviderObjectBase.WebServiceDeployPath);
+                MemoryStream info = new MemoryStream();
+                definition.WriteXml(info, XmlWriteMode.WriteSchema);
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
-                definition.WriteXml(file, XmlWriteMode.WriteSchema);
+                File.WriteAllBytes(file, info.ToArray());
                 try
                 {
                     VSCommand delete = Connection.CreateCommand("DELETE FROM SYSWS.DTWSPRJ95 WHERE ID = @p0 AND SVCNAME = @p1");
                     VSDbProviderObjectBase.AddParameters(delete, m_id, name);
                     delete.ExecuteCommand();
                     VSCommand insert = Connection.CreateCommand("INSERT INTO SYSWS.DTWSPRJ95 (ID, SVCNAME, ISDEPLOYED, SVCINFO) VALUES (@p0, @p1, 'Y', @p2)");
-                    VSDbProviderObjectBase.AddParameters(insert, m_id, name, Encoding.UTF8.GetBytes(File.ReadAllText(file)));
+                    VSDbProviderObjectBase.AddParameters(insert, m_id, name, info.ToArray());
                     insert.ExecuteCommand();
                 }
                 catch (DbException e)

@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.Data.Common;
+using System.IO;
 using System.Windows.Forms;
+using IBM.Data.Tools.db2vcmui.gui;
 using IBM.Data.Tools.Provider.Common;
 
 namespace IBM.Data.Tools.GUI.Dialogs
@@ -43,9 +45,8 @@ namespace IBM.Data.Tools.GUI.Dialogs
             InvokeButton.Click += delegate { InvokeOperation(); };
             Load += delegate
             {
-                DataSet definition = new DataSet();
-                definition.ReadXml(new Uri(wsURL).LocalPath, XmlReadMode.ReadSchema);
-                m_operations = definition.Tables[0];
+                using (FileStream definition = File.OpenRead(new Uri(wsURL).LocalPath))
+                    m_operations = DWSUtility.ReadBinary(definition).Tables[0];
                 foreach (DataRow operation in m_operations.Rows)
                     OperationBox.Items.Add(operation["NAME"]);
                 if (OperationBox.Items.Count > 0)

@@ -47,8 +47,7 @@ namespace IBM.Data.Tools.Provider.Common
             foreach (DataRow dataService in dataServices.Rows)
             {
                 byte[] definition = (byte[])dataService["SVCINFO"];
-                DataSet info = new DataSet();
-                info.ReadXml(new MemoryStream(definition), XmlReadMode.ReadSchema);
+                DataSet info = db2vcmui.gui.DWSUtility.ReadBinary(new MemoryStream(definition));
                 string file = new Uri((string)info.Tables[1].Rows[0]["WSDLLOCATION"]).LocalPath;
                 Directory.CreateDirectory(Path.GetDirectoryName(file));
                 File.WriteAllBytes(file, definition);

@@ -71,7 +71,7 @@ namespace IBM.Data.Tools.Provider.Common
             get { return Environment.GetEnvironmentVariable("DB2_WS_DEPLOY_PATH") ?? Path.Combine(Path.GetTempPath(), "DbExtension", "WebServices"); }
         }
 
-        /// <summary>An operation of a web service: its statement, with an @name marker for each of its parameters (name and SQL type).</summary>
+        /// <summary>An operation of a web service, or any call of a routine: its statement, with an @name marker for each of its parameters (name and SQL type).</summary>
         protected class WebServiceOperation
         {
             public string Name;
@@ -128,7 +128,8 @@ namespace IBM.Data.Tools.Provider.Common
 
         /// <summary>
         /// The call of a procedure (OUT parameters given as NULL), or of a scalar or table function,
-        /// named by its specific name or name, with its parameters.
+        /// named by its specific name or name (also as DB2 names its own, in capitals), with its
+        /// parameters.
         /// </summary>
         protected WebServiceOperation RoutineOperation(string schemaName, string routineName, bool procedure, bool table)
         {
@@ -159,12 +160,13 @@ namespace IBM.Data.Tools.Provider.Common
 
         /// <summary>
         /// The operations of a data web service over the object of the folder (Tables, Views,
-        /// Procedures, Functions; a table function when routineType is T): NAME, STATEMENT and
-        /// PARAMETERS ("name type" for each, separated by commas).
+        /// Procedures, Functions; a table function when routineType is T), none without an object:
+        /// NAME, STATEMENT and PARAMETERS ("name type" for each, separated by commas).
         /// </summary>
         public DataTable DataWebServiceOperations(string folder, string schemaName, string objectName, string routineType)
         {
-            List<WebServiceOperation> operations = folder == "Tables" || folder == "Views" ? TableOperations(schemaName, objectName, folder == "Tables")
+            List<WebServiceOperation> operations = objectName == null ? new List<WebServiceOperation>()
+                : folder == "Tables" || folder == "Views" ? TableOperations(schemaName, objectName, folder == "Tables")
                 : new List<WebServiceOperation> { RoutineOperation(schemaName, objectName, folder == "Procedures", routineType == "T") };
             DataTable table = new DataTable("OPERATIONS");
             table.Columns.Add("NAME");
@@ -188,10 +190,10 @@ namespace IBM.Data.Tools.Provider.Common
             foreach (WebServiceOperation operation in operations)
             {
                 code.Append("    [WebMethod]\n    public DataSet " + operation.Name + "(" + string.Join(", ", operation.Parameters.FindAll(p => !operation.Values.ContainsKey(p.Key)).ConvertAll(p => "string " + p.Key)) + ")\n    {\n" +
-                    "        DB2Command command = new DB2Command(\"" + operation.Statement.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\", Connection());\n");
+                    "        DB2Command command = new DB2Command(" + CSharpString(operation.Statement) + ", Connection());\n");
                 foreach (KeyValuePair<string, string> parameter in operation.Parameters)
                     code.Append("        command.Parameters.Add(\"@" + parameter.Key + "\", " + (operation.Values.ContainsKey(parameter.Key)
-                        ? "\"" + operation.Values[parameter.Key].Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" : parameter.Key) + ");\n");
+                        ? CSharpString(operation.Values[parameter.Key]) : parameter.Key) + ");\n");
                 code.Append("        DataSet result = new DataSet();\n        new DB2DataAdapter(command).Fill(result);\n        return result;\n    }\n\n");
             }
             code.Append("    private static DB2Connection Connection()\n    {\n        return new DB2Connection(ConfigurationManager.ConnectionStrings[\"DB2\"].ConnectionString);\n    }\n}\n");
@@ -200,6 +202,12 @@ namespace IBM.Data.Tools.Provider.Common
             config.LoadXml("<configuration><connectionStrings><add name=\"DB2\" providerName=\"IBM.Data.DB2\"/></connectionStrings></configuration>");
             ((XmlElement)config.SelectSingleNode("//add")).SetAttribute("connectionString", m_vsConn.DataConn.ConnString);
             config.Save(Path.Combine(folder, "web.config"));
+        }
+
+        /// <summary>The value as a C# string literal.</summary>
+        private static string CSharpString(string value)
+        {
+            return "\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
         }
 
         /// <summary>
@@ -217,9 +225,9 @@ namespace IBM.Data.Tools.Provider.Common
             {
                 XmlElement element = (XmlElement)root.AppendChild(dadx.CreateElement("operation", root.NamespaceURI));
                 element.SetAttribute("name", operation.Name);
-                bool query = operation.Statement.StartsWith("SELECT");
-                XmlElement kind = (XmlElement)element.AppendChild(dadx.CreateElement(query ? "query" : operation.Statement.StartsWith("CALL") ? "call" : "update", root.NamespaceURI));
-                kind.AppendChild(dadx.CreateElement(query ? "SQL_query" : operation.Statement.StartsWith("CALL") ? "SQL_call" : "SQL_update", root.NamespaceURI)).InnerText = Regex.Replace(operation.Statement, @"@(\w+)", ":$1");
+                string kindName = operation.Statement.StartsWith("SELECT") ? "query" : operation.Statement.StartsWith("CALL") ? "call" : "update";
+                XmlElement kind = (XmlElement)element.AppendChild(dadx.CreateElement(kindName, root.NamespaceURI));
+                kind.AppendChild(dadx.CreateElement("SQL_" + kindName, root.NamespaceURI)).InnerText = Regex.Replace(operation.Statement, @"@(\w+)", ":$1");
                 foreach (KeyValuePair<string, string> parameter in operation.Parameters)
                 {
                     XmlElement parameterElement = (XmlElement)kind.AppendChild(dadx.CreateElement("parameter", root.NamespaceURI));

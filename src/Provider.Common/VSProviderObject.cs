@@ -1,4 +1,6 @@
-using System.Data;
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
@@ -14,14 +16,15 @@ namespace IBM.Data.Tools.Provider.Common
         /// </summary>
         public VSCommand GetDeriveResultSetRoutineCmd(string schemaName, string procedureName, string specificName)
         {
-            DataTable parameters = Query("SELECT p.ORDINAL FROM SYSCAT.ROUTINES r JOIN SYSCAT.ROUTINEPARMS p ON p.ROUTINESCHEMA = r.ROUTINESCHEMA AND p.SPECIFICNAME = r.SPECIFICNAME " +
-                "WHERE UPPER(r.ROUTINESCHEMA) = @p0 AND (UPPER(r.SPECIFICNAME) = @p1 OR UPPER(r.ROUTINENAME) = @p1) AND r.ROUTINETYPE = 'P' ORDER BY p.ORDINAL",
-                schemaName.ToUpperInvariant(), specificName.ToUpperInvariant());
-            string[] markers = new string[parameters.Rows.Count];
-            for (int i = 0; i < markers.Length; i++)
-                markers[i] = "@p" + i;
-            VSCommand command = m_vsConn.CreateCommand("CALL " + schemaName + "." + procedureName + "(" + string.Join(", ", markers) + ")");
-            AddParameters(command, new object[markers.Length]);
+            WebServiceOperation call = RoutineOperation(schemaName, specificName, true, false);
+            VSCommand command = m_vsConn.CreateCommand(call.Statement);
+            foreach (KeyValuePair<string, string> parameter in call.Parameters)
+            {
+                DbParameter value = command.DbCommandInst.CreateParameter();
+                value.ParameterName = parameter.Key;
+                value.Value = DBNull.Value;
+                command.DbCommandInst.Parameters.Add(value);
+            }
             return command;
         }
     }

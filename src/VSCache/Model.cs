@@ -70,7 +70,9 @@ namespace IBM.Data.Tools.VSCache
         private void RemoveService(VSWebService provider, string name)
         {
             XmlElement services = Services(provider, false);
-            foreach (XmlElement service in services == null ? new XmlElement[0] : new List<XmlElement>(GetElements(services)).ToArray())
+            if (services == null)
+                return;
+            foreach (XmlElement service in new List<XmlElement>(GetElements(services)))
                 if (service.GetAttribute("name") == name)
                     services.RemoveChild(service);
         }

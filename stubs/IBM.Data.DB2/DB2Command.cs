@@ -75,7 +75,7 @@ namespace IBM.Data.DB2
         {
             m_inner.CommandText = CommandType == CommandType.Text ? DB2Statements.Translate(CommandText) : CommandText;
             Match call = Regex.Match(m_inner.CommandText, @"^\s*CALL\s+(""[^""]+""|\w+)\s*\.\s*(""[^""]+""|\w+)(\s*\(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            if (call.Success && CreateVersion(call.Groups[1].Value.Trim('"'), call.Groups[2].Value.Trim('"')))
+            if (call.Success && m_connection.ServerVersion.StartsWith("DSN") && CreateVersion(call.Groups[1].Value.Trim('"'), call.Groups[2].Value.Trim('"')))
                 m_inner.CommandText = "CALL pg_temp." + call.Groups[2].Value + call.Groups[3].Value;
             return m_inner;
         }
