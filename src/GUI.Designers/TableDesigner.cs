@@ -60,23 +60,15 @@ namespace IBM.Data.Tools.GUI.Designers
                 TableObj.Column[] before = table.Columns.ToArray();
                 table.SetSchema(SchemaBox.Text);
                 table.Name = NameBox.Text;
-                table.Columns.Clear();
-                int key = 0;
-                foreach (DataRow row in Columns.Rows)
+                table.SetColumns(Columns);
+                foreach (TableObj.Column column in table.Columns)
                 {
-                    TableObj.Column old = Array.Find(before, c => c.Name == (string)row["Name"]);
-                    table.Columns.Add(new TableObj.Column
+                    TableObj.Column old = Array.Find(before, c => c.Name == column.Name);
+                    if (old != null && old.Identity)
                     {
-                        Name = (string)row["Name"],
-                        Type = ((string)row["Type"]).ToUpperInvariant(),
-                        Length = (int)row["Length"],
-                        Scale = (int)row["Scale"],
-                        Nullable = (bool)row["Nullable"],
-                        KeySeq = (bool)row["Key"] ? ++key : 0,
-                        Identity = (bool)row["Identity"],
-                        Start = old != null && old.Identity ? old.Start : "1",
-                        Increment = old != null && old.Identity ? old.Increment : "1"
-                    });
+                        column.Start = old.Start;
+                        column.Increment = old.Increment;
+                    }
                 }
                 return Connection.ExecuteScript(table.GetCreateStatement());
             }

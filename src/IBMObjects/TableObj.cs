@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Text;
 using System.Xml;
 using IBM.Data.Tools.Utilities.Common;
@@ -70,6 +71,29 @@ namespace IBM.Data.Tools.IBMObjects
             if (key.Count > 0)
                 parts.Add("\r\n    PRIMARY KEY (" + string.Join(", ", key.Values) + ")");
             return sql.Append(string.Join(",", parts)).Append("\r\n)").ToString();
+        }
+
+        /// <summary>
+        /// The columns as a grid of them holds them (Name, Type, Length, Scale, Nullable, Key, and
+        /// Identity where the grid has it), the key in their order; an identity starts at 1 by 1.
+        /// </summary>
+        public void SetColumns(DataTable grid)
+        {
+            m_columns.Clear();
+            int key = 0;
+            foreach (DataRow row in grid.Rows)
+                m_columns.Add(new Column
+                {
+                    Name = (string)row["Name"],
+                    Type = ((string)row["Type"]).ToUpperInvariant(),
+                    Length = (int)row["Length"],
+                    Scale = (int)row["Scale"],
+                    Nullable = (bool)row["Nullable"],
+                    KeySeq = (bool)row["Key"] ? ++key : 0,
+                    Identity = grid.Columns.Contains("Identity") && (bool)row["Identity"],
+                    Start = "1",
+                    Increment = "1"
+                });
         }
 
         /// <summary>A column of the table.</summary>

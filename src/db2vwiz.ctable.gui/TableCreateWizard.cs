@@ -28,17 +28,7 @@ namespace IBM.Data.Tools.db2vwiz.ctable.gui
         {
             TableObj table = new TableObj { Name = getName() };
             table.SetSchema(getSchema());
-            int key = 0;
-            foreach (DataRow row in Columns.Rows)
-                table.Columns.Add(new TableObj.Column
-                {
-                    Name = (string)row["Name"],
-                    Type = ((string)row["Type"]).ToUpperInvariant(),
-                    Length = (int)row["Length"],
-                    Scale = (int)row["Scale"],
-                    Nullable = (bool)row["Nullable"],
-                    KeySeq = (bool)row["Key"] ? ++key : 0
-                });
+            table.SetColumns(Columns);
             return table.GetCreateStatement();
         }
     }
