@@ -8,7 +8,8 @@ namespace IBM.Data.Tools.GUI.Designers
     /// <summary>
     /// The table designer (660CCF19) on a TableObj: the table's columns (name, type, length,
     /// scale, nullable, key, identity) in a grid. A new table takes the default name handed in
-    /// UserData[2]; an opened table is shown as stored and is not saved again.
+    /// UserData[2]; an opened table (CODEGENMODE_EXEC) is shown as stored, and Save carries out on
+    /// it what changed in the grid.
     /// </summary>
     public class TableDesigner : IBMVSDesigner
     {
@@ -47,20 +48,38 @@ namespace IBM.Data.Tools.GUI.Designers
                 bool isNew = Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.NEW;
                 NameBox.Text = isNew ? (string)Designer.UserData[2] : Table.Name;
                 SchemaBox.Text = isNew ? Connection.CurrentSchema : Table.Schema;
-                SaveButton.Enabled = Designer.Mode != IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_EXEC;
                 Columns.Rows.Clear();
                 foreach (TableObj.Column column in Table.Columns)
                     Columns.Rows.Add(column.Name, column.Type, column.Length, column.Scale, column.Nullable, column.KeySeq > 0, column.Identity);
             }
 
-            /// <summary>The table as entered; an identity column keeps the start and increment it had, else 1 and 1.</summary>
+            protected override bool Existing
+            {
+                get { return Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_EXEC; }
+            }
+
+            /// <summary>
+            /// The table as entered; an identity column keeps the start and increment it had, else
+            /// 1 and 1. An opened table is altered as a whole or not at all, and then shown as stored.
+            /// </summary>
             protected override string Create()
             {
                 TableObj table = Table;
                 TableObj.Column[] before = table.Columns.ToArray();
-                table.SetSchema(SchemaBox.Text);
-                table.Name = NameBox.Text;
+                if (!Existing)
+                {
+                    table.SetSchema(SchemaBox.Text);
+                    table.Name = NameBox.Text;
+                }
                 table.SetColumns(Columns);
+                if (Existing)
+                {
+                    string error = Connection.ExecuteScriptInTransaction(table.GetAlterStatement(before));
+                    table.SetXML(Connection.TablesFolderProvider.GetXmlDbObjectDetailsDeep(table.Schema, table.Name));
+                    if (error.Length == 0)
+                        RefreshViewData();
+                    return error;
+                }
                 foreach (TableObj.Column column in table.Columns)
                 {
                     TableObj.Column old = Array.Find(before, c => c.Name == column.Name);

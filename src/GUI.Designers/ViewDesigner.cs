@@ -6,7 +6,8 @@ namespace IBM.Data.Tools.GUI.Designers
 {
     /// <summary>
     /// The view designer (B7420DCC) on an IV: the view's SELECT. A new view takes the default
-    /// name handed in UserData[0]; Save runs CREATE VIEW.
+    /// name handed in UserData[0]; Save runs CREATE VIEW, or replaces an opened view: DROP VIEW
+    /// and CREATE VIEW together, so that a refused SELECT leaves the view as it was.
     /// </summary>
     public class ViewDesigner : IBMVSDesigner
     {
@@ -33,6 +34,11 @@ namespace IBM.Data.Tools.GUI.Designers
                 get { return (IV)Designer.DesignerObject; }
             }
 
+            protected override bool Existing
+            {
+                get { return Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.NEW && !string.IsNullOrEmpty(View.Name); }
+            }
+
             public override void RefreshViewData()
             {
                 bool isNew = Designer.Mode == IBMVSCodeGenerator.CodeGeneratorMode.NEW && string.IsNullOrEmpty(View.Name);
@@ -43,8 +49,12 @@ namespace IBM.Data.Tools.GUI.Designers
 
             protected override string Create()
             {
-                return Connection.ExecuteScript("CREATE VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(SchemaBox.Text) + "."
-                    + SQLIdentifierFormatter.FormatModelIdentifier(NameBox.Text) + " AS " + SqlBox.Text);
+                string create = "CREATE VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(SchemaBox.Text) + "."
+                    + SQLIdentifierFormatter.FormatModelIdentifier(NameBox.Text) + " AS " + SqlBox.Text;
+                if (!Existing)
+                    return Connection.ExecuteScript(create);
+                return Connection.ExecuteScriptInTransaction("DROP VIEW " + SQLIdentifierFormatter.FormatModelIdentifier(View.Schema) + "."
+                    + SQLIdentifierFormatter.FormatModelIdentifier(View.Name) + Core.StatementSeparator + create);
             }
 
             protected override void AddNode(string schemaName, string name)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using IBM.Data.Tools.Utilities.Common;
@@ -57,9 +58,7 @@ namespace IBM.Data.Tools.IBMObjects
             SortedList<int, string> key = new SortedList<int, string>();
             foreach (Column column in m_columns)
             {
-                string part = "\r\n    " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name) + " " + column.Type;
-                if (column.Type == "CHARACTER" || column.Type == "VARCHAR" || column.Type == "DECIMAL")
-                    part += column.Type == "DECIMAL" ? "(" + column.Length + "," + column.Scale + ")" : "(" + column.Length + ")";
+                string part = "\r\n    " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name) + " " + column.DataType;
                 if (!column.Nullable)
                     part += " NOT NULL";
                 if (column.Identity)
@@ -74,26 +73,57 @@ namespace IBM.Data.Tools.IBMObjects
         }
 
         /// <summary>
+        /// The ALTER TABLE statements, separated by Core.StatementSeparator, that change the table
+        /// from the columns it had to those it has now: a new column is added, a removed one
+        /// dropped, a changed type or length set, a changed nullability set or dropped.
+        /// </summary>
+        public string GetAlterStatement(IList<Column> before)
+        {
+            string table = "ALTER TABLE " + SQLIdentifierFormatter.FormatModelIdentifier(Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(Name);
+            List<string> statements = new List<string>();
+            foreach (Column old in before)
+                if (!m_columns.Exists(c => c.Name == old.Name))
+                    statements.Add(table + " DROP COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(old.Name));
+            foreach (Column column in m_columns)
+            {
+                string alter = table + " ALTER COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name);
+                Column old = before.FirstOrDefault(c => c.Name == column.Name);
+                if (old == null)
+                    statements.Add(table + " ADD COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name) + " " + column.DataType + (column.Nullable ? "" : " NOT NULL"));
+                else if (old.DataType != column.DataType)
+                    statements.Add(alter + " SET DATA TYPE " + column.DataType);
+                if (old != null && old.Nullable != column.Nullable)
+                    statements.Add(alter + (column.Nullable ? " DROP NOT NULL" : " SET NOT NULL"));
+            }
+            return string.Join(StatementSeparator, statements);
+        }
+
+        /// <summary>
         /// The columns as a grid of them holds them (Name, Type, Length, Scale, Nullable, Key, and
         /// Identity where the grid has it), the key in their order; an identity starts at 1 by 1.
+        /// A row with no name is not a column; an empty length or scale is none.
         /// </summary>
         public void SetColumns(DataTable grid)
         {
             m_columns.Clear();
             int key = 0;
             foreach (DataRow row in grid.Rows)
+            {
+                if (string.IsNullOrEmpty(row["Name"] as string))
+                    continue;
                 m_columns.Add(new Column
                 {
                     Name = (string)row["Name"],
                     Type = ((string)row["Type"]).ToUpperInvariant(),
-                    Length = (int)row["Length"],
-                    Scale = (int)row["Scale"],
+                    Length = row["Length"] as int? ?? 0,
+                    Scale = row["Scale"] as int? ?? 0,
                     Nullable = (bool)row["Nullable"],
                     KeySeq = (bool)row["Key"] ? ++key : 0,
                     Identity = grid.Columns.Contains("Identity") && (bool)row["Identity"],
                     Start = "1",
                     Increment = "1"
                 });
+            }
         }
 
         /// <summary>A column of the table.</summary>
@@ -109,6 +139,17 @@ namespace IBM.Data.Tools.IBMObjects
             public bool Identity { get; set; }
             public string Start { get; set; }
             public string Increment { get; set; }
+
+            /// <summary>The column's type as DDL writes it, with its length, or precision and scale.</summary>
+            public string DataType
+            {
+                get
+                {
+                    if (Type == "DECIMAL")
+                        return Type + "(" + Length + "," + Scale + ")";
+                    return Type == "CHARACTER" || Type == "VARCHAR" ? Type + "(" + Length + ")" : Type;
+                }
+            }
         }
     }
 }

@@ -189,6 +189,25 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
         /// <summary>
+        /// Runs the script as ExecuteScript does, in one transaction: when the server refuses a
+        /// statement, what the statements before it did is undone.
+        /// </summary>
+        public string ExecuteScriptInTransaction(string script)
+        {
+            if (m_dbConnection.State != ConnectionState.Open)
+                m_dbConnection.Open();
+            using (DbTransaction transaction = m_dbConnection.BeginTransaction())
+            {
+                string error = ExecuteScript(script);
+                if (error.Length > 0)
+                    transaction.Rollback();
+                else
+                    transaction.Commit();
+                return error;
+            }
+        }
+
+        /// <summary>
         /// The script runs as ExecuteScript runs it; the configuration (deploy options of the
         /// designer) is not needed by the server.
         /// </summary>

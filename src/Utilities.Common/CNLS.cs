@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace IBM.Data.Tools.Utilities.Common
 {
@@ -11,7 +12,15 @@ namespace IBM.Data.Tools.Utilities.Common
     {
         private static Dictionary<string, string> m_strings;
 
+        /// <summary>
+        /// The message; loaded without arguments, it leaves out the detail that ends it (": %1").
+        /// </summary>
         public static string loadString(string key)
+        {
+            return Regex.Replace(Lookup(key), @":\s*%\d+$", "");
+        }
+
+        private static string Lookup(string key)
         {
             if (m_strings == null)
             {
@@ -37,7 +46,7 @@ namespace IBM.Data.Tools.Utilities.Common
         /// </summary>
         public static string loadString(string key, object[] args)
         {
-            string text = loadString(key);
+            string text = Lookup(key);
             for (int i = args.Length - 1; i >= 0; i--)
             {
                 string arg = Convert.ToString(args[i]);

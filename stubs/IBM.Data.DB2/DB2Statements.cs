@@ -43,7 +43,10 @@ namespace IBM.Data.DB2
             return sql;
         }
 
-        /// <summary>A DB2 trigger becomes a trigger function with the same body and a trigger that runs it.</summary>
+        /// <summary>
+        /// A DB2 trigger becomes a trigger function with the same body and a trigger that runs it;
+        /// a function left by a trigger of the same name (dropped with its table) is replaced.
+        /// </summary>
         private static string Trigger(Match m)
         {
             string name = Unqualified(m.Groups[1].Value);
@@ -53,7 +56,7 @@ namespace IBM.Data.DB2
                 body = Regex.Replace(body, @"\b" + correlation.Groups[2].Value + @"\.", correlation.Groups[1].Value.ToUpperInvariant() + ".", RegexOptions.IgnoreCase);
             string result = m.Groups[3].Value.ToUpperInvariant() == "BEFORE" && m.Groups[7].Value.ToUpperInvariant() == "ROW"
                 ? (m.Groups[4].Value.ToUpperInvariant() == "DELETE" ? "OLD" : "NEW") : "NULL";
-            return "CREATE FUNCTION " + function + "() RETURNS trigger LANGUAGE plpgsql AS $db2$ BEGIN " + body.TrimEnd(';') + "; RETURN " + result + "; END $db2$;\n" +
+            return "CREATE OR REPLACE FUNCTION " + function + "() RETURNS trigger LANGUAGE plpgsql AS $db2$ BEGIN " + body.TrimEnd(';') + "; RETURN " + result + "; END $db2$;\n" +
                 "CREATE TRIGGER " + Quote(name) + " " + m.Groups[3].Value + " " + m.Groups[4].Value + " ON " + m.Groups[5].Value +
                 " FOR EACH " + m.Groups[7].Value + " EXECUTE FUNCTION " + function + "()";
         }

@@ -69,7 +69,33 @@ namespace DbExtension.Tests
             Assert.Equal("act", view.NameBox.Text);
             Assert.Equal(new object[] { "actno", "INTEGER", 0, 0, false, true, true }, view.Columns.Rows[0].ItemArray);
             Assert.Equal(new object[] { "actdesc", "VARCHAR", 20, 0, false, false, false }, view.Columns.Rows[2].ItemArray);
-            Assert.False(view.SaveButton.Enabled);
+        }
+
+        [Fact]
+        public void TableOpenDefnSaveAltersTheTableAsChangedInTheGridAndStaysOnIt()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("CREATE TABLE db2admin.scratch_alter (id integer NOT NULL PRIMARY KEY, name varchar(20), gone integer)");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Table", "TableOpenDefn", NodeOf("scratch_alter"));
+            TableDesigner designer = Application.OpenForms.OfType<TableDesigner>().Last();
+            TableDesigner.TableView view = (TableDesigner.TableView)designer.ListOfDesignerViews[0];
+            view.Columns.Rows[1]["Length"] = 40;
+            view.Columns.Rows[1]["Nullable"] = false;
+            view.Columns.Rows.RemoveAt(2);
+            view.Columns.Rows.Add("extra", "integer");
+            view.Columns.Rows.Add(); // the empty row Mono's grid adds
+            view.SaveButton.PerformClick();
+            Assert.True(designer.Visible);
+            Assert.Equal(new[] { "id INTEGER N", "name VARCHAR(40) N", "extra INTEGER Y" }, Explorer.Rows(new Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetDataTableReader(vsConn.CreateCommand(
+                "SELECT colname, typename || CASE typename WHEN 'VARCHAR' THEN '(' || length || ')' ELSE '' END, nulls FROM SYSCAT.COLUMNS " +
+                "WHERE tabschema = 'db2admin' AND tabname = 'scratch_alter' ORDER BY colno").GetDataTable(VSTransactionOption.SupportedReadOnly))));
+            Assert.Equal(3, view.Columns.Rows.Count);
+
+            view.Columns.Rows[2]["Type"] = "nosuchtype";
+            Ui.Answer("OK", view.Save);
+            Assert.Contains("nosuchtype", IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.OutputManagerInst.Messages.Last());
+            designer.Close();
+            vsConn.ExecuteScript("DROP TABLE db2admin.scratch_alter");
         }
 
         [Fact]
@@ -113,6 +139,25 @@ namespace DbExtension.Tests
             Assert.Equal("vdepmg1", view.NameBox.Text);
             Assert.StartsWith("SELECT d.deptno,", view.SqlBox.Text);
             Assert.Contains("LEFT JOIN employee e", view.SqlBox.Text);
+        }
+
+        [Fact]
+        public void ViewOpenDefnSaveReplacesTheViewAndARefusedSelectLeavesItAsItWas()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("CREATE VIEW db2admin.scratch_replaced AS SELECT deptno FROM db2admin.department");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewOpenDefn", NodeOf("scratch_replaced"));
+            ViewDesigner designer = Application.OpenForms.OfType<ViewDesigner>().Last();
+            ViewDesigner.ViewView view = (ViewDesigner.ViewView)designer.ListOfDesignerViews[0];
+            view.SqlBox.Text = "SELECT deptno FROM db2admin.department WHERE deptno = 'A00'";
+            view.Save();
+            Assert.Equal(1L, vsConn.CreateCommand("SELECT COUNT(*) FROM db2admin.scratch_replaced").DbCommandInst.ExecuteScalar());
+            view.SqlBox.Text = "SELECT nosuchcolumn FROM db2admin.department";
+            Ui.Answer("OK", view.Save);
+            Assert.True(designer.Visible);
+            Assert.Equal(1L, vsConn.CreateCommand("SELECT COUNT(*) FROM db2admin.scratch_replaced").DbCommandInst.ExecuteScalar());
+            designer.Close();
+            vsConn.ExecuteScript("DROP VIEW db2admin.scratch_replaced");
         }
 
         [Fact]

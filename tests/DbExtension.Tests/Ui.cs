@@ -80,8 +80,8 @@ namespace DbExtension.Tests
             };
         }
 
-        /// <summary>A step that clicks OK on a message box.</summary>
-        public static Func<Form, bool> MessageOk()
+        /// <summary>A step that clicks OK on a message box, once the check has read it.</summary>
+        public static Func<Form, bool> MessageOk(Action<Form> check = null)
         {
             return form =>
             {
@@ -90,6 +90,8 @@ namespace DbExtension.Tests
                 Button ok = Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
                 if (ok == null)
                     return false;
+                if (check != null)
+                    check(form);
                 form.BeginInvoke((Action)ok.PerformClick);
                 return true;
             };

@@ -23,24 +23,32 @@ namespace DbExtension.Tests
 
         private static void Run(string className, string command, params Func<System.Windows.Forms.Form, bool>[] steps)
         {
+            RunOn("employee", className, command, steps);
+        }
+
+        private static void RunOn(string table, string className, string command, params Func<System.Windows.Forms.Form, bool>[] steps)
+        {
             Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, className, command,
-                new Dictionary<string, string> { { "nodeID", "employee" }, { "schemaName", "db2admin" }, { "nodeName", "Tables" } }), steps);
+                new Dictionary<string, string> { { "nodeID", table }, { "schemaName", "db2admin" }, { "nodeName", "Tables" } }), steps);
         }
 
         [Fact]
         public void TableWizardCreatesTheTableAndAWrongEntryBringsItBackWithTheServersMessage()
         {
+            string caption = null;
             Run("Tables", "NewTableWiz",
                 Ui.On<TableCreateWizard>("OK", w =>
                 {
                     w.SchemaBox.Text = "db2admin";
                     w.NameBox.Text = "wiz_table";
                     w.Columns.Rows.Add("id", "nosuchtype", 0, 0, false, true);
+                    w.Columns.Rows.Add(); // the empty row Mono's grid adds
                 }),
-                Ui.MessageOk(),
+                Ui.MessageOk(form => caption = form.Text),
                 Ui.On<TableCreateWizard>("OK", w => w.Columns.Rows[0]["Type"] = "integer"));
             Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM SYSCAT.COLUMNS WHERE TABNAME = 'wiz_table' AND KEYSEQ = 1"));
             Assert.Contains(VSServiceProvider.OutputManagerInst.Messages, m => m.StartsWith("DB2 error: ") && m.Contains("nosuchtype"));
+            Assert.Equal("DB2 error", caption);
             Explorer.Connect().ExecuteScript("DROP TABLE db2admin.wiz_table");
         }
 
@@ -78,18 +86,22 @@ namespace DbExtension.Tests
         }
 
         [Fact]
-        public void TriggerWizardCreatesATriggerThatRunsForEachRow()
+        public void TriggerWizardCreatesATriggerThatRunsForEachRowAndAgainOnceItsTableIsDropped()
         {
             VSConnection vsConn = Explorer.Connect();
             vsConn.ExecuteScript("CREATE TABLE db2admin.wiz_log (empno char(6))");
-            Run("Table", "TableNewTrigger", Ui.On<TriggerCreateWizard>("OK", w =>
+            foreach (string empno in new[] { "999998", "999999" })
             {
-                w.NameBox.Text = "wiz_trigger";
-                w.BodyBox.Text = "INSERT INTO db2admin.wiz_log VALUES (N.empno)";
-            }));
-            vsConn.ExecuteScript("INSERT INTO db2admin.employee (empno, firstnme, lastname) VALUES ('999999', 'A', 'B')");
-            Assert.Equal("999999", Scalar("SELECT empno FROM db2admin.wiz_log"));
-            vsConn.ExecuteScript("DELETE FROM db2admin.employee WHERE empno = '999999'@DROP TRIGGER db2admin.wiz_trigger@DROP TABLE db2admin.wiz_log");
+                vsConn.ExecuteScript("CREATE TABLE db2admin.wiz_staff (empno char(6))");
+                RunOn("wiz_staff", "Table", "TableNewTrigger", Ui.On<TriggerCreateWizard>("OK", w =>
+                {
+                    w.NameBox.Text = "wiz_trigger";
+                    w.BodyBox.Text = "INSERT INTO db2admin.wiz_log VALUES (N.empno)";
+                }));
+                vsConn.ExecuteScript("INSERT INTO db2admin.wiz_staff VALUES ('" + empno + "')@DROP TABLE db2admin.wiz_staff");
+            }
+            Assert.Equal(2L, Scalar("SELECT COUNT(*) FROM db2admin.wiz_log"));
+            vsConn.ExecuteScript("DROP TABLE db2admin.wiz_log");
         }
 
         [Fact]
