@@ -11,7 +11,8 @@ namespace IBM.Data.Tools.GUI.Dialogs
     /// <summary>
     /// Invokes an operation of a data web service: the operations are read from the service's
     /// WSDL location, the one chosen is carried out on the connection with the values entered
-    /// (converted to the parameters' types), and its result is shown.
+    /// (converted to the parameters' types, a DATE bound as a date), and its result is shown.
+    /// The values grid lists the operation's parameters and takes no new rows.
     /// </summary>
     public class webServiceInvocationDlgWindow : Form
     {
@@ -30,7 +31,7 @@ namespace IBM.Data.Tools.GUI.Dialogs
             Values.Columns.Add("Type").ReadOnly = true;
             Values.Columns.Add("Value");
             Controls.Add(ResultGrid);
-            Controls.Add(new DataGridView { Dock = DockStyle.Top, Height = 120, DataSource = Values });
+            Controls.Add(new DataGridView { Dock = DockStyle.Top, Height = 120, DataSource = Values, AllowUserToAddRows = false });
             Controls.Add(OperationBox);
             Controls.Add(InvokeButton);
             Button close = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
@@ -66,9 +67,13 @@ namespace IBM.Data.Tools.GUI.Dialogs
             {
                 foreach (DataRow value in Values.Rows)
                 {
+                    if (value["Name"] is DBNull)
+                        continue;
                     DbParameter parameter = command.DbCommandInst.CreateParameter();
                     parameter.ParameterName = (string)value["Name"];
                     parameter.Value = value["Value"] is DBNull ? (object)DBNull.Value : Convert.ChangeType(value["Value"], TypeOf((string)value["Type"]));
+                    if ((string)value["Type"] == "DATE")
+                        parameter.DbType = DbType.Date;
                     command.DbCommandInst.Parameters.Add(parameter);
                 }
                 ResultGrid.DataSource = command.GetDataTable();

@@ -151,9 +151,15 @@ namespace DbExtension.Tests
         /// <summary>Deploys a data web service over the function fn_ws from its node, and returns its id.</summary>
         private static string DeployFunctionService(string name)
         {
+            return DeployService(name, "Function", "FuncDWS", Node("fn_ws", "Functions", "FunctionType", "S"));
+        }
+
+        /// <summary>Deploys the data web service that the command opens on the node, and returns its id.</summary>
+        private static string DeployService(string name, string className, string command, Dictionary<string, string> node)
+        {
             VSConnection vsConn = Explorer.Connect();
             vsConn.ExecuteScript("DELETE FROM SYSWS.DTWSPRJ95");
-            DbExplorer.Program.Run(Explorer.ConnectionString, "Function", "FuncDWS", Node("fn_ws", "Functions", "FunctionType", "S"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, className, command, node);
             DataWebServiceDesigner.ServiceView view = DesignerView();
             view.NameBox.Text = name;
             view.Deploy();
@@ -208,6 +214,33 @@ namespace DbExtension.Tests
                 Ui.On<webServiceInvocationDlgWindow>("Invoke", f => f.Values.Rows[0]["Value"] = "21"),
                 Ui.On<webServiceInvocationDlgWindow>("Cancel", f => result = ((DataTable)f.ResultGrid.DataSource).Rows[0][0]));
             Assert.Equal(42, result);
+        }
+
+        [Fact]
+        public void RunDWSInvokesAProcedureAndATableInsertWithSeveralTypedValues()
+        {
+            VSConnection vsConn = Explorer.Connect();
+            vsConn.ExecuteScript("CREATE TABLE db2admin.ws_parts (id INTEGER, name VARCHAR(20), qty SMALLINT, price DECIMAL(5,2), added DATE)@" +
+                "CREATE PROCEDURE db2admin.ws_add_part (IN p_id INTEGER, IN p_name VARCHAR(20), IN p_qty SMALLINT, IN p_price DECIMAL(5,2), IN p_added DATE) " +
+                "LANGUAGE SQL BEGIN INSERT INTO db2admin.ws_parts VALUES (p_id, p_name, p_qty, p_price, p_added); END");
+            foreach (string[] service in new[] { new[] { "partCall", "Procedure", "ProcDWS", "ws_add_part", "Procedures", "7" }, new[] { "partInsert", "Table", "TableDWS", "ws_parts", "Tables", "5" } })
+            {
+                string id = DeployService(service[0], service[1], service[2], Node(service[3], service[4]));
+                Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "WebService", "RunDWS",
+                    Node(service[0], "Web Services", "Id", id, "Wsdl Location", new Uri(Path.Combine(Deploy, "dws", service[0] + ".xml")).AbsoluteUri)),
+                    Ui.On<webServiceInvocationDlgWindow>("Invoke", f =>
+                    {
+                        f.OperationBox.SelectedIndex = service[1] == "Table" ? 1 : 0;
+                        string[] values = { service[5], "washer", "40", "0.05", "2024-03-04" };
+                        for (int i = 0; i < values.Length; i++)
+                            f.Values.Rows[i]["Value"] = values[i];
+                        f.Values.Rows.Add(); // the empty row Mono's grid adds
+                    }),
+                    Ui.On<webServiceInvocationDlgWindow>("Cancel"));
+            }
+            Assert.Equal(new[] { "5 washer 40 0.05 2024-03-04", "7 washer 40 0.05 2024-03-04" }, Explorer.Rows(new Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetDataTableReader(
+                vsConn.CreateCommand("SELECT id, name, qty, price, to_char(added, 'YYYY-MM-DD') FROM db2admin.ws_parts ORDER BY id").GetDataTable())));
+            vsConn.ExecuteScript("DROP PROCEDURE db2admin.ws_add_part@DROP TABLE db2admin.ws_parts");
         }
 
         [Fact]
