@@ -421,7 +421,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                         this.GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrObjectName);
 
-                        String args = relationalSchemaName + "^" + xsrObjectName;
+                        String args = relationalSchemaName + "^" + nodeID;
 
                         ((VSProviderObjectBase<IProcedure>)vsConn.ProceduresFolderProvider).DeployXSRWebService("SYSPROC", "XDBDECOMPXML", args, nodeID);
                     }

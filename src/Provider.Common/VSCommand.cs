@@ -1,10 +1,12 @@
+using System;
 using System.Data;
 using System.Data.Common;
 
 namespace IBM.Data.Tools.Provider.Common
 {
     /// <summary>
-    /// A command on a connection of the explorer.
+    /// A command on a connection of the explorer. What the server refuses reaches the caller as a
+    /// VSCommandException.
     /// </summary>
     public class VSCommand
     {
@@ -24,10 +26,13 @@ namespace IBM.Data.Tools.Provider.Common
 
         public DataTable GetDataTable()
         {
-            DataTable table = new DataTable();
-            using (DbDataReader reader = m_command.ExecuteReader())
-                table.Load(reader);
-            return table;
+            return Run(() =>
+            {
+                DataTable table = new DataTable();
+                using (DbDataReader reader = m_command.ExecuteReader())
+                    table.Load(reader);
+                return table;
+            });
         }
 
         /// <summary>
@@ -41,12 +46,24 @@ namespace IBM.Data.Tools.Provider.Common
 
         public VSDataReader ExecuteReader()
         {
-            return new VSDataReader(m_command.ExecuteReader());
+            return Run(() => new VSDataReader(m_command.ExecuteReader()));
         }
 
         public void ExecuteCommand()
         {
-            m_command.ExecuteNonQuery();
+            Run(m_command.ExecuteNonQuery);
+        }
+
+        private static T Run<T>(Func<T> command)
+        {
+            try
+            {
+                return command();
+            }
+            catch (DbException e)
+            {
+                throw new VSCommandException(e);
+            }
         }
     }
 }

@@ -22,7 +22,7 @@ CREATE VIEW syscat.tables AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
            CASE table_type WHEN 'VIEW' THEN 'V' ELSE 'T' END::char(1) AS type
     FROM information_schema.tables
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc', 'qsys2');
 
 CREATE VIEW syscat.columns AS
     SELECT c.table_schema::varchar(128) AS tabschema, c.table_name::varchar(128) AS tabname,
@@ -41,7 +41,7 @@ CREATE VIEW syscat.columns AS
            ON t.table_schema = c.table_schema AND t.table_name = c.table_name AND t.constraint_type = 'PRIMARY KEY'
     LEFT JOIN information_schema.key_column_usage k
            ON k.constraint_schema = t.constraint_schema AND k.constraint_name = t.constraint_name AND k.column_name = c.column_name
-    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
+    WHERE c.table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc', 'qsys2');
 
 CREATE VIEW syscat.colidentattributes AS
     SELECT table_schema::varchar(128) AS tabschema, table_name::varchar(128) AS tabname,
@@ -54,7 +54,7 @@ CREATE VIEW syscat.views AS
     SELECT table_schema::varchar(128) AS viewschema, table_name::varchar(128) AS viewname,
            ('CREATE VIEW ' || table_schema || '.' || table_name || ' AS ' || view_definition)::text AS text
     FROM information_schema.views
-    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc');
+    WHERE table_schema NOT IN ('pg_catalog', 'information_schema', 'sysibm', 'syscat', 'sysws', 'db2xml', 'sysproc', 'qsys2');
 
 -- External routines (CLR, C, Java, OLE DB): recorded at CREATE time, as DB2 does, never run here
 CREATE TABLE sysibm.sysexternalroutines (
@@ -167,6 +167,14 @@ CREATE VIEW syscat.xsrobjects AS
     SELECT xsrobjectid AS objectid, xsrobjectschema AS objectschema, xsrobjectname AS objectname, targetnamespace, schemalocation,
            objectinfo, objecttype, owner, create_time, status, decomposition, remarks
     FROM sysibm.sysxsrobjects;
+-- The same repository under the names z/OS (SYSIBM) and iSeries (QSYS2) read it by
+CREATE SCHEMA qsys2;
+CREATE VIEW sysibm.xsrobjects AS SELECT * FROM sysibm.sysxsrobjects;
+CREATE VIEW sysibm.xsrobjectcomponents AS SELECT * FROM sysibm.sysxsrobjectcomponents;
+CREATE VIEW sysibm.xsrobjecthierarchies AS SELECT * FROM sysibm.sysxsrobjecthierarchies;
+CREATE VIEW qsys2.xsrobjects AS SELECT * FROM sysibm.sysxsrobjects;
+CREATE VIEW qsys2.xsrobjectcomponents AS SELECT * FROM sysibm.sysxsrobjectcomponents;
+CREATE VIEW qsys2.xsrobjecthierarchies AS SELECT * FROM sysibm.sysxsrobjecthierarchies;
 
 -- Registering an XML schema as DB2's SYSPROC procedures do it: register the primary document,
 -- add the others, complete the object
@@ -188,7 +196,7 @@ DECLARE
 BEGIN
     INSERT INTO sysibm.sysxsrobjectcomponents (schemalocation, component) VALUES (schemalocation, content) RETURNING xsrcomponentid INTO document;
     INSERT INTO sysibm.sysxsrobjecthierarchies (xsrobjectid, xsrcomponentid, htype, schemalocation)
-    SELECT xsrobjectid, document, 'D', schemalocation FROM sysibm.sysxsrobjects WHERE xsrobjectschema = rschema AND xsrobjectname = name;
+    SELECT xsrobjectid, document, 'D', xsr_addschemadoc.schemalocation FROM sysibm.sysxsrobjects WHERE xsrobjectschema = rschema AND xsrobjectname = name;
 END $$;
 CREATE PROCEDURE sysproc.xsr_complete(rschema varchar, name varchar, schemaproperties bytea, isusedfordecomposition integer)
 LANGUAGE plpgsql AS $$

@@ -13,14 +13,20 @@ namespace DbExtension.Tests
         /// <summary>Runs the action; the first dialog it shows gets the button clicked.</summary>
         public static void Answer(string button, Action action)
         {
-            Steps(action, form =>
+            Steps(action, Click(button));
+        }
+
+        /// <summary>A step that clicks the button of the first dialog that has it.</summary>
+        public static Func<Form, bool> Click(string button)
+        {
+            return form =>
             {
                 Button found = Find<Button>(form).FirstOrDefault(b => b.Text.Replace("&", "") == button);
                 if (found == null)
                     return false;
                 form.BeginInvoke((Action)found.PerformClick);
                 return true;
-            });
+            };
         }
 
         /// <summary>

@@ -43,12 +43,17 @@ namespace DbExtension.Tests
             IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner designer = System.Windows.Forms.Application.OpenForms.OfType<IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner>().Last();
             IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner.XmlSchemaView view = (IBM.Data.Tools.GUI.Designers.XmlSchemaDesigner.XmlSchemaView)designer.ListOfDesignerViews[0];
             view.NameBox.Text = "xsr_dept";
-            view.FilesBox.Text = xsd;
+            string added = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "deptTypes.xsd");
+            System.IO.File.WriteAllText(added, "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:simpleType name=\"deptno\"><xs:restriction base=\"xs:string\"/></xs:simpleType></xs:schema>");
+            view.FilesBox.Text = xsd + "\r\n" + added;
             view.RemarksBox.Text = "Departments";
             Ui.Steps(view.Save);
             Assert.False(designer.Visible);
             VSConnection vsConn = Explorer.Connect();
             Assert.Contains("xsr_dept db2admin Complete", Explorer.Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)).Select(r => r.Substring(r.IndexOf(' ') + 1)));
+            Assert.Equal(new[] { "P dept.xsd", "D deptTypes.xsd" }, Explorer.Rows(new Microsoft.VisualStudio.Data.AdoDotNet.AdoDotNetDataTableReader(vsConn.CreateCommand(
+                "SELECT h.htype, regexp_replace(h.schemalocation, '.*/', '') FROM sysibm.sysxsrobjecthierarchies h JOIN sysibm.sysxsrobjects o ON o.xsrobjectid = h.xsrobjectid " +
+                "WHERE o.xsrobjectname = 'xsr_dept' ORDER BY h.htype DESC").GetDataTable())));
 
             // The handler writes the document under C:\VSNETTEMPDIR, which Mono maps to C:/VSNETTEMPDIR in the current folder.
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "VSNETTEMPDIR"));
@@ -134,6 +139,23 @@ namespace DbExtension.Tests
             Assert.False(hier.Contains(1));
             Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = 'xsr_drop'").DbCommandInst.ExecuteScalar());
             Assert.Equal(0L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSXSROBJECTCOMPONENTS").DbCommandInst.ExecuteScalar());
+
+            string caption = null;
+            Ui.Steps(() => new XmlSchema().Click_UnRegisterXSR(vsConn, "xsr_drop", "XML Schemas", null, "db2admin", Explorer.Node(node.ToDictionary(p => p.Key, p => (object)p.Value)), 1),
+                Ui.Click("Yes"), Ui.MessageOk(form => caption = form.Text));
+            Assert.Equal("Error", caption);
+        }
+
+        [Fact]
+        public void EnumerateListsARegisteredSchemaOnZosAndISeries()
+        {
+            foreach (string platform in new[] { "OS390", "AS400" })
+            {
+                VSConnection vsConn = new VSProviderFactory().CreateConnection(Explorer.ConnectionString + ";Platform=" + platform, "IBM.Data.DB2");
+                Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_listed");
+                Assert.Equal(new[] { node["SqlIdentifier"] + " xsr_listed db2admin Complete" }, Explorer.Rows(new XmlSchemas().Enumerate("XmlSchemas", vsConn, "XmlSchemas", null)));
+                vsConn.DbConnectionInst.Close();
+            }
         }
     
         [Fact]
@@ -155,7 +177,7 @@ namespace DbExtension.Tests
             DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "GenerateWebMethod", node);
             string service = System.IO.File.ReadAllText(System.IO.Path.Combine(VSDbProviderObjectBase.WebServiceDeployPath, "xsr_wsService", "xsr_wsService.asmx"));
             Assert.Contains("public DataSet XDBDECOMPXML(string xmldoc, string documentid, string validation)", service);
-            Assert.Contains("command.Parameters.Add(\"@xmlschemaname\", \"" + node["SqlIdentifier"] + "\");", service);
+            Assert.Contains("command.Parameters.Add(\"@xmlschemaname\", \"xsr_ws\");", service);
         }
 
         [Fact]
