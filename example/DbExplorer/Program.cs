@@ -25,6 +25,9 @@ namespace DbExplorer
     {
         public const int ItemId = 1;
 
+        /// <summary>The GUID under which the host registers the extension's data provider.</summary>
+        private static readonly Guid DB2ProviderGuid = new Guid("6c2a4d1e-3b8f-4e57-9a0d-2f61c5b7e903");
+
         /// <summary>The explorer's connections: one for each connection string, kept open.</summary>
         private static readonly Dictionary<string, VSConnection> m_connections = new Dictionary<string, VSConnection>();
 
@@ -69,8 +72,10 @@ namespace DbExplorer
         public static object Run(string connectionString, string className, string command, IDictionary<string, string> pairs)
         {
             VSServiceProvider.DteInst = VSServiceProvider.DteInst ?? DteStandIn.Create();
-            VSServiceProvider.AddService(typeof(DataProviderManager).GUID, new DataProviderManager());
-            VSServiceProvider.AddService(typeof(DataConnectionFactory).GUID, new DataConnectionFactory());
+            DataProviderManager providers = new DataProviderManager();
+            providers.AddProvider(DB2ProviderGuid, "IBM.Data.DB2", IBM.Data.DB2.DB2Factory.Instance);
+            VSServiceProvider.AddService(typeof(DataProviderManager).GUID, providers);
+            VSServiceProvider.AddService(typeof(DataConnectionFactory).GUID, new DataConnectionFactory(providers));
             VSConnection vsConn;
             if (!m_connections.TryGetValue(connectionString, out vsConn))
                 m_connections[connectionString] = vsConn = new VSProviderFactory().CreateConnection(connectionString, "IBM.Data.DB2");

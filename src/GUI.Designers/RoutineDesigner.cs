@@ -13,7 +13,8 @@ namespace IBM.Data.Tools.GUI.Designers
     /// folder. A new routine starts from a template: a procedure (on an IBMCore) for the server
     /// type handed in UserData[2], a function named by UserData[2], an OLE DB function named by
     /// UserData[0], a web-service function by its object's name. On an opened routine Deploy
-    /// replaces it; a clone must be given a new name before it is deployed. A version of a z/OS
+    /// replaces it, the drop and the create together, so that a refused change leaves it as it
+    /// was; a clone must be given a new name before it is deployed. A version of a z/OS
     /// native procedure, opened or added, is deployed by the ALTER PROCEDURE that replaces or adds it.
     /// </summary>
     public class RoutineDesigner : IBMVSScriptDesigner
@@ -95,13 +96,11 @@ namespace IBM.Data.Tools.GUI.Designers
             public void Deploy()
             {
                 RoutineObject routine = Designer.DesignerObject as RoutineObject;
-                string error = "";
+                string script = TextBox.Text;
                 if (IsOpened && !Regex.IsMatch(TextBox.Text, @"^\s*(CREATE\s+OR\s+REPLACE|ALTER)\b", RegexOptions.IgnoreCase))
-                    error = Connection.ExecuteScriptNative("DROP SPECIFIC " + (routine is Function3 ? "FUNCTION " : "PROCEDURE ")
-                        + SQLIdentifierFormatter.FormatModelIdentifier(routine.Schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routine.SpecificName));
-                if (error.Length == 0)
-                    error = Connection.ExecuteScript(TextBox.Text);
-                if (!ReportDeployment(error))
+                    script = "DROP SPECIFIC " + (routine is Function3 ? "FUNCTION " : "PROCEDURE ") + SQLIdentifierFormatter.FormatModelIdentifier(routine.Schema) + "."
+                        + SQLIdentifierFormatter.FormatModelIdentifier(routine.SpecificName) + Core.StatementSeparator + script;
+                if (!ReportDeployment(Connection.ExecuteScriptInTransaction(script)))
                     return;
                 if (!(Designer.DesignerObject is AlterProcedure || Designer.DesignerObject is IBMCore))
                     Connection.FuncFolderProvider.AddNodeToTree();

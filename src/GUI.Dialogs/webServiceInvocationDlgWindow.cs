@@ -66,16 +66,8 @@ namespace IBM.Data.Tools.GUI.Dialogs
             try
             {
                 foreach (DataRow value in Values.Rows)
-                {
-                    if (value["Name"] is DBNull)
-                        continue;
-                    DbParameter parameter = command.DbCommandInst.CreateParameter();
-                    parameter.ParameterName = (string)value["Name"];
-                    parameter.Value = value["Value"] is DBNull ? (object)DBNull.Value : Convert.ChangeType(value["Value"], TypeOf((string)value["Type"]));
-                    if ((string)value["Type"] == "DATE")
-                        parameter.DbType = DbType.Date;
-                    command.DbCommandInst.Parameters.Add(parameter);
-                }
+                    if (!(value["Name"] is DBNull))
+                        VSDbProviderObjectBase.AddParameter(command, (string)value["Name"], (string)value["Type"], ParameterDirection.Input, value["Value"]);
                 ResultGrid.DataSource = command.GetDataTable();
             }
             catch (Exception e)
@@ -83,20 +75,6 @@ namespace IBM.Data.Tools.GUI.Dialogs
                 if (!(e is DbException || e is FormatException))
                     throw;
                 MessageBox.Show(e.Message, Text);
-            }
-        }
-
-        private static Type TypeOf(string sqlType)
-        {
-            switch (sqlType)
-            {
-                case "SMALLINT": return typeof(short);
-                case "INTEGER": return typeof(int);
-                case "BIGINT": return typeof(long);
-                case "DECIMAL": return typeof(decimal);
-                case "DOUBLE": return typeof(double);
-                case "DATE": return typeof(DateTime);
-                default: return typeof(string);
             }
         }
     }

@@ -264,6 +264,32 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
         /// <summary>
+        /// Gives the command a parameter of a routine or operation: its name and direction, its
+        /// SQL type as a DbType, and the value entered converted to that type (null as NULL).
+        /// </summary>
+        internal static void AddParameter(VSCommand command, string name, string sqlType, ParameterDirection direction, object value)
+        {
+            DbType dbType;
+            Type type;
+            switch (sqlType)
+            {
+                case "SMALLINT": dbType = DbType.Int16; type = typeof(short); break;
+                case "INTEGER": dbType = DbType.Int32; type = typeof(int); break;
+                case "BIGINT": dbType = DbType.Int64; type = typeof(long); break;
+                case "DECIMAL": dbType = DbType.Decimal; type = typeof(decimal); break;
+                case "DOUBLE": dbType = DbType.Double; type = typeof(double); break;
+                case "DATE": dbType = DbType.Date; type = typeof(DateTime); break;
+                default: dbType = DbType.String; type = typeof(string); break;
+            }
+            DbParameter parameter = command.DbCommandInst.CreateParameter();
+            parameter.ParameterName = name;
+            parameter.Direction = direction;
+            parameter.Value = value == null || value is DBNull ? DBNull.Value : Convert.ChangeType(value, type);
+            parameter.DbType = dbType;
+            command.DbCommandInst.Parameters.Add(parameter);
+        }
+
+        /// <summary>
         /// The definition of a table or view: a root element of the given kind named after the
         /// object, with a column element for each of its columns.
         /// </summary>

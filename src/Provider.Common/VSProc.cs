@@ -99,7 +99,7 @@ namespace IBM.Data.Tools.Provider.Common
         /// </summary>
         public void LaunchDebugger(string procName, string schemaName, string specificName, string versionId)
         {
-            string routine = Unmarked(schemaName) + "." + Unmarked(specificName) + (versionId == null ? "" : " VERSION " + versionId);
+            string routine = Unmarked(schemaName) + "." + Unmarked(procName) + (versionId == null ? "" : " VERSION " + versionId);
             if (DebugMode(schemaName, specificName, versionId) == "ALLOW")
                 VSServiceProvider.DteInst.ExecuteCommand("Debug.StepInto", routine);
             else
@@ -116,9 +116,10 @@ namespace IBM.Data.Tools.Provider.Common
         }
 
         /// <summary>
-        /// The procedure's result sets, one table each (RESULTSET1, ...) with a row for each of
-        /// their columns (NAME, TYPE): the definition kept for the procedure, or else what a run
-        /// of it with no values returns. The run is rolled back.
+        /// The procedure's result sets, one table each with a row for each of their columns (NAME,
+        /// TYPE), named as the result-set folders name them: RESULTSET when there is one, else
+        /// RESULTSET0, RESULTSET1, ...: the definition kept for the procedure, or else what a run
+        /// of it with no values returns in its cursor (REFCURSOR) parameters. The run is rolled back.
         /// </summary>
         public DataSet DeriveResultSetsDS(string schemaName, string procedureName)
         {
@@ -127,17 +128,20 @@ namespace IBM.Data.Tools.Provider.Common
                 return kept;
             DataSet derived = new DataSet();
             VSCommand call = GetDeriveResultSetRoutineCmd(schemaName, procedureName);
+            List<string> cursors = Query("SELECT p.PARMNAME FROM SYSCAT.ROUTINES r JOIN SYSCAT.ROUTINEPARMS p ON p.ROUTINESCHEMA = r.ROUTINESCHEMA AND p.SPECIFICNAME = r.SPECIFICNAME " +
+                "WHERE r.ROUTINESCHEMA = @p0 AND (r.SPECIFICNAME = @p1 OR r.ROUTINENAME = @p1) AND r.ROUTINETYPE = 'P' AND p.TYPENAME = 'REFCURSOR'",
+                Unmarked(schemaName), Unmarked(procedureName)).Rows.Cast<DataRow>().Select(r => (string)r[0]).ToList();
             using (DbTransaction transaction = m_vsConn.DbConnectionInst.BeginTransaction())
             {
                 call.DbCommandInst.Transaction = transaction;
                 foreach (DataRow cursor in call.GetDataTable().Rows.Cast<DataRow>().Take(1))
                     foreach (DataColumn column in cursor.Table.Columns)
                     {
-                        if (!(cursor[column] is string))
+                        if (!(cursor[column] is string) || !cursors.Contains(column.ColumnName))
                             continue;
                         VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)cursor[column]));
                         fetch.DbCommandInst.Transaction = transaction;
-                        DataTable columns = new DataTable("RESULTSET" + (derived.Tables.Count + 1));
+                        DataTable columns = new DataTable("RESULTSET" + derived.Tables.Count);
                         columns.Columns.Add("NAME", typeof(string));
                         columns.Columns.Add("TYPE", typeof(string));
                         using (DbDataReader reader = fetch.DbCommandInst.ExecuteReader())
@@ -147,6 +151,8 @@ namespace IBM.Data.Tools.Provider.Common
                     }
                 transaction.Rollback();
             }
+            if (derived.Tables.Count == 1)
+                derived.Tables[0].TableName = "RESULTSET";
             return derived;
         }
 
@@ -170,11 +176,16 @@ namespace IBM.Data.Tools.Provider.Common
             return SQLObjectListBuilder.UnquoteIdentifier(name.Replace(".IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504", ""));
         }
 
-        /// <summary>Where the result-set definition kept for a procedure of this connection is stored.</summary>
+        /// <summary>
+        /// Where the result-set definition kept for a procedure of this connection is stored: under
+        /// its specific name, whether it is named by that or by its name.
+        /// </summary>
         private string DefinitionFile(string schemaName, string procedureName)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DbExtension", "ResultSets",
-                m_vsConn.GetConnGuid(), Unmarked(schemaName) + "." + Unmarked(procedureName) + ".xsd");
+            DataTable routine = Query("SELECT SPECIFICNAME FROM SYSCAT.ROUTINES WHERE ROUTINESCHEMA = @p0 AND (SPECIFICNAME = @p1 OR ROUTINENAME = @p1) AND ROUTINETYPE = 'P'",
+                Unmarked(schemaName), Unmarked(procedureName));
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DbExtension", "ResultSets", m_vsConn.GetConnGuid(),
+                Unmarked(schemaName) + "." + (routine.Rows.Count > 0 ? (string)routine.Rows[0][0] : Unmarked(procedureName)) + ".xsd");
         }
 
         /// <summary>Keeps the definition of the procedure's result sets for its result-set nodes.</summary>
@@ -212,7 +223,7 @@ namespace IBM.Data.Tools.Provider.Common
             }
         }
 
-        /// <summary>The columns of the procedure's result set of that name.</summary>
+        /// <summary>The columns of the procedure's result set of that name (see DeriveResultSetsDS).</summary>
         public DataReader GetDataReaderRSDetails(string schemaName, string procName, string owner)
         {
             DataSet resultSets = DeriveResultSetsDS(schemaName, procName);
@@ -273,7 +284,7 @@ namespace IBM.Data.Tools.Provider.Common
         public override void ExecuteDropObject(string schemaName, string routineName, string versionId)
         {
             m_vsConn.CreateCommand("ALTER PROCEDURE " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(routineName)
-                + " DROP VERSION " + versionId).ExecuteCommand();
+                + " DROP VERSION " + SQLIdentifierFormatter.FormatModelIdentifier(versionId)).ExecuteCommand();
         }
 
         public void AddNodeToTree()

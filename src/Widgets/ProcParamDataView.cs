@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 using System.Windows.Forms;
 using IBM.Data.Tools.db2vcmui.nongui.utilities;
 using IBM.Data.Tools.Provider.Common;
@@ -13,7 +14,9 @@ namespace IBM.Data.Tools.Widgets
     /// The parameters of a routine in a grid (name, type, direction, value) and the run of the
     /// routine with the values entered: a procedure is called, a function selected (the columns
     /// a table function returns are not among its parameters). A procedure's
-    /// result sets (its cursor parameters) and OUT values make up the Result.
+    /// result sets (its cursor parameters, Result Set0 the first) and OUT values make up the
+    /// Result. The run's command carries the routine's parameters but its cursors: their names,
+    /// types, directions and the values entered. The grid takes no new rows.
     /// </summary>
     public class ProcParamDataView : UserControl
     {
@@ -51,7 +54,7 @@ namespace IBM.Data.Tools.Widgets
             foreach (DataRow parm in parms.Rows)
                 if (mode != MODE.VIEW_EDIT || parm["ROWTYPE"].ToString() != "O")
                     Parameters.Rows.Add(parm["PARMNAME"], parm["TYPENAME"], parm["ROWTYPE"].ToString() == "P" ? "IN" : parm["ROWTYPE"].ToString() == "O" ? "OUT" : "INOUT", null);
-            Controls.Add(new DataGridView { Dock = DockStyle.Fill, DataSource = Parameters });
+            Controls.Add(new DataGridView { Dock = DockStyle.Fill, DataSource = Parameters, AllowUserToAddRows = false });
         }
 
         /// <summary>What the last run returned: a DataSet of the result sets and OUT values, a function's rows, or null.</summary>
@@ -61,22 +64,18 @@ namespace IBM.Data.Tools.Widgets
         public void Run()
         {
             List<string> arguments = new List<string>();
-            List<object> values = new List<object>();
             foreach (DataRow parm in Parameters.Rows)
             {
                 string type = (string)parm["Type"];
-                if ((string)parm["Direction"] == "OUT" || type == "REFCURSOR")
-                    arguments.Add("NULL");
-                else
-                {
-                    arguments.Add("CAST(@p" + values.Count + " AS " + (type == "CHARACTER" ? "VARCHAR" : type) + ")");
-                    values.Add(parm["Value"] is DBNull || (string)parm["Value"] == "" ? null : parm["Value"]);
-                }
+                arguments.Add((string)parm["Direction"] == "OUT" || type == "REFCURSOR" ? "NULL" : "CAST(@" + parm["Name"] + " AS " + (type == "CHARACTER" ? "VARCHAR" : type) + ")");
             }
             string routine = SQLIdentifierFormatter.FormatModelIdentifier(m_schema) + "." + SQLIdentifierFormatter.FormatModelIdentifier(m_name) + "(" + string.Join(", ", arguments) + ")";
             string sql = m_mode == MODE.VIEW_EDIT ? (m_table ? "SELECT * FROM " : "SELECT ") + routine : "CALL " + routine;
             vsCmd = m_vsConn.CreateCommand(sql);
-            VSDbProviderObjectBase.AddParameters(vsCmd, values.ToArray());
+            foreach (DataRow parm in Parameters.Rows)
+                if ((string)parm["Type"] != "REFCURSOR")
+                    VSDbProviderObjectBase.AddParameter(vsCmd, (string)parm["Name"], (string)parm["Type"], (string)parm["Direction"] == "IN" ? ParameterDirection.Input
+                        : (string)parm["Direction"] == "OUT" ? ParameterDirection.Output : ParameterDirection.InputOutput, parm["Value"] as string == "" ? null : parm["Value"]);
             if (m_mode == MODE.VIEW_EDIT)
             {
                 Result = vsCmd.GetDataTable();
@@ -94,16 +93,16 @@ namespace IBM.Data.Tools.Widgets
                 }
                 DataTable outputs = vsCmd.GetDataTable();
                 DataSet result = new DataSet();
-                for (int i = outputs.Columns.Count - 1; i >= 0; i--)
+                foreach (DataColumn column in outputs.Columns.Cast<DataColumn>().ToArray())
                 {
-                    if (outputs.Columns[i].DataType != typeof(string) || outputs.Rows.Count == 0 || !IsCursor(outputs.Columns[i].ColumnName))
+                    if (column.DataType != typeof(string) || outputs.Rows.Count == 0 || !IsCursor(column.ColumnName))
                         continue;
-                    VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)outputs.Rows[0][i]));
+                    VSCommand fetch = m_vsConn.CreateCommand("FETCH ALL FROM " + SQLIdentifierFormatter.FormatModelIdentifier((string)outputs.Rows[0][column]));
                     fetch.DbCommandInst.Transaction = transaction;
                     DataTable rows = fetch.GetDataTable();
                     rows.TableName = "Result Set" + result.Tables.Count;
                     result.Tables.Add(rows);
-                    outputs.Columns.RemoveAt(i);
+                    outputs.Columns.Remove(column);
                 }
                 transaction.Commit();
                 if (outputs.Columns.Count > 0)

@@ -120,10 +120,15 @@ namespace IBM.Data.DB2
     {
     }
 
-    /// <summary>Makes the provider's data adapters.</summary>
+    /// <summary>Makes the provider's connections and data adapters.</summary>
     public sealed class DB2Factory : DbProviderFactory
     {
         public static readonly DB2Factory Instance = new DB2Factory();
+
+        public override DbConnection CreateConnection()
+        {
+            return new DB2Connection();
+        }
 
         public override DbDataAdapter CreateDataAdapter()
         {

@@ -81,7 +81,7 @@ namespace IBM.Data.DB2
             string schemaValue = schema.Length > 0 ? Literal(schema) : "current_schema";
             string name = Unqualified(routine);
             return "INSERT INTO sysibm.sysroutineversions (routineschema, routinename, version, specificname, active, parm_count, text, pgtext) " +
-                "SELECT " + schemaValue + ", " + Literal(name) + ", " + Literal(version) + ", max(p.proname || '_' || p.oid), " + Literal(active ? "Y" : "N") + ", max(p.pronargs), " +
+                "SELECT " + schemaValue + ", " + Literal(name) + ", " + Literal(version) + ", max(p.proname || '_' || p.oid), " + Literal(active ? "Y" : "N") + ", max(coalesce(array_length(p.proallargtypes, 1), p.pronargs)), " +
                 Literal(text) + ", " + Literal(pgtext) + " FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = " + schemaValue + " AND p.proname = " + Literal(name);
         }
 
@@ -117,10 +117,10 @@ namespace IBM.Data.DB2
                 return "DO $db2v$ BEGIN UPDATE sysibm.sysroutineversions SET debug_mode = " + Literal(m.Groups[3].Value.ToUpperInvariant()) + " WHERE " + where +
                     (m.Groups[2].Success ? " AND version = " + Literal(m.Groups[2].Value) : " AND active = 'Y'") +
                     "; IF NOT FOUND THEN RAISE EXCEPTION 'No such version of %', " + Literal(routine) + "; END IF; END $db2v$";
-            m = Regex.Match(clause, @"^DROP\s+VERSION\s+(\w+)$", Options);
+            m = Regex.Match(clause, @"^DROP\s+VERSION\s+(""[^""]+""|\w+)$", Options);
             if (m.Success)
-                return "DO $db2v$ BEGIN DELETE FROM sysibm.sysroutineversions WHERE " + where + " AND version = " + Literal(m.Groups[1].Value) +
-                    " AND active = 'N'; IF NOT FOUND THEN RAISE EXCEPTION 'Version % of % is active or does not exist', " + Literal(m.Groups[1].Value) + ", " + Literal(routine) + "; END IF; END $db2v$";
+                return "DO $db2v$ BEGIN DELETE FROM sysibm.sysroutineversions WHERE " + where + " AND version = " + Literal(m.Groups[1].Value.Trim('"')) +
+                    " AND active = 'N'; IF NOT FOUND THEN RAISE EXCEPTION 'Version % of % is active or does not exist', " + Literal(m.Groups[1].Value.Trim('"')) + ", " + Literal(routine) + "; END IF; END $db2v$";
             return "ALTER PROCEDURE " + routine + " " + clause;
         }
 
@@ -143,8 +143,8 @@ namespace IBM.Data.DB2
         }
 
         /// <summary>
-        /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body and
-        /// its SET assignments made PL/pgSQL ones;
+        /// An SQL procedure becomes a PL/pgSQL procedure, its DECLAREs moved ahead of the body,
+        /// its SET assignments made PL/pgSQL ones and its cursors WITH RETURN refcursor parameters;
         /// an SQL function keeps its body without the options PostgreSQL does not know. A routine
         /// written in the replacement's own SQL (AS $...$) goes through as it is.
         /// </summary>
@@ -169,8 +169,13 @@ namespace IBM.Data.DB2
             if (kind == "PROCEDURE" && version.Success && !m.Value.StartsWith("--db2version"))
             {
                 string routine = m.Groups[3].Value;
+                string schema = Schema(routine).TrimEnd('.').Trim('"');
                 string replace = Translate("--db2version\n" + Regex.Replace(m.Value, @"^\s*CREATE\s+(OR\s+REPLACE\s+)?", "CREATE OR REPLACE ", RegexOptions.IgnoreCase));
-                return replace + ";\n" + RecordVersion(routine, version.Groups[1].Value, m.Value.Trim(), replace, true);
+                // A procedure that exists already is refused, as DB2 refuses it; its versions are added by ALTER PROCEDURE.
+                string refuse = m.Groups[1].Value.Length > 0 ? "" : "DO $db2v$ BEGIN IF EXISTS (SELECT 1 FROM pg_proc p JOIN pg_namespace n ON n.oid = p.pronamespace WHERE n.nspname = " +
+                    (schema.Length > 0 ? Literal(schema) : "current_schema") + " AND p.proname = " + Literal(Unqualified(routine)) + ") THEN RAISE EXCEPTION 'procedure % already exists', " +
+                    Literal(routine) + "; END IF; END $db2v$;\n";
+                return refuse + replace + ";\n" + RecordVersion(routine, version.Groups[1].Value, m.Value.Trim(), replace, true);
             }
             string block = Regex.Replace(body.Value.Trim(), @"(^|;|\bBEGIN\b|\bTHEN\b|\bELSE\b|\bDO\b)(\s*)SET\s+(\w+)\s*=", "$1$2$3 :=", RegexOptions.IgnoreCase);
             List<string> declarations = new List<string>();
@@ -179,6 +184,20 @@ namespace IBM.Data.DB2
                 declarations.Add(d.Groups[1].Value + " " + d.Groups[2].Value + ";");
                 return "";
             }, RegexOptions.IgnoreCase);
+            // A cursor declared WITH RETURN is a result set: an INOUT refcursor parameter, which
+            // the cursor's OPEN opens for its select.
+            List<string> cursors = new List<string>();
+            foreach (Match cursor in Regex.Matches(block, @"\bDECLARE\s+(\w+)\s+CURSOR\s+WITH\s+RETURN\s+(?:TO\s+(?:CALLER|CLIENT)\s+)?FOR\s+([^;]+);", RegexOptions.IgnoreCase))
+            {
+                cursors.Add("INOUT " + cursor.Groups[1].Value + " refcursor DEFAULT NULL");
+                block = Regex.Replace(block.Replace(cursor.Value, ""), @"\bOPEN\s+" + cursor.Groups[1].Value + @"\s*;",
+                    open => "OPEN " + cursor.Groups[1].Value + " FOR " + cursor.Groups[2].Value.Trim() + ";", RegexOptions.IgnoreCase);
+            }
+            if (cursors.Count > 0)
+            {
+                string parameters = m.Groups[4].Value.Length > 2 ? m.Groups[4].Value.Substring(0, m.Groups[4].Value.Length - 1) + ", " : "(";
+                head = "CREATE " + m.Groups[1].Value + kind + " " + m.Groups[3].Value + parameters + string.Join(", ", cursors) + ") " + returns;
+            }
             return head + " LANGUAGE plpgsql AS $db2$ " + (declarations.Count > 0 ? "DECLARE " + string.Join(" ", declarations) + " " : "") + block + " $db2$";
         }
 

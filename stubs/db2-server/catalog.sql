@@ -99,7 +99,7 @@ CREATE VIEW syscat.routines AS
            r.specific_name::varchar(128) AS specificname, CASE p.prokind WHEN 'p' THEN 'P' ELSE 'F' END::char(1) AS routinetype,
            'SQL'::varchar(8) AS language, 'Q'::char(1) AS origin,
            (SELECT count(*) FROM unnest(p.proargtypes) t WHERE t = 'refcursor'::regtype)::smallint AS result_sets,
-           p.pronargs::smallint AS parm_count, pg_get_userbyid(p.proowner)::varchar(128) AS definer,
+           CASE p.prokind WHEN 'p' THEN coalesce(array_length(p.proallargtypes, 1), p.pronargs) ELSE p.pronargs END::smallint AS parm_count, pg_get_userbyid(p.proowner)::varchar(128) AS definer,
            ''::varchar(1024) AS implementation,
            coalesce((SELECT v.text FROM sysibm.sysroutineversions v WHERE v.routineschema = r.routine_schema AND v.routinename = r.routine_name AND v.active = 'Y'),
                     pg_get_functiondef(p.oid))::text AS text

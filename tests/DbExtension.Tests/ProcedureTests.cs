@@ -21,7 +21,12 @@ namespace DbExtension.Tests
         {
             VSConnection vsConn = Explorer.Connect();
             Assert.Equal("", vsConn.ExecuteScript(string.Format(Depts, name)));
-            return (string)vsConn.CreateCommand("SELECT SPECIFICNAME FROM SYSCAT.ROUTINES WHERE ROUTINENAME = '" + name + "'").DbCommandInst.ExecuteScalar();
+            return Specific(name);
+        }
+
+        private static string Specific(string name)
+        {
+            return (string)Explorer.Connect().CreateCommand("SELECT SPECIFICNAME FROM SYSCAT.ROUTINES WHERE ROUTINENAME = '" + name + "'").DbCommandInst.ExecuteScalar();
         }
 
         private static Dictionary<string, string> Node(string name, string specificName)
@@ -95,16 +100,43 @@ namespace DbExtension.Tests
         }
 
         [Fact]
-        public void ShowProcDataShowsTheServersMessageForAValueOfTheWrongTypeAndCancelRunsNothing()
+        public void ShowProcDataShowsTheServersMessageForAValueItRefusesAndCancelRunsNothing()
         {
-            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_int(IN n INTEGER) LANGUAGE plpgsql AS $$ BEGIN END $$");
-            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_int", "proc_int")),
-                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "abc"),
+            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_positive(IN n INTEGER) LANGUAGE plpgsql AS $$ BEGIN IF n < 1 THEN RAISE EXCEPTION 'n must be positive'; END IF; END $$");
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_positive", "proc_positive")),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "0"),
                 f => !(f is ProcedureRunOptionsDlg) && Ui.MessageOk()(f),
                 Ui.On<ProcedureRunOptionsDlg>("Cancel"));
-            Assert.Contains("invalid input syntax for type integer: \"abc\"", VSServiceProvider.OutputManagerInst.Messages.Last());
+            Assert.Contains("n must be positive", VSServiceProvider.OutputManagerInst.Messages.Last());
             Assert.Empty(Application.OpenForms.OfType<DataViewDesigner>());
-            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_int");
+            Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_positive");
+        }
+
+        [Fact]
+        public void ADb2ProcedureWithCursorsWithReturnDeploysRunsAndListsItsResultSetsInOrder()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedures", "NewProc", new Dictionary<string, string>());
+            RoutineDesigner.RoutineTextView view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
+            view.TextBox.Text = "CREATE PROCEDURE db2admin.proc_cursors (IN P_DEPT CHAR(3), OUT P_MSG VARCHAR(20)) LANGUAGE SQL DYNAMIC RESULT SETS 2 BEGIN " +
+                "DECLARE C1 CURSOR WITH RETURN FOR SELECT empno, lastname FROM db2admin.employee WHERE workdept >= P_DEPT ORDER BY empno; " +
+                "DECLARE C2 CURSOR WITH RETURN TO CALLER FOR SELECT deptno FROM db2admin.department WHERE deptno >= P_DEPT; SET P_MSG = 'listed all'; OPEN C1; OPEN C2; END";
+            view.Deploy();
+            Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ShowProcData", Node("proc_cursors", Specific("proc_cursors"))),
+                Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "E01"));
+            DataTable[] tables = ((DataViewDesigner.DataGridsView)Ui.TakeDesigner<DataViewDesigner>().ListOfDesignerViews[0]).Tables;
+            Assert.Equal("000050 GEYER", string.Join(" ", tables[0].Rows[0].ItemArray));
+            Assert.Equal("E01", tables[1].Rows[0][0]);
+            Assert.Equal("listed all", tables[2].Rows[0]["p_msg"]);
+
+            VSConnection vsConn = Explorer.Connect();
+            List<string> sets = Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_cursors", "" }, null)).Select(r => r.Split(' ')[0]).ToList();
+            Assert.Equal(new[] { "RESULTSET0", "RESULTSET1" }, sets);
+            Assert.Equal(new[] { "empno CHARACTER(6)", "lastname CHARACTER VARYING(15)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_cursors", sets[0] }, null)));
+            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_cursors", sets[1] }, null)));
+
+            vsConn.ExecuteScript("CREATE PROCEDURE db2admin.proc_nodefault(IN a INTEGER, OUT b INTEGER, INOUT rs refcursor) LANGUAGE plpgsql AS $$ BEGIN OPEN rs FOR SELECT a AS n; END $$");
+            Assert.Equal(new[] { "n INTEGER" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_nodefault", "RESULTSET" }, null)));
+            vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_cursors@DROP PROCEDURE db2admin.proc_nodefault");
         }
 
         [Fact]
@@ -128,6 +160,12 @@ namespace DbExtension.Tests
             view.TextBox.Text = view.TextBox.Text.Replace("ORDER BY deptno", "ORDER BY deptno DESC");
             view.Deploy();
             Assert.Contains("ORDER BY deptno DESC", (string)Explorer.Connect().CreateCommand("SELECT TEXT FROM SYSCAT.ROUTINES WHERE ROUTINENAME = 'proc_open'").DbCommandInst.ExecuteScalar());
+
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcOpenDefn", Node("proc_open", Specific("proc_open")));
+            view = (RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0];
+            view.TextBox.Text = view.TextBox.Text.Replace("BEGIN", "BEGIN nosuchstatement;");
+            Ui.Answer("OK", view.Deploy);
+            Assert.Equal(1, Count("proc_open"));
             Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_open");
         }
 
@@ -156,7 +194,8 @@ namespace DbExtension.Tests
             Assert.Equal("deptno CHARACTER(3)", shown);
             Assert.Equal(new[] { "RESULTSET db2admin.IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504 proc_rs " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "" }, null)));
             Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSet().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
-            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "RESULTSET1" }, null)));
+            vsConn.ExecuteScript(string.Format(Depts, "proc_rs").Replace("CREATE", "CREATE OR REPLACE").Replace("BEGIN", "BEGIN RAISE EXCEPTION 'not run';"));
+            Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "RESULTSET" }, null)));
             Assert.Equal(new[] { "ResultSet db2admin proc_rs " }, Explorer.Rows(new ProcedureRSets().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_rs");
         }
@@ -171,6 +210,18 @@ namespace DbExtension.Tests
                 Ui.On<ResultsetDefdlg>("Cancel", d => asked = true));
             Assert.True(asked);
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_fails");
+        }
+
+        [Fact]
+        public void GetConnectionTestsTheNodesConnectionThroughTheHostsProvider()
+        {
+            DbExplorer.Program.Run(Explorer.ConnectionString, "Procedures", "SignUpFeatureList", new Dictionary<string, string>());
+            System.Reflection.MethodInfo getConnection = typeof(Procedure).GetMethod("GetConnection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            object[] arguments = { Explorer.Connect(), new Microsoft.VisualStudio.Data.DataViewHierarchyAccessor(Explorer.ConnectionString), null };
+            Assert.True((bool)getConnection.Invoke(null, arguments));
+            arguments[1] = new Microsoft.VisualStudio.Data.DataViewHierarchyAccessor(Explorer.ConnectionString.Replace("Database=SAMPLE", "Database=NOSUCH"));
+            Assert.False((bool)getConnection.Invoke(null, arguments));
+            Assert.Contains("database \"NOSUCH\" does not exist", (string)arguments[2]);
         }
 
         [Fact]

@@ -66,6 +66,17 @@ namespace DbExtension.Tests
             Ui.Answer("Yes", () => new ProcedureVersion().Click_ProcVerDelete(vsConn, "V2", "Versions", null, "db2admin", hier, 1));
             Assert.False(hier.Contains(1));
             Assert.Equal(1L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSROUTINEVERSIONS").DbCommandInst.ExecuteScalar());
+            Ui.Answer("Yes", () => new ProcedureVersion().Click_ProcVerDelete(vsConn, "V1", "Versions", null, "db2admin", Explorer.Node(Node("V1").ToDictionary(p => p.Key, p => (object)p.Value)), 1));
+            Assert.Equal("Version V1 of procedure db2admin.proc_ver could not be deleted.", VSServiceProvider.OutputManagerInst.Messages.Last());
+        }
+
+        [Fact]
+        public void CreatingAVersionedProcedureThatExistsIsRefused()
+        {
+            VSConnection vsConn = Versions();
+            Assert.Contains("procedure db2admin.proc_ver already exists", vsConn.ExecuteScript("CREATE PROCEDURE db2admin.proc_ver (IN P1 INTEGER, OUT P2 INTEGER) VERSION V3 LANGUAGE SQL BEGIN SET P2 = P1; END"));
+            Assert.Equal("V1", vsConn.CreateCommand("SELECT string_agg(VERSION, ' ') FROM SYSIBM.SYSROUTINEVERSIONS WHERE ACTIVE = 'Y'").DbCommandInst.ExecuteScalar());
+            Assert.Equal(2L, vsConn.CreateCommand("SELECT COUNT(*) FROM SYSIBM.SYSROUTINEVERSIONS").DbCommandInst.ExecuteScalar());
         }
 
         [Fact]
@@ -114,10 +125,12 @@ namespace DbExtension.Tests
         public void StepIntoHandsTheVersionToTheDebuggerOnlyWhenItAllowsDebugMode()
         {
             VSConnection vsConn = Versions();
-            DbExplorer.Program.Run(ZosConnection, "ProcedureVersion", "ProcVerStepInto", Node("V2"));
+            Dictionary<string, string> node = Node("V2");
+            node["SpecificName"] = (string)vsConn.CreateCommand("SELECT SPECIFICNAME FROM SYSCAT.ROUTINES WHERE ROUTINESCHEMA = 'db2admin' AND ROUTINENAME = 'proc_ver'").DbCommandInst.ExecuteScalar();
+            DbExplorer.Program.Run(ZosConnection, "ProcedureVersion", "ProcVerStepInto", node);
             Assert.Equal("db2admin.proc_ver VERSION V2 is not enabled for debugging.", VSServiceProvider.OutputManagerInst.Messages.Last());
-            vsConn.ExecuteScript("ALTER PROCEDURE db2admin.proc_ver ALTER VERSION V2 ALLOW DEBUG MODE");
-            DbExplorer.Program.Run(ZosConnection, "ProcedureVersion", "ProcVerStepInto", Node("V2"));
+            Assert.Equal("", vsConn.ExecuteScript("ALTER PROCEDURE db2admin.proc_ver ALTER VERSION V2 ALLOW DEBUG MODE"));
+            DbExplorer.Program.Run(ZosConnection, "ProcedureVersion", "ProcVerStepInto", node);
             Assert.Equal("DTE DTE.ExecuteCommand(Debug.StepInto, db2admin.proc_ver VERSION V2)", DteStandIn.Of(VSServiceProvider.DteInst).Calls.Last());
         }
 
