@@ -86,14 +86,17 @@ namespace IBM.Data.Tools.IBMObjects
                     statements.Add(table + " DROP COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(old.Name));
             foreach (Column column in m_columns)
             {
-                string alter = table + " ALTER COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name);
+                string name = SQLIdentifierFormatter.FormatModelIdentifier(column.Name);
                 Column old = before.FirstOrDefault(c => c.Name == column.Name);
                 if (old == null)
-                    statements.Add(table + " ADD COLUMN " + SQLIdentifierFormatter.FormatModelIdentifier(column.Name) + " " + column.DataType + (column.Nullable ? "" : " NOT NULL"));
-                else if (old.DataType != column.DataType)
-                    statements.Add(alter + " SET DATA TYPE " + column.DataType);
-                if (old != null && old.Nullable != column.Nullable)
-                    statements.Add(alter + (column.Nullable ? " DROP NOT NULL" : " SET NOT NULL"));
+                {
+                    statements.Add(table + " ADD COLUMN " + name + " " + column.DataType + (column.Nullable ? "" : " NOT NULL"));
+                    continue;
+                }
+                if (old.DataType != column.DataType)
+                    statements.Add(table + " ALTER COLUMN " + name + " SET DATA TYPE " + column.DataType);
+                if (old.Nullable != column.Nullable)
+                    statements.Add(table + " ALTER COLUMN " + name + (column.Nullable ? " DROP NOT NULL" : " SET NOT NULL"));
             }
             return string.Join(StatementSeparator, statements);
         }
