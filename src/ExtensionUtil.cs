@@ -171,11 +171,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 int rc = -1;
                 string message = "";
                 DB2Utility.processRawString(returnedValue, sql, out rc, out message);
-                // A non-zero rc is only logged. Building the create info continues either way.
+                // A non-zero rc is only logged with its message. Building the create info
+                // continues either way.
                 if (rc != 0)
                 {
                     string[] strparm = new string[2];
-                    strparm[0] = "";
+                    strparm[0] = message;
                     strparm[1] = "";
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
                 }

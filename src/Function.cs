@@ -368,7 +368,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                         isConsecuetiveRparenth=true;
                                 }
                                 else if(rprn_end_index<ddlTobeAnaylzd.IndexOf("DEFINE ",StringComparison.CurrentCultureIgnoreCase)
-                                        || rprn_end_index<ddlTobeAnaylzd.IndexOf("ON EXCEPTIO ",StringComparison.CurrentCultureIgnoreCase)
+                                        || rprn_end_index<ddlTobeAnaylzd.IndexOf("ON EXCEPTION ",StringComparison.CurrentCultureIgnoreCase)
                                         || rprn_end_index<ddlTobeAnaylzd.IndexOf("EXECUTE ",StringComparison.CurrentCultureIgnoreCase)
                                         || rprn_end_index<ddlTobeAnaylzd.IndexOf("BEGIN ",StringComparison.CurrentCultureIgnoreCase))
                                 {
@@ -391,27 +391,27 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         //ON EXCEPTION, EXECUTE or BEGIN that follows the parameter list
                         option_Start_index=ddlTobeAnaylzd.IndexOf("--",rprn_Start_index);
 
-                        DEFINE_Clause_index=ddlTobeAnaylzd.IndexOf("DEFINE ",StringComparison.CurrentCultureIgnoreCase);
+                        DEFINE_Clause_index=ddlTobeAnaylzd.IndexOf("DEFINE ",rprn_Start_index,StringComparison.CurrentCultureIgnoreCase);
                         if(DEFINE_Clause_index>-1 && (option_Start_index==-1 || option_Start_index>DEFINE_Clause_index))
                         {
                                 option_Start_index=DEFINE_Clause_index;
                         }
 
-                        on_ExceptionIndex=ddlTobeAnaylzd.IndexOf("ON EXCEPTION",StringComparison.CurrentCultureIgnoreCase);
+                        on_ExceptionIndex=ddlTobeAnaylzd.IndexOf("ON EXCEPTION",rprn_Start_index,StringComparison.CurrentCultureIgnoreCase);
                         if(on_ExceptionIndex>-1 && (option_Start_index==-1 || option_Start_index>on_ExceptionIndex))
                         {
                                 option_Start_index=on_ExceptionIndex;
                         }
 
-                        exec_index=ddlTobeAnaylzd.IndexOf("EXECUTE ",StringComparison.CurrentCultureIgnoreCase);
+                        exec_index=ddlTobeAnaylzd.IndexOf("EXECUTE ",rprn_Start_index,StringComparison.CurrentCultureIgnoreCase);
                         if(exec_index>-1 && (option_Start_index==-1 || option_Start_index>exec_index))
                         {
                                 option_Start_index=exec_index;
                         }
 
                         // Unlike the other searches this one has no trailing blank, so "BEGIN"
-                        // also matches inside longer words.
-                        begin_index=ddlTobeAnaylzd.IndexOf("BEGIN",StringComparison.CurrentCultureIgnoreCase);
+                        // also matches inside longer words of the body.
+                        begin_index=ddlTobeAnaylzd.IndexOf("BEGIN",rprn_Start_index,StringComparison.CurrentCultureIgnoreCase);
                         if(begin_index>-1 && (option_Start_index==-1 || option_Start_index>begin_index))
                         {
                                 option_Start_index=begin_index;
@@ -554,7 +554,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 			func3.Parent=(Core)vsConn.DataConn;
 
-			// Unlike open, clone does not add the module to the schema before fetching details.
+			schemaName=getSchemaFromModViewString(schemaName.Trim(),hier,itemId);
+
+			// As in open, the module is added to the schema before fetching details.
 			if(xmlfeature)
 			{
 				string name="";

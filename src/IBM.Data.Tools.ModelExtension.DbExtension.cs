@@ -40,12 +40,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             UIUtilities.getDBMajorMinorVersion(vsConn.DbConnectionInst.ServerVersion, out intMajor, out intMinor);
 
-            // On a "UW" platform at version 9.5 or higher (major >= 9 and minor >= 5), the DWS
-            // path is taken without reading the Id.
+            // On a "UW" platform at version 9.5 or higher (major above 9, or 9 with minor >= 5),
+            // the DWS path is taken without reading the Id.
             if (string.Compare(vsConn.DataConn.DbPlatformName, "UW", true) == 0)
             {
-                if ((intMajor >= 9) &&
-                     (intMinor >= 5))
+                if ((intMajor > 9) ||
+                     (intMajor == 9 && intMinor >= 5))
                 {
                     Click_RunDWS(vsConn, nodeID, nodeName, uiHier, schemaName, hier, itemId);
                     return;
@@ -94,7 +94,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 WebSvcDlg.ShowDialog();
             }
-            catch { }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message);
+            }
         }
         public void Click_RedeployIBMWS(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
@@ -157,8 +160,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             if (string.Compare(vsConn.DataConn.DbPlatformName, "UW", true) == 0)
             {
-                if ((intMajor >= 9) &&
-                     (intMinor >= 5))
+                if ((intMajor > 9) ||
+                     (intMajor == 9 && intMinor >= 5))
                 {
                     Click_DeleteDWS(vsConn, nodeID, nodeName, uiHier, schemaName, hier, itemId);
                     return;
@@ -218,12 +221,15 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             VSCommand cmd = vsConn.CreateCommand(cmdText, CommandType.Text);
             try
             {
-                // The tree node is dropped only when the delete statement does not throw. Any
-                // failure is swallowed, so the node stays and the user sees no message.
+                // The tree node is dropped only when the delete statement does not throw. On a
+                // failure the node stays and the user sees the message.
                 cmd.ExecuteReader();
                 hier.DropObjectNode(itemId);
             }
-            catch { }
+            catch (Exception e)
+            {
+                MessageBox.Show(e.Message, CNLS.loadString("Warning"));
+            }
         }
 
         /// <summary>

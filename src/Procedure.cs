@@ -182,9 +182,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             else if (guiType == "Int32")
                 s = "int?";
             else if (guiType == "Int16")
-                s = "int?";
+                s = "short?";
             else if (guiType == "Int64")
-                s = "int?";
+                s = "long?";
             else if (guiType == "Double")
                 s = "double?";
             else
@@ -445,7 +445,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             else if (guiType == "Int16")
                 s = "Int16";
             else if (guiType == "Int64")
-                s = "int";
+                s = "long";
             else if (guiType == "Double")
                 s = "Double";
             else if (guiType == "Time")
@@ -694,10 +694,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             _DTE dte = VSServiceProvider.DteInst;
 
-            // The output folder is fixed and suffixed with the procedure name. An existing folder
-            // is deleted and recreated, so earlier generated output for the same procedure is
-            // lost.
-            string websvcpath = @"C:\db2XamlHelperSample" + nodeID;
+            // The output folder is fixed and suffixed with the procedure name, its path separators
+            // made underscores so that it stays in the drive root. An existing folder is deleted
+            // and recreated, so earlier generated output for the same procedure is lost.
+            string websvcpath = @"C:\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
             string databindingpath = websvcpath + "\\IBMwpfddatabinding";
             string propertiespath = websvcpath + "\\IBMwpfddatabinding" + "\\properties";
 
@@ -827,6 +827,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             strBuf = strBuf.Replace("LBL1", currentDataTable.Columns[0].ColumnName.ToString());
             rtf.Text = strBuf;
             rtf.SaveFile(databindingpath + "\\Window1.xaml", RichTextBoxStreamType.PlainText);
+            rtf.Dispose();
             try
             {
                 // If the solution cannot be opened, the files are still on disk and the user is

@@ -56,10 +56,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             DataReader dataReader = null;
 
             // Index 0 must hold the procedure name and index 1 the schema, and both must be
-            // non-empty. An array of length 1 passes the length test and then fails with an
-            // IndexOutOfRangeException at index 1.
+            // non-empty.
             if (restrictions == null ||
-                restrictions.Length == 0 ||
+                restrictions.Length < 2 ||
                 restrictions[0] == null || String.IsNullOrEmpty(restrictions[0].ToString()) ||
                 restrictions[1] == null || String.IsNullOrEmpty(restrictions[1].ToString()) ||
                 vsConnection == null)
@@ -165,6 +164,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             dataReader = new AdoDotNetDataTableReader(ds.Tables[0]);
                         }
                     }
+                    rsdefn.Dispose();
                     #endregion
                 }
                 catch (Exception ex)

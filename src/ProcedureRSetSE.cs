@@ -36,13 +36,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             DataSet resultsetDefDataSet = null;
             string routineName = null;
             // Three restrictions are required here (schema, procedure, owner), unlike the sibling
-            // enumerators, which need only two; a shorter array throws IndexOutOfRangeException
-            // rather than ArgumentException.
+            // enumerators, which need only two.
             if (vsConnection == null ||
 
                 restrictions == null ||
 
-                restrictions.Length == 0 ||
+                restrictions.Length < 3 ||
 
                 restrictions[0] == null ||
                 restrictions[0].ToString() == null ||
@@ -128,6 +127,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                 dataReader = new AdoDotNetDataTableReader(resultsetDefDataSet.Tables[0]);
                             }
                         }
+                        resultsetDefDialog.Dispose();
                     }
                 }
                 catch (Exception e2)

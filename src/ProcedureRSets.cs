@@ -49,7 +49,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 if (vsConnection != null &&
                     (restrictions != null) &&
-                    (restrictions.Length != 0) &&
+                    (restrictions.Length > 1) &&
                     (restrictions[0] != null) &&
                     (restrictions[0].ToString() != null) &&
                     (restrictions[0].ToString().Length != 0) &&

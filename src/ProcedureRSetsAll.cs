@@ -39,7 +39,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 			if (   vsConnection != null &&
 				(restrictions!=null)&&
-				(restrictions.Length!=0) &&
+				(restrictions.Length>1) &&
 				(restrictions[0]!=null)&&
 				(restrictions[0].ToString()!=null)&&
 				(restrictions[0].ToString().Length!=0)&&
@@ -52,7 +52,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				procName = restrictions[1].ToString();
 				dataConn = vsConnection.DataConn;
 				// When the provider supports result sets, the suffix is appended to the schema
-				// name; the catch block strips it again before the dialog is opened.
+				// name for the provider; the rows and the dialog get the name without it.
 				if (dataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.ResultSets))
 				{
 					schemaName += "." + PackageMaintenanceSuffix;
@@ -107,12 +107,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 							outDataRow["Name"] = "RESULTSET" + rsIndex.ToString();
 						}
 
-						outDataRow["Schema"] = schemaName;
+						outDataRow["Schema"] = schemaName.Replace("." + PackageMaintenanceSuffix, "");
 						outDataRow["Routine"] = procName;
 
 						// MODULENAME is set only for exactly three restrictions; otherwise it
 						// stays null.
-						if (restrictions.Length == 3)
+						if (restrictions != null && restrictions.Length == 3)
 						{
 							if (restrictions[2] != null && restrictions[2].ToString().Trim().Length > 0)
 							{
@@ -194,19 +194,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 								outDataRow["Name"] = "RESULTSET" + rsIndex.ToString();
 							}
 
-							// Here Schema and Routine come straight from the restrictions, and
+							// Schema and Routine are the names the dialog was opened for, and
 							// MODULENAME is never set.
-							if (restrictions[0] != null && restrictions[1] != null)
-							{
-								outDataRow["Schema"] = restrictions[0].ToString();
-								outDataRow["Routine"] = restrictions[1].ToString();
-							}
+							outDataRow["Schema"] = schemaName;
+							outDataRow["Routine"] = procName;
 
 							outDataTable.Rows.Add(outDataRow);
 							outDataRow.AcceptChanges();
 						}
 					}
 				}
+				rsDialog.Dispose();
 			}
 
 			dataReader = new AdoDotNetDataTableReader(outDataTable);

@@ -319,6 +319,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 // before the result designer is shown.
                 System.Windows.Forms.Application.DoEvents();
                 widget = dlg.ProcedureRuntOptionWidget;
+                dlg.Dispose();
                 if (dlg.DialogResult != System.Windows.Forms.DialogResult.Cancel)
                 {
                     object dt = widget.Result;

@@ -140,11 +140,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 if (bSelectFirst)
                 {
                     DataViewOptions.GetMaxRows(out linesToDisplay);
-                    // Negative limits other than -1 fall back to 100 rows. The value -1 is kept as
-                    // it is.
+                    // Negative limits other than -1 fall back to 100 rows. The value -1 (all rows)
+                    // selects without FIRST.
                     if (linesToDisplay < 0 && linesToDisplay != -1)
                         linesToDisplay = 100;
-                    comm = vsConn.CreateCommand("Select first " + linesToDisplay.ToString() + " * from " +  SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID), System.Data.CommandType.Text);                        
+                    comm = vsConn.CreateCommand("Select " + (linesToDisplay == -1 ? "" : "first " + linesToDisplay.ToString() + " ") + "* from " +  SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID), System.Data.CommandType.Text);                        
                 }
                 else
                 {
@@ -230,7 +230,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                     comm = vsConn.CreateCommand("Select MAX(" + SQLIdentifierFormatter.FormatModelIdentifier(result.Rows[i]["COLNAME"].ToString()) + ") from " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID), System.Data.CommandType.Text);
                                     DataTable dt = comm.GetDataTable();
                                     string max = dt.Rows[0][0].ToString();
-                                    start = int.Parse(max);
+                                    start = long.Parse(max);
                                     start += increment;
                                 }
                                 catch
@@ -654,9 +654,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                          string schemaName, DataViewHierarchyAccessor    hier, int itemId)
         {
             EnvDTE._DTE vsIDE = VSServiceProvider.DteInst;
-            // The target folder is the fixed folder name with the table name appended, so each
-            // table gets its own sample copy.
-            string srcpath = "C:\\db2XamlHelperSample" + nodeID;
+            // The target folder is the fixed folder name with the table name appended (its path
+            // separators made underscores), so each table gets its own sample copy.
+            string srcpath = "C:\\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
             string txtElemEMP, tempStr;
 
             try
@@ -805,6 +805,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             strText = strText.Replace("LBL1", dataTable.Rows[0]["COLUMN_NAME"].ToString());
             rtbDatabase.Text = strText;
             rtbDatabase.SaveFile(srcpath + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
+            rtbDatabase.Dispose();
 
             try
             {

@@ -42,7 +42,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
         private string getViewSql(VSConnection VSConn, string sViewName, string sSchemaName)
         {
-            String sql = null;
+            String sql = "";
             VSCommand command = VSConn.ViewsFolderProvider.GetSourceSQL(sViewName, sSchemaName);
             DataTable SourceSql = command.GetDataTable();
 
@@ -399,11 +399,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             xsrSql = "SELECT  SYSIBM.SYSXSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, SYSIBM.SYSXSROBJECTS.XSROBJECTNAME xsrobjectname, SYSIBM.SYSXSROBJECTS.XSROBJECTID as XSRObjectId, SYSIBM.SYSXSROBJECTCOMPONENTS.COMPONENT FROM SYSIBM.SYSXSROBJECTCOMPONENTS, SYSIBM.SYSXSROBJECTHIERARCHIES, SYSIBM.SYSXSROBJECTS WHERE        SYSIBM.SYSXSROBJECTCOMPONENTS.XSRCOMPONENTID = SYSIBM.SYSXSROBJECTHIERARCHIES.XSRCOMPONENTID AND                          SYSIBM.SYSXSROBJECTHIERARCHIES.XSROBJECTID = SYSIBM.SYSXSROBJECTS.XSROBJECTID AND                          (SYSIBM.SYSXSROBJECTHIERARCHIES.HTYPE = 'P') AND (SYSIBM.SYSXSROBJECTS.STATUS = 'C') AND (SYSIBM.SYSXSROBJECTS.OBJECTTYPE = 'S')";
                         }
 
-                        // This replaces the data command; the value passed to the designer below
-                        // is the repository query when the feature is supported and the query
-                        // succeeds in being built.
-                        showDataCmd = vsConn.CreateCommand(xsrSql, CommandType.Text);
-                        xsrTable = showDataCmd.GetDataTable();
+                        // The repository query has its own command; the data command passed to the
+                        // designer below stays the view's select.
+                        VSCommand xsrCmd = vsConn.CreateCommand(xsrSql, CommandType.Text);
+                        xsrTable = xsrCmd.GetDataTable();
                         if (xsrTable != null)
                         {
                             // Valid and reference flag columns start as false for every row, and a
@@ -569,9 +568,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // 4. open the solution
             EnvDTE._DTE oDTE = VSServiceProvider.DteInst;
 
-            // The sample goes to a fixed folder named after the view; an existing folder is
-            // deleted and recreated, and a failure there stops the generator with a message.
-            string destn = "C:\\db2XamlHelperSample" + nodeID;
+            // The sample goes to a fixed folder named after the view (its path separators made
+            // underscores); an existing folder is deleted and recreated, and a failure there
+            // stops the generator with a message.
+            string destn = "C:\\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
 
             try
             {                
@@ -704,6 +704,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             XSD = XSD.Replace("LBL1", table.Rows[0]["COLUMN_NAME"].ToString());
             XSDWRiter.Text = XSD;
             XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
+            XSDWRiter.Dispose();
 
 
             try

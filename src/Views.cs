@@ -155,21 +155,24 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 			if (dt.Rows.Count > 0)
 			{
 				byte[] data = dt.Rows[0]["Svcinfo"] as byte[];
+				// The definition goes through a file of its own in the temporary folder.
+				string binaryFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 				try
 				{
 					// The file must not exist beforehand, because FileMode.CreateNew throws if it
 					// does. A failed delete is ignored and left for CreateNew to report.
-					File.Delete(@"C:\testbinaryret.bin");
+					File.Delete(binaryFile);
 				}
 				catch (Exception)
 				{}
-				FileStream fs = new FileStream(@"C:\testbinaryret.bin",FileMode.CreateNew);    
-				BinaryWriter w = new BinaryWriter(fs);    
-				w.Write(data);
-				w.Close();
-				fs.Close();
+				using (FileStream fs = new FileStream(binaryFile,FileMode.CreateNew))
+				{
+					BinaryWriter w = new BinaryWriter(fs);    
+					w.Write(data);
+					w.Close();
+				}
 				DataSet ds = new DataSet();
-				ds = DWSUtility.ReadBinary(@"C:\testbinaryret.bin");            
+				ds = DWSUtility.ReadBinary(binaryFile);            
 
 				try
 				{
@@ -178,6 +181,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 					{
 						if (dt.Rows.Count > 0)
 						{
+							// A service without operations lists none.
+							if (ds.Tables[0].Rows.Count == 0)
+								dt.Rows.Clear();
 							i = 0;
 							// Each operation in ds.Tables[0] needs its own row. Missing rows are
 							// cloned from the first service row, so with three operations the

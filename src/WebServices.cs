@@ -132,8 +132,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         }
 
         /// <summary>
-        /// Always returns false, even on success, because result is never set to true. Callers here
-        /// ignore the return value.
+        /// Returns true once the setting is saved. Callers here ignore the return value.
         /// </summary>
         public static bool setEnableInfo(string connStr)
         {
@@ -142,6 +141,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 /// only one connection setting is stored at a time
                 VSCache.Model.setToolsSetting("WSEnabledConn", connStr);
+                result = true;
             }
             catch (Exception e)
             {
@@ -287,14 +287,19 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 resultDt = new DataTable();
 
-                // A failed query is swallowed and leaves an empty table, so enumeration still goes
-                // on to the cached services.
+                // A failed query is reported and leaves an empty table with the query's columns, so
+                // enumeration still goes on to the cached services.
                 try
                 {
                     VSDataReader vsDataReader = vsCommand.ExecuteReader();
                     resultDt.Load(vsDataReader.DbDataReaderInst);
                 }
-                catch { }
+                catch (Exception e)
+                {
+                    VSServiceProvider.OutputManagerInst.AddMessage(e.Message);
+                    foreach (string column in new[] { "Id", "Name", "Deployed", "Wsdllocation", "Endpoint", "depsrvr", "SVCINFO" })
+                        resultDt.Columns.Add(column);
+                }
             }
 
             #endregion
@@ -305,28 +310,31 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (resultDt != null && resultDt.Rows.Count > 0)
             {
                 #region Manipulate data from database with binary from files and make them into a DataReader object
-                // Each SVCINFO blob goes through a fixed file path because DWSUtility.ReadBinary
-                // reads from a file. The file is deleted first, since FileMode.CreateNew throws if
-                // it already exists. A failed delete is ignored, and the create then fails.
+                // Each SVCINFO blob goes through a file of its own in the temporary folder because
+                // DWSUtility.ReadBinary reads from a file. The file is deleted first, since
+                // FileMode.CreateNew throws if it already exists. A failed delete is ignored, and
+                // the create then fails.
                 for (j = 0; j < resultDt.Rows.Count; j++)
                 {
                     data = resultDt.Rows[j]["Svcinfo"] as Byte[];
+                    string binaryFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
                     try
                     {
-                        File.Delete(@"C:\testbinaryret.bin");
+                        File.Delete(binaryFile);
                     }
                     catch { }
 
-                    FileStream fi = new FileStream(@"C:\testbinaryret.bin", FileMode.CreateNew);
-                    BinaryWriter writer = new BinaryWriter(fi);
-                    writer.Write(data);
-                    writer.Close();
-                    fi.Close();
+                    using (FileStream fi = new FileStream(binaryFile, FileMode.CreateNew))
+                    {
+                        BinaryWriter writer = new BinaryWriter(fi);
+                        writer.Write(data);
+                        writer.Close();
+                    }
 
                     #region ReadBinary
                     {
                         DataSet dw = new DataSet();
-                        dw = DWSUtility.ReadBinary(@"C:\testbinaryret.bin");
+                        dw = DWSUtility.ReadBinary(binaryFile);
 
 
                         try
@@ -482,7 +490,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             // Order matters: the database rows supply the combined table's schema, and
             // EnumerateWORF then appends cached services to it. If the query fails, the table
-            // comes back with no columns and the indexed writes in EnumerateWORF throw.
+            // comes back empty with the query's columns.
             DataTable combinedDt = EnumerateDWS(
                 typeNameFromHier, vsConnection, typeName, sort);
 

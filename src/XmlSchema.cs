@@ -122,8 +122,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("B555C92E-3889-4182-AFA3-C41821E8E356", subTitle, ibmCoreInst, subXML, param1, null, CodeGeneratorMode.ReadOnly);
                     designer.DataViewHierarchy = hier;
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, CNLS.loadString("XSRError"));
                 }
             }
             else
@@ -185,7 +186,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.InnerException.Message, "Error");
+                        MessageBox.Show((ex.InnerException ?? ex).Message, "Error");
                     }
                 }
             }
@@ -219,7 +220,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 xsrobjectid = (string)hier.GetObjectProperty(itemId, "SqlIdentifier");
                 xmlStatus = (string)hier.GetObjectProperty(itemId, "Status");
 
-                if (xmlStatus.ToUpper().Equals("COMPLETE"))
+                if (xmlStatus == null || xmlStatus.ToUpper().Equals("COMPLETE"))
                 {
                     xmldata = GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
                     if (xmldata != null)
@@ -310,12 +311,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 port = "C:\\temp\\" + nodeID + ".xsd";
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = encoding.GetString(b);
+                sql = Encoding.UTF8.GetString(b);
                 XmlDocument doc = new XmlDocument();
 
-                if (sql.IndexOf("???") == 0) //test for old DB2 version
+                if (encoding.GetString(b).IndexOf("???") == 0) //test for old DB2 version
                 {
-                    sql = sql.Substring(3, (sql.Length - 3));
+                    sql = Encoding.UTF8.GetString(b, 3, b.Length - 3);
                 }
 
                 doc.LoadXml(sql);
@@ -479,11 +480,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 b = dt.Rows[0][0] as byte[];
                 b.GetUpperBound(0);
 
+                Directory.CreateDirectory("C:\\temp");
                 port = "C:\\temp\\" + nodeID + ".xsd";
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                String sql = encoding.GetString(b);
+                String sql = Encoding.UTF8.GetString(b);
 
+                if (encoding.GetString(b).IndexOf("???") == 0) //test for old DB2 version
+                {
+                    sql = Encoding.UTF8.GetString(b, 3, b.Length - 3);
+                }
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(sql);
@@ -657,12 +663,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = encoding.GetString(c1);
+                sql = Encoding.UTF8.GetString(c1);
                 xdoc = new XmlDocument();
 
-                if (sql.IndexOf("???") == 0) //test for old DB2 version
+                if (encoding.GetString(c1).IndexOf("???") == 0) //test for old DB2 version
                 {
-                    sql = sql.Substring(3, (sql.Length - 3));
+                    sql = Encoding.UTF8.GetString(c1, 3, c1.Length - 3);
                 }
 
                 xdoc.LoadXml(sql);
@@ -759,8 +765,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         shemaComponents = cmdInstance.GetDataTable();
                         b = shemaComponents.Rows[0][0] as byte[];
                         escape(out port, b, schemaLocation);
-                        FileInfo fi = new FileInfo(port);
-                        fi.IsReadOnly = true;
+                        if (port.Length > 0)
+                        {
+                            FileInfo fi = new FileInfo(port);
+                            fi.IsReadOnly = true;
+                        }
                     }
                 }
                 param = param + 1;
@@ -780,11 +789,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 string sql;
                 instanceObject.GetUpperBound(0);
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = encoding.GetString(instanceObject);
+                sql = Encoding.UTF8.GetString(instanceObject);
 
-                if (sql.Substring(0, 3) == "???") //test for old DB2 version
+                if (encoding.GetString(instanceObject).Substring(0, 3) == "???") //test for old DB2 version
                 {
-                    sql = sql.Substring(3, (sql.Length - 3));
+                    sql = Encoding.UTF8.GetString(instanceObject, 3, instanceObject.Length - 3);
                 }
 
                 doc.PreserveWhitespace = true;

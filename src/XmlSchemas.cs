@@ -180,15 +180,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 DirectoryInfo di = new DirectoryInfo(helperFilePath);
                 // An existing sample folder is deleted with its contents and recreated so no older
                 // files remain. A missing folder is not created here, and any failure ends the
-                // command silently.
+                // command with its message.
                 if (di.Exists)
                 {
                     di.Delete(true);
                     di.Create();
                 }
             }
-            catch 
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Code Generation Information");
                 return;
             }
             

@@ -88,6 +88,13 @@ namespace DbExtension.Tests
             view.Deploy();
             Assert.Equal(63, Explorer.Connect().CreateCommand("SELECT db2admin.func_open(21) FROM SYSIBM.SYSDUMMY1").DbCommandInst.ExecuteScalar());
             Explorer.Connect().ExecuteScript("DROP FUNCTION db2admin.func_open");
+
+            // On iSeries the designer gets the body that follows the parameters, whatever their names hold.
+            Dictionary<string, string> node = Node("func_begin", Create("CREATE FUNCTION db2admin.func_begin (p_begin_at INTEGER) RETURNS INTEGER LANGUAGE plpgsql AS $$ BEGIN RETURN p_begin_at * 2; END $$", "func_begin"));
+            node["SIGNATURE"] = "func_begin(INTEGER)";
+            DbExplorer.Program.Run(Explorer.ConnectionString + ";Platform=AS400", "Function", "FuncOpenDefn", node);
+            Assert.StartsWith("BEGIN RETURN p_begin_at * 2;", ((RoutineDesigner.RoutineTextView)Ui.TakeDesigner<RoutineDesigner>().ListOfDesignerViews[0]).TextBox.Text);
+            Explorer.Connect().ExecuteScript("DROP FUNCTION db2admin.func_begin");
         }
 
         [Fact]

@@ -192,11 +192,13 @@ namespace DbExtension.Tests
             Ui.Steps(() => new Procedure().Click_OpenRSDefn(vsConn, "proc_rs", "Procedures", null, "db2admin", Explorer.Node(new Dictionary<string, object>()), 1, specific),
                 Ui.On<ResultsetDefdlg>("OK", d => shown = string.Join(" ", d.Definition.Tables[0].Rows[0].ItemArray)));
             Assert.Equal("deptno CHARACTER(3)", shown);
-            Assert.Equal(new[] { "RESULTSET db2admin.IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504 proc_rs " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "" }, null)));
+            Assert.Equal(new[] { "RESULTSET db2admin proc_rs " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "" }, null)));
             Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSet().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
             vsConn.ExecuteScript(string.Format(Depts, "proc_rs").Replace("CREATE", "CREATE OR REPLACE").Replace("BEGIN", "BEGIN RAISE EXCEPTION 'not run';"));
             Assert.Equal(new[] { "deptno CHARACTER(3)" }, Explorer.Rows(new ProcedureRSetSE().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs", "RESULTSET" }, null)));
             Assert.Equal(new[] { "ResultSet db2admin proc_rs " }, Explorer.Rows(new ProcedureRSets().Enumerate("", vsConn, "", new object[] { "db2admin", "proc_rs" }, null)));
+            // Without restrictions the names ProcedureRSets kept are used, and no dialog is shown.
+            Ui.Steps(() => Assert.Equal(new[] { "RESULTSET db2admin proc_rs " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", vsConn, "", null, null))));
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_rs");
         }
 
@@ -210,6 +212,15 @@ namespace DbExtension.Tests
                 Ui.On<ResultsetDefdlg>("Cancel", d => asked = true));
             Assert.True(asked);
             vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_fails");
+
+            // Without discovery the dialog is shown; without restrictions its rows name what ProcedureRSets kept.
+            Create("proc_asked");
+            VSConnection undiscovered = new VSProviderFactory().CreateConnection(Explorer.ConnectionString + ";DiscoverResultSets=false", "IBM.Data.DB2");
+            new ProcedureRSets().Enumerate("", undiscovered, "", new object[] { "db2admin", "proc_asked" }, null);
+            Ui.Steps(() => Assert.Equal(new[] { "RESULTSET db2admin proc_asked " }, Explorer.Rows(new ProcedureRSetsAll().Enumerate("", undiscovered, "", null, null))),
+                Ui.On<ResultsetDefdlg>("Derive"), Ui.On<ResultsetDefdlg>("OK"));
+            undiscovered.DbConnectionInst.Close();
+            vsConn.ExecuteScript("DROP PROCEDURE db2admin.proc_asked");
         }
 
         [Fact]

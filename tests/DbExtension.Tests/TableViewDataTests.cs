@@ -108,9 +108,11 @@ namespace DbExtension.Tests
         {
             DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ShowViewData",
                 new Dictionary<string, string> { { "nodeID", "vdepmg1" }, { "schemaName", "db2admin" }, { "nodeName", "Views" } });
-            DataTable rows = ((DataViewDesigner.DataGridsView)Ui.TakeDesigner<DataViewDesigner>().ListOfDesignerViews[0]).Tables[0];
+            DataViewDesigner designer = Ui.TakeDesigner<DataViewDesigner>();
+            DataTable rows = ((DataViewDesigner.DataGridsView)designer.ListOfDesignerViews[0]).Tables[0];
             Assert.Equal(5, rows.Rows.Count);
             Assert.Equal(new[] { "deptno", "deptname", "mgrno", "firstnme", "lastname" }, new[] { rows.Columns[0].ColumnName, rows.Columns[1].ColumnName, rows.Columns[2].ColumnName, rows.Columns[3].ColumnName, rows.Columns[4].ColumnName });
+            Assert.Equal("Select * from \"db2admin\".\"vdepmg1\" FETCH FIRST 100 ROWS ONLY", ((VSCommand)designer.UserData[4]).DbCommandInst.CommandText);
         }
     }
 }

@@ -139,6 +139,12 @@ namespace DbExtension.Tests
             Assert.Equal("vdepmg1", view.NameBox.Text);
             Assert.StartsWith("SELECT d.deptno,", view.SqlBox.Text);
             Assert.Contains("LEFT JOIN employee e", view.SqlBox.Text);
+
+            // A view gone since it was listed opens with no text.
+            DbExplorer.Program.Run(Explorer.ConnectionString, "View", "ViewOpenDefn", NodeOf("scratch_gone"));
+            view = (ViewDesigner.ViewView)Ui.TakeDesigner<ViewDesigner>().ListOfDesignerViews[0];
+            Assert.Equal("scratch_gone", view.NameBox.Text);
+            Assert.Equal("", view.SqlBox.Text);
         }
 
         [Fact]

@@ -34,10 +34,9 @@ namespace DbExtension.Tests
             return node;
         }
 
-        /// <summary>The rows of the web-services folder; the handler writes C:\testbinaryret.bin, which Mono maps to C:/testbinaryret.bin.</summary>
+        /// <summary>The rows of the web-services folder.</summary>
         private static List<string> Listed(VSConnection vsConn)
         {
-            Directory.CreateDirectory("C:");
             return Explorer.Rows(new WebServices().Enumerate("", vsConn, "", null));
         }
 
@@ -183,14 +182,15 @@ namespace DbExtension.Tests
             DesignerView().Deploy();
             DesignerView().Designer.Close();
             string location = new Uri(Path.Combine(Deploy, "dws", "deptService.xml")).AbsoluteUri;
+            Directory.CreateDirectory(Path.Combine("C:", "testbinaryret.bin")); // what another user left where the drive root is not ours
             List<string> services = Listed(vsConn);
             Assert.Contains(services, r => r.Contains(" deptService Y " + location + " " + location + " "));
             Assert.Contains(services, r => r.Contains(" managerService Y "));
             string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95 WHERE SVCNAME = 'deptService'").DbCommandInst.ExecuteScalar();
-            Directory.CreateDirectory("C:");
             List<string> operations = Explorer.Rows(new WebServiceOperations().Enumerate("", vsConn, "", new object[] { id }, null));
             Assert.Equal(4, operations.Count);
             Assert.Contains(operations, r => r.Contains(" delete DELETE FROM \"db2admin\".\"department\" WHERE \"deptno\" = @deptno"));
+            Directory.Delete(Path.Combine("C:", "testbinaryret.bin"));
         }
 
         [Fact]
@@ -273,6 +273,8 @@ namespace DbExtension.Tests
             view.Deploy();
             view.Designer.Close();
             Assert.Equal(view.NameBox.Text, vsConn.CreateCommand("SELECT SVCNAME FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar());
+            string id = (string)vsConn.CreateCommand("SELECT ID FROM SYSWS.DTWSPRJ95").DbCommandInst.ExecuteScalar();
+            Assert.Empty(Explorer.Rows(new WebServiceOperations().Enumerate("", vsConn, "", new object[] { id }, null)));
         }
 
         [Fact]

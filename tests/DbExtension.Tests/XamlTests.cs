@@ -44,10 +44,10 @@ namespace DbExtension.Tests
         [Fact]
         public void ProcNewXamlWritesTheSampleForTheFirstResultSetOfARunWithTheProceduresParameters()
         {
-            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_xaml(IN p_from CHAR(3), OUT p_count INTEGER, INOUT rs refcursor DEFAULT NULL, INOUT rs2 refcursor DEFAULT NULL) " +
-                "LANGUAGE plpgsql AS $$ BEGIN p_count := 2; OPEN rs FOR SELECT deptno, deptname FROM db2admin.department WHERE deptno >= p_from; OPEN rs2 FOR SELECT empno FROM db2admin.employee; END $$");
+            Explorer.Connect().ExecuteScript("CREATE PROCEDURE db2admin.proc_xaml(IN p_from CHAR(3), OUT p_count INTEGER, OUT p_total BIGINT, INOUT rs refcursor DEFAULT NULL, INOUT rs2 refcursor DEFAULT NULL) " +
+                "LANGUAGE plpgsql AS $$ BEGIN p_count := 2; p_total := 5000000000; OPEN rs FOR SELECT deptno, deptname FROM db2admin.department WHERE deptno >= p_from; OPEN rs2 FOR SELECT empno FROM db2admin.employee; END $$");
             Ui.Steps(() => DbExplorer.Program.Run(Explorer.ConnectionString, "Procedure", "ProcNewXaml", new Dictionary<string, string> { { "nodeID", "proc_xaml" },
-                { "schemaName", "db2admin" }, { "nodeName", "Procedures" }, { "uniqueName", "proc_xaml" }, { "SIGNATURE", "proc_xaml(CHARACTER, INTEGER, REFCURSOR, REFCURSOR)" } }),
+                { "schemaName", "db2admin" }, { "nodeName", "Procedures" }, { "uniqueName", "proc_xaml" }, { "SIGNATURE", "proc_xaml(CHARACTER, INTEGER, BIGINT, REFCURSOR, REFCURSOR)" } }),
                 Ui.On<ProcedureRunOptionsDlg>("Run", d => d.ProcedureRuntOptionWidget.Parameters.Rows[0]["Value"] = "D01"));
             string xsd = Sample("proc_xaml", "SampleDataSet.xsd");
             Assert.Contains("<Mapping SourceColumn=\"deptname\" DataSetColumn=\"deptname\" />", xsd);
@@ -55,6 +55,7 @@ namespace DbExtension.Tests
             Assert.Contains("DbType=\"String\" Direction=\"Input\" ParameterName=\"p_from\"", xsd);
             Assert.Contains("DbType=\"Int32\" Direction=\"Output\" ParameterName=\"p_count\" Precision=\"255\" ProviderType=\"Integer\"", xsd);
             Assert.Contains("CommandType=\"StoredProcedure\"", xsd);
+            Assert.Contains("long? p_total;", Sample("proc_xaml", "Window1.xaml.cs"));
             Explorer.Connect().ExecuteScript("DROP PROCEDURE db2admin.proc_xaml");
         }
     }

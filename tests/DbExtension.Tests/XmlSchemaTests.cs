@@ -71,10 +71,10 @@ namespace DbExtension.Tests
             "<xs:element name=\"deptno\" type=\"xs:string\"/><xs:element name=\"size\" type=\"xs:int\"/></xs:sequence><xs:attribute name=\"kind\">" +
             "<xs:simpleType><xs:restriction base=\"xs:string\"><xs:enumeration value=\"staff\"/></xs:restriction></xs:simpleType></xs:attribute></xs:complexType></xs:element></xs:schema>";
 
-        private static Dictionary<string, string> RegisteredNode(VSConnection vsConn, string name)
+        private static Dictionary<string, string> RegisteredNode(VSConnection vsConn, string name, string schema = DeptSchema, string marker = "")
         {
             vsConn.ExecuteScript("DELETE FROM sysibm.sysxsrobjectcomponents@DELETE FROM sysibm.sysxsrobjects");
-            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', '" + name + "', 'dept.xsd', convert_to('" + DeptSchema + "', 'UTF8'), NULL)@" +
+            Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', '" + name + "', 'dept.xsd', '" + marker + "'::bytea || convert_to('" + schema + "', 'UTF8'), NULL)@" +
                 "CALL SYSPROC.XSR_COMPLETE('db2admin', '" + name + "', NULL, 0)"));
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "VSNETTEMPDIR"));
             string id = vsConn.CreateCommand("SELECT XSROBJECTID FROM SYSIBM.SYSXSROBJECTS WHERE XSROBJECTNAME = '" + name + "'").DbCommandInst.ExecuteScalar().ToString();
@@ -88,6 +88,14 @@ namespace DbExtension.Tests
             string opened = DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last();
             Assert.StartsWith("DTE ItemOperations.OpenFile(C:\\VSNETTEMPDIR\\xsr_view.xsd", opened);
             Assert.Contains("name=\"deptno\"", System.IO.File.ReadAllText(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_view.xsd")));
+
+            // A schema is written as it is encoded (UTF-8), and one that includes a document kept
+            // outside the folder is still shown.
+            VSConnection vsConn = Explorer.Connect();
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_accents", DeptSchema.Replace("<xs:element name=\"dept\">", "<xs:include schemaLocation=\"../types.xsd\"/><xs:element name=\"dept\"><xs:annotation><xs:documentation>Département</xs:documentation></xs:annotation>"));
+            Assert.Equal("", vsConn.ExecuteScript("UPDATE sysibm.sysxsrobjects SET objectinfo = ('<info><document docID=\"' || (SELECT max(xsrcomponentid) FROM sysibm.sysxsrobjectcomponents) || '\"><schemaLocation>../types.xsd</schemaLocation></document></info>')::xml"));
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "ViewXMLSchema", node);
+            Assert.Contains("<xs:documentation>Département</xs:documentation>", System.IO.File.ReadAllText(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_accents.xsd")));
         }
 
         [Fact]
@@ -99,6 +107,12 @@ namespace DbExtension.Tests
             System.Xml.XmlDocument sample = new System.Xml.XmlDocument();
             sample.Load(System.IO.Path.Combine("C:", "VSNETTEMPDIR", "xsr_sample.sample.xml"));
             Assert.Equal("<dept kind=\"staff\"><deptno>string</deptno><size>1</size></dept>", sample.DocumentElement.OuterXml);
+
+            // A node without a status is taken as complete.
+            Dictionary<string, string> node = RegisteredNode(Explorer.Connect(), "xsr_nostatus");
+            node.Remove("Status");
+            DbExplorer.Program.Run(Explorer.ConnectionString, "XmlSchema", "GenSample", node);
+            Assert.Contains("xsr_nostatus.sample.xml", DteStandIn.Of(IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.DteInst).Calls.Last());
         }
     
         [Fact]
@@ -200,7 +214,7 @@ namespace DbExtension.Tests
         public void XSRCloneComparesTheSchemaWithAnotherAndHandsTheDifferencesToTheHost()
         {
             VSConnection vsConn = Explorer.Connect();
-            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_src");
+            Dictionary<string, string> node = RegisteredNode(vsConn, "xsr_src", DeptSchema, "\\xEFBBBF"); // kept with the marker of older DB2 versions
             Assert.Equal("", vsConn.ExecuteScript("CALL SYSPROC.XSR_REGISTER('db2admin', 'xsr_dst', 'dept.xsd', convert_to('" + DeptSchema + "', 'UTF8'), NULL)@" +
                 "CALL SYSPROC.XSR_COMPLETE('db2admin', 'xsr_dst', NULL, 0)"));
             System.IO.Directory.CreateDirectory(System.IO.Path.Combine("C:", "temp"));
