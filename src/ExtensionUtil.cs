@@ -194,10 +194,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             putInfoDom = new XmlDocument();
 
-            XmlNode rootOne = putInfoDom.CreateElement("CONFIG");
-            XmlNode n02 = putInfoDom.CreateElement("CREATEINFO");
-            XmlNode n03 = putInfoDom.CreateElement(objType.ToString());
-            XmlAttribute an03a1 = putInfoDom.CreateAttribute("name");
+            XmlNode configNode = putInfoDom.CreateElement("CONFIG");
+            XmlNode createInfoNode = putInfoDom.CreateElement("CREATEINFO");
+            XmlNode objectNode = putInfoDom.CreateElement(objType.ToString());
+            XmlAttribute nameAttr = putInfoDom.CreateAttribute("name");
 
             // For procedures and functions on AS400 and OS390 the plain object name is used. Other
             // platforms prefer the specific name and fall back to the object name when it is
@@ -210,57 +210,57 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     // If objectName is empty on these platforms, the name attribute stays empty.
                     if (StringUtil.hasValue(objectName))
                     {
-                        an03a1.Value = objectName;
+                        nameAttr.Value = objectName;
                     }
                 }
                 else if (StringUtil.hasValue(specificName))
                 {
-                    an03a1.Value = specificName;
+                    nameAttr.Value = specificName;
                 }
                 else if (StringUtil.hasValue(objectName))
                 {
-                    an03a1.Value = objectName;
+                    nameAttr.Value = objectName;
                 }
             }
             else
             {
                 // All other object types always use objectName, even when it is null.
-                an03a1.Value = objectName;
+                nameAttr.Value = objectName;
             }
 
-            n03.Attributes.Append(an03a1);
-            XmlAttribute an03a2 = putInfoDom.CreateAttribute("schema");
-            an03a2.Value = schemaName;
-            n03.Attributes.Append(an03a2);
-            XmlAttribute an03a3 = putInfoDom.CreateAttribute("DBCONNNAME");
-            an03a3.Value = connName;
-            n03.Attributes.Append(an03a3);
+            objectNode.Attributes.Append(nameAttr);
+            XmlAttribute schemaAttr = putInfoDom.CreateAttribute("schema");
+            schemaAttr.Value = schemaName;
+            objectNode.Attributes.Append(schemaAttr);
+            XmlAttribute attr = putInfoDom.CreateAttribute("DBCONNNAME");
+            attr.Value = connName;
+            objectNode.Attributes.Append(attr);
             // The same variable is reused for each new attribute. Every CreateAttribute call
             // yields a separate node, so the attributes already appended are not changed.
-            an03a3 = putInfoDom.CreateAttribute("DBPLATFORMNAME");
-            an03a3.Value = serverPlatform;
-            n03.Attributes.Append(an03a3);
+            attr = putInfoDom.CreateAttribute("DBPLATFORMNAME");
+            attr.Value = serverPlatform;
+            objectNode.Attributes.Append(attr);
 
-            n02.AppendChild(n03);           
-            rootOne.AppendChild(n02);
-            putInfoDom.AppendChild(rootOne);
+            createInfoNode.AppendChild(objectNode);           
+            configNode.AppendChild(createInfoNode);
+            putInfoDom.AppendChild(configNode);
 
             // Indexes and triggers belong to another object, so the type, schema and name of that
             // invoking object are added. These attributes are appended after the tree is built,
             // and the node is already attached to the document.
             if (objType == ObjectType.INDEX || objType == ObjectType.TRIGGER)
             {
-                an03a3 = putInfoDom.CreateAttribute("INV_OBJTYPE");
-                an03a3.Value = invocationObjType.ToString();
-                n03.Attributes.Append(an03a3);
+                attr = putInfoDom.CreateAttribute("INV_OBJTYPE");
+                attr.Value = invocationObjType.ToString();
+                objectNode.Attributes.Append(attr);
 
-                an03a3 = putInfoDom.CreateAttribute("INV_OBJSCHEMA");
-                an03a3.Value = invObjSchema;
-                n03.Attributes.Append(an03a3);
+                attr = putInfoDom.CreateAttribute("INV_OBJSCHEMA");
+                attr.Value = invObjSchema;
+                objectNode.Attributes.Append(attr);
 
-                an03a3 = putInfoDom.CreateAttribute("INV_OBJNAME");
-                an03a3.Value = invObjName;
-                n03.Attributes.Append(an03a3);
+                attr = putInfoDom.CreateAttribute("INV_OBJNAME");
+                attr.Value = invObjName;
+                objectNode.Attributes.Append(attr);
             }
 
             // Only procedures on AS400 carry the QueryFromView options node, which is copied under
@@ -268,17 +268,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (objType == ObjectType.PROCEDURE &&
                 string.Compare(serverPlatform, DbPlatformName.AS400.ToString(), false) == 0)
             {
-                string xp = "SP_SPECIFIC_DESCRIPTION/" +
+                string optionsPath = "SP_SPECIFIC_DESCRIPTION/" +
                     Options390.QueryFromView.ToString();
-                XmlNode optionsNode = masterDom.DocumentElement.SelectSingleNode(xp);
+                XmlNode optionsNode = masterDom.DocumentElement.SelectSingleNode(optionsPath);
                 if (optionsNode != null)
                 {
                     // ImportNode with deep=true copies the whole subtree into putInfoDom. Nodes
                     // from another XmlDocument cannot be appended directly.
-                    XmlNode impossibleLocation = putInfoDom.ImportNode(optionsNode, true);
-                    if (impossibleLocation != null)
+                    XmlNode importedOptions = putInfoDom.ImportNode(optionsNode, true);
+                    if (importedOptions != null)
                     {
-                        rootOne.AppendChild(impossibleLocation);
+                        configNode.AppendChild(importedOptions);
                     }
                 }
             }
@@ -292,14 +292,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// </summary>
         internal static string processXmlFromWizard(string createInfoXml, VSConnection vsConn, string sql)
         {
-            string can = "";
-            string s02 = "";
-            string sp03 = "";
+            string objectName = "";
+            string objectSchema = "";
+            string errorText = "";
 
-            XmlNode n00 = null;
-            XmlNode n01 = null;
+            XmlNode createInfoNode = null;
+            XmlNode objectNode = null;
             XmlNode current = null;
-            ObjectType oroot = ObjectType.NONE;
+            ObjectType objType = ObjectType.NONE;
             XmlDocument createInfoDom;
             createInfoDom = new XmlDocument();
             // With no resolver, external entities and DTDs referenced by the XML are not fetched
@@ -309,70 +309,68 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // Empty or null input returns an empty string, which callers read as success.
             if (!StringUtil.hasValue(createInfoXml))
             {
-                return sp03;
+                return errorText;
             }
 
             createInfoDom.LoadXml(createInfoXml);
-            n00 = createInfoDom.DocumentElement.SelectSingleNode("CREATEINFO");
+            createInfoNode = createInfoDom.DocumentElement.SelectSingleNode("CREATEINFO");
 
             // A missing CREATEINFO node, or one without children, also returns an empty string, so
             // nothing is executed.
-            if (n00 == null || n00.FirstChild == null)
+            if (createInfoNode == null || createInfoNode.FirstChild == null)
             {
-                return sp03;
+                return errorText;
             }
 
-            current = n00.FirstChild;
+            current = createInfoNode.FirstChild;
             while (null != current)
             {
-                oroot = ObjectTypeUtil.getObjectType(current.Name.ToString());
+                objType = ObjectTypeUtil.getObjectType(current.Name.ToString());
                 // The first child whose element name maps to a known ObjectType picks the branch
                 // below.
-                if (oroot != ObjectType.NONE)
+                if (objType != ObjectType.NONE)
                 {
-                    n01 = current;
+                    objectNode = current;
                     break;
                 }
 
-                current = n00.NextSibling;
+                current = createInfoNode.NextSibling;
             }//End while (null != current)
 
             // An unknown element name leaves the type as NONE. No script runs and an empty string
             // is returned.
-            if (oroot == ObjectType.NONE)
+            if (objType == ObjectType.NONE)
             {
-                return sp03;
+                return errorText;
             }
 
-            if (null != n01)
+            if (null != objectNode)
             {
-                s02 = XmlUtil.ReadAttr(n01.OuterXml, "schema");
-                can = XmlUtil.ReadAttr(n01.OuterXml, "name");
-                string conneName = XmlUtil.ReadAttr(n01.OuterXml, "DBCONNNAME");
-                string ositename = XmlUtil.ReadAttr(n01.OuterXml, "DBPLATFORMNAME");
+                objectSchema = XmlUtil.ReadAttr(objectNode.OuterXml, "schema");
+                objectName = XmlUtil.ReadAttr(objectNode.OuterXml, "name");
             }
 
-            // Only one of the branches below can match, because oroot is set once.
-            if (oroot == ObjectType.TABLE)
+            // Only one of the branches below can match, because objType is set once.
+            if (objType == ObjectType.TABLE)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
                 // A null or empty result from ExecuteScript means success. Only then is the tree
                 // updated.
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSTable vschemaTable = vsConn.DataConn.VsConnInst.TablesFolderProvider;
                     // A blank schema, including one made only of whitespace, falls back to the
                     // connection's current schema before the node is added.
-                    if (null == s02 || s02.Trim().Length == 0)
+                    if (null == objectSchema || objectSchema.Trim().Length == 0)
                     {
-                        s02 = vsConn.CurrentSchema;
+                        objectSchema = vsConn.CurrentSchema;
                     }
                     // If adding the single named node throws, the parameterless overload is called
                     // instead as a fallback.
                     try
                     {
-                        vschemaTable.AddNodeToTree(s02, can);
+                        vschemaTable.AddNodeToTree(objectSchema, objectName);
                     }
                     catch
                     {
@@ -380,24 +378,24 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                 }
 
-            }//End if (oroot == ObjectType.TABLE)
+            }//End if (objType == ObjectType.TABLE)
 
-            if (oroot == ObjectType.VIEW)
+            if (objType == ObjectType.VIEW)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSView vschemaView = vsConn.DataConn.VsConnInst.ViewsFolderProvider;
-                    if (null == s02 || s02.Trim().Length == 0)
+                    if (null == objectSchema || objectSchema.Trim().Length == 0)
                     {
-                        s02 = vsConn.CurrentSchema;
+                        objectSchema = vsConn.CurrentSchema;
                     }
                     // The same fallback is used for views: the named node is tried first, then the
                     // parameterless overload.
                     try
                     {
-                        vschemaView.AddNodeToTree(s02, can);
+                        vschemaView.AddNodeToTree(objectSchema, objectName);
                     }
                     catch
                     {
@@ -405,61 +403,61 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                 }
 
-            }//End if (oroot == ObjectType.VIEW)
+            }//End if (objType == ObjectType.VIEW)
 
-            if (oroot == ObjectType.FUNCTION)
+            if (objType == ObjectType.FUNCTION)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
                 // Functions, procedures, triggers and indexes use only the parameterless overload,
                 // so the schema and name read above do not apply to them.
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSFunc vschemaFunc = vsConn.DataConn.VsConnInst.FuncFolderProvider;
                     vschemaFunc.AddNodeToTree();
                 }
 
-            }//End if (oroot == ObjectType.FUNCTION)
+            }//End if (objType == ObjectType.FUNCTION)
 
-            if (oroot == ObjectType.PROCEDURE)
+            if (objType == ObjectType.PROCEDURE)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSProc vschemaProc = vsConn.DataConn.VsConnInst.ProceduresFolderProvider;
                     vschemaProc.AddNodeToTree();
                 }
 
-            }//End if (oroot == ObjectType.PROCEDURE)
+            }//End if (objType == ObjectType.PROCEDURE)
 
-            if (oroot == ObjectType.TRIGGER)
+            if (objType == ObjectType.TRIGGER)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSTrigger vschemaTrig = vsConn.DataConn.VsConnInst.TriggerObjectProvider;
                     vschemaTrig.AddNodeToTree();
                 }
 
-            }//End if (oroot == ObjectType.TRIGGER)
+            }//End if (objType == ObjectType.TRIGGER)
 
-            if (oroot == ObjectType.INDEX)
+            if (objType == ObjectType.INDEX)
             {
-                sp03 = vsConn.ExecuteScript(sql);
+                errorText = vsConn.ExecuteScript(sql);
 
-                if (null == sp03 || sp03.Length == 0)
+                if (null == errorText || errorText.Length == 0)
                 {
                     Provider.Common.VSIndex vschemaIndx = vsConn.DataConn.VsConnInst.IndexObjectProvider;
                     vschemaIndx.AddNodeToTree();
                 }
 
-            }//End if (oroot == ObjectType.INDEX)
+            }//End if (objType == ObjectType.INDEX)
 
             // On success the string is empty. For an object type not handled above, no script is
             // run and the string is also empty.
-            return sp03;
+            return errorText;
         }//ProcessXmlFromWizard
 
 
