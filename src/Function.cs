@@ -224,12 +224,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 		public void Click_FuncOpenDefn(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId,String specificName)
 		{
-			string savedContype;
+			string savedConnName;
 			// The connection name cached by the environment replaces the local one so the designer
 			// keys match the explorer.
-			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedContype))
+			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedConnName))
 			{
-				vsConn.DataConn.ConnectionName=savedContype;
+				vsConn.DataConn.ConnectionName=savedConnName;
 			}
 
 			VSFunc function=vsConn.FuncFolderProvider;
@@ -240,21 +240,21 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				csparams=rtnValue.ToString();
 			}
 
-			bool xmlfeature=false;
+			bool updRetStmt=false;
 			if(vsConn.DataConn!=null && vsConn.DataConn.VsConnInst.ListOfFeatures!=null)
 			{
-				xmlfeature=vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.UPDATE_RET_STMT);
+				updRetStmt=vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.UPDATE_RET_STMT);
 			}
 
 			schemaName=getSchemaFromModViewString(schemaName.Trim(),hier,itemId);
 
 			Function3 func3=new Function3();
 
-			func3.Parent=(Core)vsConn.DataConn;
+			func3.Parent=vsConn.DataConn;
 
 			// Without UPDATE_RET_STMT the whole definition is loaded from the specific name;
 			// otherwise it is rebuilt from the generated script using the signature.
-			if(!xmlfeature)
+			if(!updRetStmt)
 			{
 				string strXml=function.GetXmlDbObjectDetailsDeep(schemaName,specificName);
 				func3.SetXML(strXml);
@@ -265,8 +265,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				string schema="";
 				string lang="";
 				string returnColumns="";
-				string xmlf=function.GetXmlDbObjectDetailsDeep(schemaName,csparams);
-				func3.LoadDetailsXml(xmlf, Core.DesignerOpenMode.OPEN);
+				string detailsXml=function.GetXmlDbObjectDetailsDeep(schemaName,csparams);
+				func3.LoadDetailsXml(detailsXml, Core.DesignerOpenMode.OPEN);
 				name=func3.Name;
 				schema=func3.GetSchemaName();
 				lang=func3.GetLanguage();
@@ -276,10 +276,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				// trimming work on the statement itself; this throws if the generated script has
 				// no CREATE.
 				vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(vsFuncFormattedDDL.IndexOf("CREATE",StringComparison.CurrentCultureIgnoreCase));
-				int iOF = findOptionsIndex(vsFuncFormattedDDL);
-				if(iOF>-1)
+				int optionsIndex = findOptionsIndex(vsFuncFormattedDDL);
+				if(optionsIndex>-1)
 				{
-					vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(iOF, vsFuncFormattedDDL.Length - iOF);
+					vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(optionsIndex, vsFuncFormattedDDL.Length - optionsIndex);
 					// The SPECIFIC clause is cut off so the designer is given only the body that
 					// follows it.
 					vsFuncFormattedDDL = removeSpecificClause(func3, vsFuncFormattedDDL);
@@ -426,10 +426,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 		/// Removes the first word of each comma-separated column and joins what remains with
 		/// blanks; a null clause gives an empty string.
 		/// </summary>
-		public string getParsedRtnClause(string retCl)
+		public string getParsedRtnClause(string returnClause)
 		{
 			string parsed="";
-			if(retCl==null)
+			if(returnClause==null)
 			{
 				return parsed;
 			}
@@ -438,16 +438,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 			int comma=0;
 			while(comma!=-1)
 			{
-				comma=retCl.IndexOf(",",start);
+				comma=returnClause.IndexOf(",",start);
 				if(comma!=-1)
 				{
 					// The comma is kept on each piece, so the separators survive into the result,
 					// e.g. "A INT, B CHAR(3)" gives " INT, CHAR(3)".
-					column=retCl.Substring(start,comma+1-start).Trim();
+					column=returnClause.Substring(start,comma+1-start).Trim();
 				}
 				else
 				{
-					column=retCl.Substring(start).Trim();
+					column=returnClause.Substring(start).Trim();
 				}
 				//drop the leading name, keep what follows it
 				column=column.Remove(0,column.IndexOf(" ")+1);
@@ -476,64 +476,64 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 		/// with and without case folding) and cuts the text after each one found; each search runs
 		/// on the text left by the previous cut.
 		/// </summary>
-		private string removeSpecificClause(Function3 f3, string ss)
+		private string removeSpecificClause(Function3 function, string ddl)
 		{
-			string Name =f3.Name.Replace("\"","");
-			Name = Name.ToUpper();
-			string ns =f3.GetSchemaName().Replace("\"","");
-			ns = ns.ToUpper();
-			int csparami = 0;
+			string name =function.Name.Replace("\"","");
+			name = name.ToUpper();
+			string schema =function.GetSchemaName().Replace("\"","");
+			schema = schema.ToUpper();
+			int index = 0;
 			// This first search compares against the upper-cased name but does not upper-case the
 			// text, so it only matches a text that is already in upper case.
-			csparami = ss.IndexOf("SPECIFIC " + Name);
+			index = ddl.IndexOf("SPECIFIC " + name);
 			// A match at index 0 is not treated as found. 9 is the length of "SPECIFIC ", so the
 			// cut starts right after the name.
-			if (csparami > 0)
+			if (index > 0)
 			{
-				csparami = csparami + 9 + Name.Length;
-				ss = ss.Substring(csparami, ss.Length - csparami);
+				index = index + 9 + name.Length;
+				ddl = ddl.Substring(index, ddl.Length - index);
 			}
-			csparami = 0;
-			string sss = ns + "." + Name;
-			csparami = ss.ToUpper().IndexOf("SPECIFIC " + sss);
-			if (csparami > 0)
+			index = 0;
+			string qualifiedName = schema + "." + name;
+			index = ddl.ToUpper().IndexOf("SPECIFIC " + qualifiedName);
+			if (index > 0)
 			{
-				csparami = csparami + 9 + sss.Length;
-				ss = ss.Substring(csparami, ss.Length - csparami);
+				index = index + 9 + qualifiedName.Length;
+				ddl = ddl.Substring(index, ddl.Length - index);
 			}
-			csparami = 0;
-			sss = f3.GetSchemaName() + "." + f3.Name;
-			csparami = ss.IndexOf("SPECIFIC " + sss);
-			if (csparami > 0)
+			index = 0;
+			qualifiedName = function.GetSchemaName() + "." + function.Name;
+			index = ddl.IndexOf("SPECIFIC " + qualifiedName);
+			if (index > 0)
 			{
-				csparami = csparami + 9 + sss.Length;
-				ss = ss.Substring(csparami, ss.Length - csparami);
+				index = index + 9 + qualifiedName.Length;
+				ddl = ddl.Substring(index, ddl.Length - index);
 			}
-			csparami = 0;
-			sss = f3.GetSchemaName() + "." + f3.Name.Replace("\"","");
-			csparami = ss.ToUpper().IndexOf("SPECIFIC " + sss.ToUpper());
-			if (csparami > 0)
+			index = 0;
+			qualifiedName = function.GetSchemaName() + "." + function.Name.Replace("\"","");
+			index = ddl.ToUpper().IndexOf("SPECIFIC " + qualifiedName.ToUpper());
+			if (index > 0)
 			{
-				csparami = csparami + 9 + sss.Length;
-				ss = ss.Substring(csparami, ss.Length - csparami);
+				index = index + 9 + qualifiedName.Length;
+				ddl = ddl.Substring(index, ddl.Length - index);
 			}
-			csparami = 0;
-			sss = f3.GetSchemaName().Replace("\"","") + "." + f3.Name;
-			csparami = ss.ToUpper().IndexOf("SPECIFIC " + sss.ToUpper());
-			if (csparami > 0)
+			index = 0;
+			qualifiedName = function.GetSchemaName().Replace("\"","") + "." + function.Name;
+			index = ddl.ToUpper().IndexOf("SPECIFIC " + qualifiedName.ToUpper());
+			if (index > 0)
 			{
-				csparami = csparami + 9 + sss.Length;
-				ss = ss.Substring(csparami, ss.Length - csparami);
+				index = index + 9 + qualifiedName.Length;
+				ddl = ddl.Substring(index, ddl.Length - index);
 			}
-			return ss;
+			return ddl;
 		}
 
 		public void Click_FuncClone(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId,string specificName)
 		{
-			string savedContype;
-			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedContype))
+			string savedConnName;
+			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedConnName))
 			{
-				vsConn.DataConn.ConnectionName=savedContype;
+				vsConn.DataConn.ConnectionName=savedConnName;
 			}
 
 			VSFunc function=vsConn.FuncFolderProvider;
@@ -544,20 +544,20 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 				csparams=rtnValue.ToString();
 			}
 
-			bool xmlfeature=false;
+			bool updRetStmt=false;
 			if(vsConn.DataConn!=null && vsConn.DataConn.VsConnInst.ListOfFeatures!=null)
 			{
-				xmlfeature=vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.UPDATE_RET_STMT);
+				updRetStmt=vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.UPDATE_RET_STMT);
 			}
 
 			Function3 func3=new Function3();
 
-			func3.Parent=(Core)vsConn.DataConn;
+			func3.Parent=vsConn.DataConn;
 
 			schemaName=getSchemaFromModViewString(schemaName.Trim(),hier,itemId);
 
 			// As in open, the module is added to the schema before fetching details.
-			if(xmlfeature)
+			if(updRetStmt)
 			{
 				string name="";
 				string schema="";
@@ -573,10 +573,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 					(func3, SQLIdentifierFormatter.FormatModelIdentifier(schemaName), 
 					SQLIdentifierFormatter.FormatModelIdentifier(csparams));
 				vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(vsFuncFormattedDDL.IndexOf("CREATE",StringComparison.CurrentCultureIgnoreCase));
-				int iOF=findOptionsIndex(vsFuncFormattedDDL);
-				if(iOF>-1)
+				int optionsIndex=findOptionsIndex(vsFuncFormattedDDL);
+				if(optionsIndex>-1)
 				{
-					vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(iOF,vsFuncFormattedDDL.Length-iOF);
+					vsFuncFormattedDDL = vsFuncFormattedDDL.Substring(optionsIndex,vsFuncFormattedDDL.Length-optionsIndex);
 					vsFuncFormattedDDL = removeSpecificClause(func3,vsFuncFormattedDDL);
 					vsFuncFormattedDDL=vsFuncFormattedDDL.Replace("END FUNCTION",""); 
 					vsFuncFormattedDDL=vsFuncFormattedDDL.Replace("END PROCEDURE",""); 
@@ -636,10 +636,10 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 {
 	try 
 	{
-		string savedContype;
-		if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedContype))
+		string savedConnName;
+		if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedConnName))
 		{
-			vsConn.DataConn.ConnectionName=savedContype;
+			vsConn.DataConn.ConnectionName=savedConnName;
 		}
 
 		string result = "";
@@ -662,7 +662,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 		{
 			Function3 f3=new Function3();
 			string xmlDeep=vsConn.FuncFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, csparams);
-			f3.Parent=(Core)vsConn.DataConn;
+			f3.Parent=vsConn.DataConn;
 			f3.SetXML(xmlDeep);
 			result=vsConn.FuncFolderProvider.GenerateShowScript(f3,SQLIdentifierFormatter.FormatModelIdentifier(schemaName),SQLIdentifierFormatter.FormatModelIdentifier(csparams));
 		}
@@ -677,7 +677,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 				result=VSProviderUtil.GenerateSeparatorStatement();
 				result+=VSProviderUtil.GenerateDrop("-- DROP SPECIFIC FUNCTION " + schemaName.Trim() + "." + uniqueName);
 				Function3 f3=new Function3();
-				f3.Parent=(Core)vsConn.DataConn;
+				f3.Parent=vsConn.DataConn;
 				f3.SetXML(xml);
 				result=vsConn.FuncFolderProvider.GenerateShowScript(f3);
 			}
@@ -691,20 +691,20 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 				langLength-=langStart;
 				if(xml.Substring(langStart,langLength).Trim().Equals("OLEDB"))
 				{
-					f2.Parent=(Core)vsConn.DataConn;
+					f2.Parent=vsConn.DataConn;
 					f2.SetXML(xml);
-					f2.Parent=(Core)vsConn.DataConn;
+					f2.Parent=vsConn.DataConn;
 					result=vsConn.FuncFolderProvider.GenerateShowScript(f2);
 				}
 				else
 				{
-					string COblFunctionName=null;
+					string moduleName=null;
 					try
 					{
-						COblFunctionName = (string) hier.GetObjectProperty(itemId,"Module");
+						moduleName = (string) hier.GetObjectProperty(itemId,"Module");
 					}
 					catch{}
-					if(COblFunctionName==null || COblFunctionName.Trim().Length==0)
+					if(moduleName==null || moduleName.Trim().Length==0)
 					{
 						schemaName=SQLIdentifierFormatter.FormatModelIdentifier(schemaName);
 						uniqueName=SQLIdentifierFormatter.FormatModelIdentifier(uniqueName);
@@ -766,7 +766,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 
 			//Append the grant/revoke statements of the routine
 			Function3 grantFunc=new Function3();
-			grantFunc.Parent=(Core)vsConn.DataConn;
+			grantFunc.Parent=vsConn.DataConn;
 			grantFunc.SetXML(xml);
 			DataConn grantConn=grantFunc.Parent as DataConn;
 			if(grantConn!=null && grantConn.VsConnInst!=null)
@@ -781,7 +781,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 
 		ScriptObj objForScriptGen = new ScriptObj();
 		objForScriptGen.ScriptText = result;
-		objForScriptGen.Parent = (Core)vsConn.DataConn;
+		objForScriptGen.Parent = vsConn.DataConn;
 
 		object[] instance=new object[]{"ScriptView Designer "+0};
 		string designerName="//FunctionScriptView" + vsConn.DataConn.ConnectionName + "/" + nodeName+ "/" + schemaName + "/" + nodeID;
@@ -870,7 +870,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 		/// </summary>
 		bool getVisibleSharedCheck(DataViewHierarchyAccessor hier,int itemId)
 		{
-			bool f=true;
+			bool supported=true;
 			object obj=hier.GetObjectProperty(itemId,"LANGUAGE");
 			if(obj!=null && obj.ToString().Trim().Length!=0)
 			{
@@ -879,9 +879,9 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 
 				//only SQL routines (or routines without a language) are supported
 				if(string.Compare(lang.Trim(),"SQL",true) != 0)
-					f=false;
+					supported=false;
 			}
-			return f;
+			return supported;
 		}
 		/// <summary>
 		/// Turns a signature like "f(a INT,b CHAR(3))" into "f(INT,CHAR(3))" by dropping each
@@ -895,29 +895,29 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 				return null;
 			}
 			string orgSig=(string)rtnValue;
-			string sa="";
+			string head="";
 			string sig="";
-			int po=0;
-			po=orgSig.IndexOf("(");
-			if(po==-1)
+			int parenIndex=0;
+			parenIndex=orgSig.IndexOf("(");
+			if(parenIndex==-1)
 			{
 				return orgSig;
 			}
 			//keep the name up to and including the left paren
-			sa=orgSig.Substring(0,po+1);
-			sig+=sa;
+			head=orgSig.Substring(0,parenIndex+1);
+			sig+=head;
 			//pull the right
-			orgSig=orgSig.Substring(sa.Length);
+			orgSig=orgSig.Substring(head.Length);
 			//load up args
 			string[] args=orgSig.Split(',');
 			for(int i=0;i<args.Length;i++)
 			{
-				int j=args[i].IndexOf("references");
-				int k=args[i].IndexOf(" ");
-				if(k>-1 && (j==-1 || k<j))
+				int referencesIndex=args[i].IndexOf("references");
+				int blankIndex=args[i].IndexOf(" ");
+				if(blankIndex>-1 && (referencesIndex==-1 || blankIndex<referencesIndex))
 				{
 					//chop off everything up to the first blank
-					args[i]=args[i].Substring(++k);
+					args[i]=args[i].Substring(++blankIndex);
 				}
 				//append to return val
 				sig=sig+args[i]+",";
@@ -933,14 +933,14 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
             try
             {
 			string routineType = (string) hier.GetObjectProperty(itemID, "FunctionType");
-			string savedContype;
-			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedContype))
+			string savedConnName;
+			if(VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString,vsConn.DataConn.InvariantName, out savedConnName))
 			{
-				vsConn.DataConn.ConnectionName=savedContype;
+				vsConn.DataConn.ConnectionName=savedConnName;
 			}
 
-			DataWebService civsdws = new DataWebService((Core)vsConn.DataConn);
-			civsdws.Parent = (Core)vsConn.DataConn;
+			DataWebService webService = new DataWebService(vsConn.DataConn);
+			webService.Parent = vsConn.DataConn;
 			counter++;
 
 			string userdata = "";
@@ -961,7 +961,7 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 			instance[7] = routineType;
 
 			IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC",
-				"Data Web Service Designer" + nodeName + counter,civsdws,userdata,instance,name,IBMVSCodeGenerator.CodeGeneratorMode.CLONE);
+				"Data Web Service Designer" + nodeName + counter,webService,userdata,instance,name,IBMVSCodeGenerator.CodeGeneratorMode.CLONE);
 			designer.DataViewHierarchy=hier;
 			
 		}
@@ -981,23 +981,23 @@ public void Click_ShowFuncScript(VSConnection vsConn, string nodeID, string node
 		/// Appends the node's module, if any, to the schema to give "schema.module"; a failed
 		/// property read counts as no module.
 		/// </summary>
-		private string getSchemaFromModViewString(string s, DataViewHierarchyAccessor hier, int itemId)
+		private string getSchemaFromModViewString(string schemaName, DataViewHierarchyAccessor hier, int itemId)
 		{
-		string p=null;
+		string moduleName=null;
 		try
 		{
-		p=(string)hier.GetObjectProperty(itemId,"Module");
+		moduleName=(string)hier.GetObjectProperty(itemId,"Module");
 		}
 		catch
 		{
 		}
 
-		if (p!=null && p.Trim().Length > 0)
+		if (moduleName!=null && moduleName.Trim().Length > 0)
 		{
-			s=s+"."+p.Trim();
+			schemaName=schemaName+"."+moduleName.Trim();
 		}
 
-		return s.Trim();
+		return schemaName.Trim();
 
 		}
 	}
