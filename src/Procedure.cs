@@ -25,7 +25,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 {
     public class Procedure : MExtensionBase
     {
-        private static int z = 0;
+        private static int webServiceCounter = 0;
         public Procedure()
             : base()
         {
@@ -59,20 +59,20 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 string[] param = msgArr;
                 VSProc provider = vsConn.ProceduresFolderProvider;
                 object objOrigin = hier.GetObjectProperty(itemId, "ORIGIN");
-                string OpenDefn; 
+                string origin; 
                 bool isOriginNative = true; 
                 bool promptAllVersions = false;
     
                 if (objOrigin != null)
                 {
-                    OpenDefn = (string)objOrigin;
+                    origin = (string)objOrigin;
                     // ORIGIN "E" marks a non-native procedure. "N" is native, and on OS390 that
                     // triggers the all-versions warning.
-                    if (OpenDefn != null && OpenDefn.Length != 0)
+                    if (origin != null && origin.Length != 0)
                     {
-                        if (0 == string.Compare(OpenDefn.Trim(), "E", true))
+                        if (0 == string.Compare(origin.Trim(), "E", true))
                             isOriginNative = false;
-                        if (0 == string.Compare(OpenDefn.Trim(), "N", true))
+                        if (0 == string.Compare(origin.Trim(), "N", true))
                             promptAllVersions = true;
                     }
                 }
@@ -124,10 +124,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                     else
                     {
-                        bool debuggerForDebugMeg = false;
+                        bool debugRoutinesSupported = false;
                         if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                            debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
-                        if (debuggerForDebugMeg)
+                            debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+                        if (debugRoutinesSupported)
                             provider.ExecuteDropObject(schemaName, getSignature(hier, itemId));
                         else
                             provider.ExecuteDropObject(schemaName, nodeID);
@@ -213,16 +213,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 nodeID = SQLIdentifierFormatter.FormatModelIdentifier(nodeID);
                 schemaName = SQLIdentifierFormatter.FormatModelIdentifier(schemaName);
 
-                string sid = "";
+                string routineName = "";
                 ProcedureRunOptionsDlg dlg = null;
 
-                bool debuggerForDebugMeg = false;
+                bool debugRoutinesSupported = false;
                 if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                   debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+                   debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
 
                 // Under routine debugging, the signature replaces the unique name and the node
                 // name is unquoted. That makes the equality test below compare like forms.
-                if (debuggerForDebugMeg)
+                if (debugRoutinesSupported)
                 {
                    object objSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
                    uniqueName = (string)objSignature;
@@ -234,12 +234,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 if (uniqueName.Equals(nodeID))
                 {
                    dlg = new ProcedureRunOptionsDlg(ProcParamDataView.MODE.RUN_PROC, vsConn, schemaName, uniqueName, nodeID);
-                   sid = uniqueName;
+                   routineName = uniqueName;
                 }
                 else
                 {
                    dlg = new ProcedureRunOptionsDlg(ProcParamDataView.MODE.RUN_PROC, vsConn, schemaName, uniqueName, nodeID);
-                   sid = uniqueName + "(" + nodeID + ")";
+                   routineName = uniqueName + "(" + nodeID + ")";
                 }
 
                 dlg.ShowDialog();
@@ -257,7 +257,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 if (output == null)
                     output = new System.Data.DataTable();
 
-                object[] scriptViewUserArgs = new object[9]{ output, "PROC", schemaName, sid, 
+                object[] scriptViewUserArgs = new object[9]{ output, "PROC", schemaName, routineName, 
                                                               cmdWrapper, vsConn.DataConn.Name, vsConn, uniqueName, nodeID};
 
                 // One results designer exists per schema.unique name. A later run reuses it with
@@ -483,11 +483,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             ProcedureRunOptionsDlg dlg = null;
             schemaName = getModuleName(schemaName, hier, itemId);
 
-            bool debuggerForDebugMeg = false;
+            bool debugRoutinesSupported = false;
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-               debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+               debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
 
-            if (debuggerForDebugMeg)
+            if (debugRoutinesSupported)
             {
                 object objSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
                 uniqueName = (string)objSignature;
@@ -510,10 +510,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string definitionset = "";
             // Template for a typed, nullable argument. The type name and the textbox reference
             // inside it are placeholders rewritten per parameter.
-            string bname = "new System.Nullable<decimal>(((decimal)(System.Convert.ChangeType(p_BONUSFACTORToolStripTextBox.Text, typeof(decimal)))))";
+            string argumentTemplate = "new System.Nullable<decimal>(((decimal)(System.Convert.ChangeType(p_BONUSFACTORToolStripTextBox.Text, typeof(decimal)))))";
             string proccall = "";
-            string outconfigstring = "";
-            string bnames = "";
+            string fillArguments = "";
+            string declarations = "";
 
             foreach (System.Data.Common.DbParameter prm in cmdWrapper.DbCommandInst.Parameters)
             {
@@ -539,7 +539,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         // name. For Int32, for example, it becomes new
                         // System.Nullable<int>(((int)(System.Convert.ChangeType(...,typeof(int))))).
                         // The textbox reference is then replaced by the literal value.
-                        proccall = bname.Replace("decimal", GUItoLanguageAsDefined(ptype));
+                        proccall = argumentTemplate.Replace("decimal", GUItoLanguageAsDefined(ptype));
                         if (prm.Value == null)
                         {
                             // A null input value is passed as the bare literal null, which
@@ -597,14 +597,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             inValue = inValue.Replace("True", prm.Value.ToString());
                         proccall = inValue;
                     }
-                    outconfigstring = outconfigstring + proccall + ",";
+                    fillArguments = fillArguments + proccall + ",";
                 }
                 else if (prm.Direction == System.Data.ParameterDirection.Output)
                 {
                     // Output parameters become local declarations with a nullable type and are
                     // passed with "out" in the Fill call.
-                    bnames = bnames + GUItoLanguage(ptype) + " " + prm.ParameterName + ";\r\n";
-                    outconfigstring = outconfigstring + "out " + prm.ParameterName + ",";
+                    declarations = declarations + GUItoLanguage(ptype) + " " + prm.ParameterName + ";\r\n";
+                    fillArguments = fillArguments + "out " + prm.ParameterName + ",";
                 }
                 else if (prm.Direction == System.Data.ParameterDirection.InputOutput)
                 {
@@ -624,23 +624,23 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                     // In/out parameters are declared with an initial value and passed with "ref".
                     // The declaration order matches the argument order.
-                    bnames = bnames + GUItoLanguageAsDefined(ptype) + " " + prm.ParameterName + " = " + inOutValue + ";\r\n";
-                    outconfigstring = outconfigstring + "ref " + prm.ParameterName + ",";
+                    declarations = declarations + GUItoLanguageAsDefined(ptype) + " " + prm.ParameterName + " = " + inOutValue + ";\r\n";
+                    fillArguments = fillArguments + "ref " + prm.ParameterName + ",";
                 }
             }
 
             string fillCall = ".Fill(this.smplDataSet.DEPARTMENT)";
             // Removes the final comma from the argument list. For "5,out P_X,ref P_Y," the result
             // is "5,out P_X,ref P_Y".
-            if (outconfigstring.IndexOf(",") >= 0)
-                outconfigstring = outconfigstring.Substring(0, outconfigstring.Length - 1);
+            if (fillArguments.IndexOf(",") >= 0)
+                fillArguments = fillArguments.Substring(0, fillArguments.Length - 1);
             string fillCallWithArgs = "";
-            if (outconfigstring.Trim().Length > 0)
-                fillCallWithArgs = fillCall.Replace(")", "," + outconfigstring + ")");
+            if (fillArguments.Trim().Length > 0)
+                fillCallWithArgs = fillCall.Replace(")", "," + fillArguments + ")");
             // Drops the last character of the declaration block. That is the trailing newline, not
             // the semicolon.
-            if (bnames.Length > 0 && bnames.IndexOf(";") >= 0)
-                bnames = bnames.Substring(0, bnames.Length - 1);
+            if (declarations.Length > 0 && declarations.IndexOf(";") >= 0)
+                declarations = declarations.Substring(0, declarations.Length - 1);
 
             // The sample needs at least one result table with rows and columns. Each early return
             // below shows a message and writes no files.
@@ -697,13 +697,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // The output folder is fixed and suffixed with the procedure name, its path separators
             // made underscores so that it stays in the drive root. An existing folder is deleted
             // and recreated, so earlier generated output for the same procedure is lost.
-            string websvcpath = @"C:\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
-            string databindingpath = websvcpath + "\\IBMwpfddatabinding";
-            string propertiespath = websvcpath + "\\IBMwpfddatabinding" + "\\properties";
+            string samplePath = @"C:\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
+            string databindingpath = samplePath + "\\IBMwpfddatabinding";
+            string propertiespath = samplePath + "\\IBMwpfddatabinding" + "\\properties";
 
             try
             {
-                DirectoryInfo info = new DirectoryInfo(websvcpath);
+                DirectoryInfo info = new DirectoryInfo(samplePath);
                 if (info.Exists)
                 {
                     info.Delete(true);
@@ -722,7 +722,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             path = path.Substring(0, path.LastIndexOf("\\"));
             // Copies the WPF sample template into the output folder. Every file edited below comes
             // from this copy.
-            Utils.DirCopy(path + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", websvcpath);
+            Utils.DirCopy(path + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", samplePath);
 
             RichTextBox rtf = new RichTextBox();
             rtf.LoadFile(databindingpath + "\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);
@@ -737,37 +737,36 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // Switches the adapter command type from text to stored procedure.
             strBuf = strBuf.Replace("=\"Text\"", "=\"StoredProcedure\"");
 
-            string mapping1 = "<Mapping SourceColumn=\"DEPTNO\" DataSetColumn=\"DEPTNO\" />";
-            string mapping2 = "<Mapping SourceColumn=\"DEPTNO\" DataSetColumn=\"DEPTNO\" />";
-            string elements1 = "";
-            int u = 0;
-            for ( ; u < currentDataTable.Columns.Count; u++)
+            string mappingTemplate = "<Mapping SourceColumn=\"DEPTNO\" DataSetColumn=\"DEPTNO\" />";
+            string elements = "";
+            int i = 0;
+            for ( ; i < currentDataTable.Columns.Count; i++)
             {
                 // Emits one column mapping per result column in place of the template's single
                 // DEPTNO mapping.
-                elements1 = elements1 + mapping1.Replace("DEPTNO", currentDataTable.Columns[u].ColumnName.ToString()) + "\r\n";
+                elements = elements + mappingTemplate.Replace("DEPTNO", currentDataTable.Columns[i].ColumnName.ToString()) + "\r\n";
             }
 
-            strBuf = strBuf.Replace(mapping2, elements1);
-            string valuebuited = "<xs:element name=\"DEPTNO\" msprop:Generator_UserColumnName=\"DEPTNO\" msprop:Generator_ColumnVarNameInTable=\"columnDEPTNO\" msprop:Generator_ColumnPropNameInRow=\"DEPTNO\" msprop:Generator_ColumnPropNameInTable=\"DEPTNOColumn\">";
-            valuebuited += "<xs:simpleType>";
-            valuebuited += "<xs:restriction base=\"xs:string\">";
-            valuebuited += "<xs:maxLength value=\"3\" />";
-            valuebuited += "</xs:restriction>";
-            valuebuited += "</xs:simpleType>";
-            valuebuited += "</xs:element>";
-            elements1 = "";
+            strBuf = strBuf.Replace(mappingTemplate, elements);
+            string elementTemplate = "<xs:element name=\"DEPTNO\" msprop:Generator_UserColumnName=\"DEPTNO\" msprop:Generator_ColumnVarNameInTable=\"columnDEPTNO\" msprop:Generator_ColumnPropNameInRow=\"DEPTNO\" msprop:Generator_ColumnPropNameInTable=\"DEPTNOColumn\">";
+            elementTemplate += "<xs:simpleType>";
+            elementTemplate += "<xs:restriction base=\"xs:string\">";
+            elementTemplate += "<xs:maxLength value=\"3\" />";
+            elementTemplate += "</xs:restriction>";
+            elementTemplate += "</xs:simpleType>";
+            elementTemplate += "</xs:element>";
+            elements = "";
 
-            string path2;
+            string element;
             int j = 0;
             for (; j < currentDataTable.Columns.Count; j++)
             {
-                path2 = valuebuited.Replace("DEPTNO", currentDataTable.Columns[j].ColumnName.ToString()) + "\r\n";
-                elements1 = elements1 + path2;
+                element = elementTemplate.Replace("DEPTNO", currentDataTable.Columns[j].ColumnName.ToString()) + "\r\n";
+                elements = elements + element;
             }
             // Each generated column is a string with maxLength 255 instead of the template's 3.
-            elements1 = elements1.Replace("<xs:maxLength value=\"3\" />", "<xs:maxLength value=\"255\" />");
-            strBuf = strBuf.Replace("[ELEMENTS]", elements1);
+            elements = elements.Replace("<xs:maxLength value=\"3\" />", "<xs:maxLength value=\"255\" />");
+            strBuf = strBuf.Replace("[ELEMENTS]", elements);
 
             strBuf = strBuf.Replace("[KEYS]", "");
             rtf.Text = strBuf;
@@ -811,8 +810,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             strBuf = rtf.Text;
             if (fillCallWithArgs.Trim().Length > 0)
                 strBuf = strBuf.Replace(fillCall, fillCallWithArgs);
-            if (bnames.Trim().Length > 0)
-                strBuf = strBuf.Replace("// Fill the Customers table adapter with data.", bnames + "\r\n");
+            if (declarations.Trim().Length > 0)
+                strBuf = strBuf.Replace("// Fill the Customers table adapter with data.", declarations + "\r\n");
             strBuf = strBuf.Replace("DEPARTMENT", nodeID);
             strBuf = strBuf.Replace("<REPLACEWITHOBJECTNAME>", nodeID);
             rtf.Text = strBuf;
@@ -832,7 +831,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 // If the solution cannot be opened, the files are still on disk and the user is
                 // told where they are.
-                dte.Solution.Open(websvcpath + "\\IBMWPFSampleApp.sln");
+                dte.Solution.Open(samplePath + "\\IBMWPFSampleApp.sln");
             }
             catch (Exception exp)
             {
@@ -874,9 +873,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 AlterProcedure From_IBMObj = new AlterProcedure(vsConn.DataConn);
                 string detailsXML = null;
-                bool debuggerForDebugMeg = false;
+                bool debugRoutinesSupported = false;
                 if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                    debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+                    debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
 
                 string signature = "";
                 object objSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
@@ -891,7 +890,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 if (vsConn.ProceduresFolderProvider.SupportsSpecificName())
                     detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, uniqueName);
-                else if (debuggerForDebugMeg)
+                else if (debugRoutinesSupported)
                     detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, signature);
                 else
                     detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
@@ -900,18 +899,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 From_IBMObj.SetXML(detailsXML);
                 string definition = null;
                 object objOrigin = hier.GetObjectProperty(itemId, "ORIGIN");
-                string OpenDefn; 
+                string origin; 
                 if (objOrigin != null)
                 {
-                    OpenDefn = (string)objOrigin;
-                    if (OpenDefn != null && OpenDefn.Length != 0)
+                    origin = (string)objOrigin;
+                    if (origin != null && origin.Length != 0)
                     {
                         // ORIGIN "N" shows the native script with its definer. Under routine
                         // debugging, the schema and signature are passed formatted as identifiers.
                         // Without an ORIGIN, the definition stays null.
-                        if (0 == string.Compare(OpenDefn.Trim(), "N", true))
+                        if (0 == string.Compare(origin.Trim(), "N", true))
                             definition = vsConn.ProceduresFolderProvider.GenerateShowScript(From_IBMObj, From_IBMObj.Definer(), true);
-                        else if (debuggerForDebugMeg)
+                        else if (debugRoutinesSupported)
                             definition = vsConn.ProceduresFolderProvider.GenerateShowScript(From_IBMObj,
                                                                                                SQLIdentifierFormatter.FormatModelIdentifier(schemaName),
                                                                                                SQLIdentifierFormatter.FormatModelIdentifier(signature));
@@ -959,7 +958,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 // Under routine debugging, the designer name also includes the object's schema,
                 // which keeps overloads apart.
-                if (debuggerForDebugMeg)
+                if (debugRoutinesSupported)
                 {
                     string[] debugName = new string[10];
                     debugName[0] = "//ProcScriptView";
@@ -1067,18 +1066,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string statementSep = Core.StatementSeparator;
             string script = "";
             string msg = "";
-            string pipedon = "";
+            string procedureName = "";
 
             try
             {
                 if (schemaName != null && schemaName.Trim().Length != 0) 
-                    pipedon = pipedon + schemaName +".";
-                pipedon = pipedon + nodeID;
+                    procedureName = procedureName + schemaName +".";
+                procedureName = procedureName + nodeID;
 
                 // Generates, for example, " ALTER PROCEDURE S.P ALTER ACTIVE VERSION  ALLOW DEBUG
                 // MODE" followed by the statement separator. Any message returned by the server is
                 // written to the output window.
-                script = " ALTER PROCEDURE " + pipedon + " ALTER ACTIVE VERSION " +
+                script = " ALTER PROCEDURE " + procedureName + " ALTER ACTIVE VERSION " +
                          " ALLOW DEBUG MODE \r\n" + statementSep;
 
                 msg = vsConn.ExecuteScriptNative(script);
@@ -1100,7 +1099,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
             catch
             {
-                string[] str_param = new string[] { pipedon };
+                string[] str_param = new string[] { procedureName };
                 VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("ErrorCodegenEnablingDebugging", str_param));
             }
         }
@@ -1120,15 +1119,15 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string statementSep = Core.StatementSeparator;
             string script = "";
             string msg = "";
-            string pipedon = "";
+            string procedureName = "";
 
             try
             {
                 if (schemaName != null && schemaName.Trim().Length != 0) 
-                    pipedon = pipedon + schemaName +".";
-                pipedon = pipedon + nodeID;
+                    procedureName = procedureName + schemaName +".";
+                procedureName = procedureName + nodeID;
 
-                script = " ALTER PROCEDURE " + pipedon + " ALTER ACTIVE VERSION " +
+                script = " ALTER PROCEDURE " + procedureName + " ALTER ACTIVE VERSION " +
                          " DISALLOW DEBUG MODE \r\n" + statementSep;
 
                 msg = vsConn.ExecuteScriptNative(script);
@@ -1148,7 +1147,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
             catch
             {
-                string[] str_param = new string[] { pipedon };
+                string[] str_param = new string[] { procedureName };
                 // The disable path reports failure with the same message key as enable.
                 VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("ErrorCodegenEnablingDebugging", str_param));
             }
@@ -1184,10 +1183,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 CreateProc_IBMObj.Parent = vsConn.DataConn;
                 CreateProc_IBMObj.SetXML(detailsXML);
 
-                object objORigin = hier.GetObjectProperty(itemId, "ORIGIN");
-                if (objORigin != null)
+                object objOrigin = hier.GetObjectProperty(itemId, "ORIGIN");
+                if (objOrigin != null)
                 {
-                    string origin = (string)objORigin;
+                    string origin = (string)objOrigin;
                     if (origin != null && origin.Length != 0)
                     {
                         if (string.Compare(origin.Trim(), "N", true) == 0)
@@ -1402,9 +1401,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string definition = null;
             schemaName = getModuleName(schemaName.Trim(), hier, itemId);
 
-            bool debuggerForDebugMeg = false;
+            bool debugRoutinesSupported = false;
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+                debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
 
             string signature = "";
             object objSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
@@ -1420,7 +1419,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // script and clone use the same precedence.
             if (vsConn.ProceduresFolderProvider.SupportsSpecificName())
                 definition = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, specificName);
-            else if (debuggerForDebugMeg)
+            else if (debugRoutinesSupported)
                 definition = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, signature);
             else
                 definition = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
@@ -1429,7 +1428,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             From_IBMObj.SetXML(definition);
             From_IBMObj.InvocationMenu = AlterProcedure.InvocationMenus.OPEN_DEFINITION;
 
-            if (debuggerForDebugMeg)
+            if (debugRoutinesSupported)
             {
                 object objDebugSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
                 if (objDebugSignature != null)
@@ -1467,7 +1466,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // With routine debugging, the specific name comes from the loaded definition rather
             // than the menu argument. The designer name also gains the object's own schema, so
             // overloads in different schemas open separate designers.
-            if (debuggerForDebugMeg)
+            if (debugRoutinesSupported)
             {
                 if (From_IBMObj.getSpecificName() != null)
                     specificName = From_IBMObj.getSpecificName();
@@ -1563,10 +1562,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (index == -1)
                 return Signature;
 
-            string tmp = Signature.Substring(0, index + 1);
-            procName += tmp;
+            string head = Signature.Substring(0, index + 1);
+            procName += head;
             parametersSig += procName;
-            Signature = Signature.Substring(tmp.Length);
+            Signature = Signature.Substring(head.Length);
             string[] strParams = Signature.Split(',');
 
             int i;
@@ -1575,12 +1574,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 // The leading word of each piece, usually the parameter name, is cut off only when
                 // its first space comes before any "references" text. Pieces without a space are
                 // kept whole.
-                int index2 = strParams[i].IndexOf("references");
-                int index3 = strParams[i].IndexOf(" ");
+                int referencesIndex = strParams[i].IndexOf("references");
+                int blankIndex = strParams[i].IndexOf(" ");
 
-                if (index3 > -1 && (index2 == -1 || index3 < index2))
+                if (blankIndex > -1 && (referencesIndex == -1 || blankIndex < referencesIndex))
                 {
-                    strParams[i] = strParams[i].Substring(index3 + 1);
+                    strParams[i] = strParams[i].Substring(blankIndex + 1);
                 }
 
                 parametersSig += strParams[i] + ",";
@@ -1610,7 +1609,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 // The static counter numbers default web service names across all instances for
                 // the session.
-                z++;
+                webServiceCounter++;
 
                 object[] args;
                 string definition1 = null;
@@ -1620,12 +1619,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 definitionXML = vsConn.GetXml();
 
                 schemaName = getModuleName(schemaName.Trim(), hier, itemID);
-                string nativeProcName = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + z.ToString();
+                string nativeProcName = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + webServiceCounter.ToString();
 
                 args = new object[8] { definition1, definition, nativeProcName, nodeName, schemaName, nodeID, null, null };
                 object[] serviceUserArgs = args;
 
-                IBMVSDesigner Design = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC", "Data Web Service Designer" + nodeName + z, From_IBMObj, definitionXML, serviceUserArgs, nativeProcName, IBMVSCodeGenerator.CodeGeneratorMode.ClonePackage);
+                IBMVSDesigner Design = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC", "Data Web Service Designer" + nodeName + webServiceCounter, From_IBMObj, definitionXML, serviceUserArgs, nativeProcName, IBMVSCodeGenerator.CodeGeneratorMode.ClonePackage);
                 Design.DataViewHierarchy = hier;
             }
             catch (Exception e)
@@ -1643,18 +1642,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// </summary>
         private string getModuleName(string schemaName, DataViewHierarchyAccessor hier, int itemID)
         {
-            string validation = null;
+            string moduleName = null;
 
             try
             {
-                validation = (string)(hier.GetObjectProperty(itemID, "Module"));
+                moduleName = (string)(hier.GetObjectProperty(itemID, "Module"));
             }
             catch
             {
             }
-            if (validation != null && validation.Trim().Length > 0)
+            if (moduleName != null && moduleName.Trim().Length > 0)
             {
-                schemaName = schemaName + "." + validation.Trim();
+                schemaName = schemaName + "." + moduleName.Trim();
             }
             return schemaName.Trim();
         }
@@ -1708,9 +1707,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             VSProc provider = vsConn.ProceduresFolderProvider;
             schemaName = getModuleName(schemaName, hier, itemId);
-            bool debuggerForDebugMeg = false;
+            bool debugRoutinesSupported = false;
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);            
+                debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);            
 
             // The signature replaces the unique name only under routine debugging and only when it
             // is non-blank.
@@ -1718,7 +1717,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (objSignature != null)
             {
                 string Signature = (string)objSignature;
-                if (Signature != null && Signature.Trim().Length > 0 && debuggerForDebugMeg)
+                if (Signature != null && Signature.Trim().Length > 0 && debugRoutinesSupported)
                     uniqueName = Signature.ToString();
             }
             provider.LaunchDebugger(nodeID, schemaName, uniqueName);
@@ -1737,9 +1736,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string definition1 = null;
 
             string detailsXML = null;
-            bool debuggerForDebugMeg = false;
+            bool debugRoutinesSupported = false;
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.VsConnInst.ListOfFeatures != null)
-                debuggerForDebugMeg = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
+                debugRoutinesSupported = vsConn.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(ProviderFeature.DEBUG_ROUTINES);
 
             string signature = "";
             object objSignature = hier.GetObjectProperty(itemId, "SIGNATURE");
@@ -1752,7 +1751,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             if (vsConn.ProceduresFolderProvider.SupportsSpecificName())
                 detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, specificName);
-            else if (debuggerForDebugMeg)
+            else if (debugRoutinesSupported)
                 detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, signature);
             else
                 detailsXML = vsConn.ProceduresFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
