@@ -30,7 +30,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
     /// </summary>
     public class Table:MExtensionBase
     {
-        private static int DA_NUM;
+        private static int designerCounter;
 		
 		public Table()
 		{
@@ -111,7 +111,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             VSCommand comm = null;
             int maxRows = -1; //by default all rows will be displayed;
             int linesToDisplay = -1;
-            DataTable tb = null;
+            DataTable dataTable = null;
 
             DataSet ds = null;
             DataTable qualStmt = null;
@@ -165,7 +165,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 // The rows are fetched once here, and the adapter below is created over the same
                 // command.
-                tb = comm.GetDataTable();
+                dataTable = comm.GetDataTable();
                 VSDataAdapter adapter = null;
                 DbDataAdapter dadapter = null;
                 adapter = vsConn.CreateDataAdapter(comm);
@@ -177,22 +177,22 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 try
                 {
                     // FillSchema brings in the source column metadata (ReadOnly, AutoIncrement)
-                    // that the plain result table lacks. If it fails, tb itself becomes
-                    // ds.Tables[0], so the loop below copies tb's flags onto itself.
+                    // that the plain result table lacks. If it fails, dataTable itself becomes
+                    // ds.Tables[0], so the loop below copies dataTable's flags onto itself.
                     dadapter.FillSchema(ds, SchemaType.Source, SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID));
                 }
                 catch
                 {
-                    ds.Tables.Add(tb);
+                    ds.Tables.Add(dataTable);
                 }
 
-                // This assumes ds.Tables[0] has the same columns in the same order as tb. Both
+                // This assumes ds.Tables[0] has the same columns in the same order as dataTable. Both
                 // come from the same schema.table, so the indexes line up.
-                for (int counter = 0; counter < tb.Columns.Count; counter++)
+                for (int counter = 0; counter < dataTable.Columns.Count; counter++)
                 {
-                    tb.Columns[counter].ReadOnly = ds.Tables[0].Columns[counter].ReadOnly;
+                    dataTable.Columns[counter].ReadOnly = ds.Tables[0].Columns[counter].ReadOnly;
                     if (ds.Tables[0].Columns[counter].AutoIncrement)
-                        tb.Columns[counter].AutoIncrement = true;
+                        dataTable.Columns[counter].AutoIncrement = true;
                 }
 
                 try
@@ -214,16 +214,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             result.Rows[i]["INCREMENT"] != null &&
                             result.Rows[i]["INCREMENT"].ToString().Trim().Length != 0)
                         {
-                            tb.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrement = true;
+                            dataTable.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrement = true;
                             long increment = long.Parse(result.Rows[i]["INCREMENT"].ToString());
-                            tb.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementStep = increment;
+                            dataTable.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementStep = increment;
                             long start = long.Parse(result.Rows[i]["START"].ToString());
 
                             // With existing rows, the seed continues after the current maximum.
                             // For example, MAX 41 with INCREMENT 2 gives a seed of 43. On an empty
                             // table the seed is START minus INCREMENT, so START 1 with INCREMENT 1
                             // gives 0.
-                            if (tb.Rows.Count != 0)
+                            if (dataTable.Rows.Count != 0)
                             {
                                 try
                                 {
@@ -237,11 +237,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                 {
                                     //bad casting most probably, so keep the start value
                                 }
-                                tb.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementSeed = start;
+                                dataTable.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementSeed = start;
                             }
                             else
                             {
-                                tb.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementSeed = start - increment;
+                                dataTable.Columns[result.Rows[i]["COLNAME"].ToString()].AutoIncrementSeed = start - increment;
                             }
                         }
 
@@ -254,12 +254,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         {
                             try
                             {
-                                long aux = long.Parse(result.Rows[i]["KEYSEQ"].ToString());
+                                long keySeq = long.Parse(result.Rows[i]["KEYSEQ"].ToString());
                                 // Any column with a positive key sequence is made Unique on its
                                 // own, even when it is part of a multi-column key.
-                                if (aux > 0)
+                                if (keySeq > 0)
                                 {
-                                    tb.Columns[result.Rows[i]["COLNAME"].ToString()].Unique = true;
+                                    dataTable.Columns[result.Rows[i]["COLNAME"].ToString()].Unique = true;
                                 }
                             }
                             catch { }
@@ -277,7 +277,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                     if (vsConn.IsFeatureSupported(ProviderFeature.PROVIDER_FEATURE_XSR))
                     {
-                        string bCon = "";
+                        string xsrSql = "";
                         float version = float.Parse(vsConn.DataConn.ServerVersion.Substring(0, 2));
 
                         if (vsConn.DataConn.DbPlatformName.ToUpper() == "OS390")
@@ -292,7 +292,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         // use SYSIBM.SYSXSROBJECTS* limited to OBJECTTYPE 'S'.
                         if (bXsrOn)
                         {//V9 unicode tables
-                            bCon = "SELECT  SYSIBM.XSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, SYSIBM.XSROBJECTS.XSROBJECTNAME xsrobjectname, SYSIBM.XSROBJECTS.XSROBJECTID as XSRObjectId, SYSIBM.XSROBJECTCOMPONENTS.COMPONENT " +
+                            xsrSql = "SELECT  SYSIBM.XSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, SYSIBM.XSROBJECTS.XSROBJECTNAME xsrobjectname, SYSIBM.XSROBJECTS.XSROBJECTID as XSRObjectId, SYSIBM.XSROBJECTCOMPONENTS.COMPONENT " +
                                   "FROM SYSIBM.XSROBJECTCOMPONENTS, SYSIBM.XSROBJECTHIERARCHIES, SYSIBM.XSROBJECTS " +
                                   "WHERE        SYSIBM.XSROBJECTCOMPONENTS.XSRCOMPONENTID = SYSIBM.XSROBJECTHIERARCHIES.XSRCOMPONENTID AND " +
                                                     "SYSIBM.XSROBJECTHIERARCHIES.XSROBJECTID = SYSIBM.XSROBJECTS.XSROBJECTID AND " +
@@ -300,30 +300,30 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         }
                         else if (vsConn.DataConn.DbPlatformName.ToUpper() == "AS400")
                         {
-                            bCon = "SELECT  QSYS2.XSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, QSYS2.XSROBJECTS.XSROBJECTNAME xsrobjectname, QSYS2.XSROBJECTS.XSROBJECTID as XSRObjectId, QSYS2.XSROBJECTCOMPONENTS.COMPONENT " +
+                            xsrSql = "SELECT  QSYS2.XSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, QSYS2.XSROBJECTS.XSROBJECTNAME xsrobjectname, QSYS2.XSROBJECTS.XSROBJECTID as XSRObjectId, QSYS2.XSROBJECTCOMPONENTS.COMPONENT " +
                                   "FROM QSYS2.XSROBJECTCOMPONENTS, QSYS2.XSROBJECTHIERARCHIES, QSYS2.XSROBJECTS " +
                                   "WHERE        QSYS2.XSROBJECTCOMPONENTS.XSRCOMPONENTID = QSYS2.XSROBJECTHIERARCHIES.XSRCOMPONENTID AND " +
                                                     "QSYS2.XSROBJECTHIERARCHIES.XSROBJECTID = QSYS2.XSROBJECTS.XSROBJECTID AND " +
                                                     "(QSYS2.XSROBJECTHIERARCHIES.HTYPE = 'P') AND (QSYS2.XSROBJECTS.STATUS = 'C')";
 
-                            bCon += getPredicate(vsConn, "QSYS2.XSROBJECTS.XSROBJECTSCHEMA"); //schemaFetchBuilder
+                            xsrSql += getPredicate(vsConn, "QSYS2.XSROBJECTS.XSROBJECTSCHEMA"); //schemaFetchBuilder
 
                             if (vsConn.ConnFilterInfo != null && vsConn.ConnFilterInfo.XmlSchemaFilter != null && vsConn.ConnFilterInfo.XmlSchemaFilter.Trim().Length > 0)
                             {
                                 // Single quotes are doubled so the filter stays inside the string
                                 // literal. The trailing % turns it into a prefix match.
-                                bCon = bCon + " AND QSYS2.XSROBJECTS.XSROBJECTNAME LIKE '" + vsConn.ConnFilterInfo.XmlSchemaFilter.Replace("'", "''") + "%'";
+                                xsrSql = xsrSql + " AND QSYS2.XSROBJECTS.XSROBJECTNAME LIKE '" + vsConn.ConnFilterInfo.XmlSchemaFilter.Replace("'", "''") + "%'";
                             }
                         }
                         else
                         {//V8 table
-                            bCon = "SELECT  SYSIBM.SYSXSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, SYSIBM.SYSXSROBJECTS.XSROBJECTNAME xsrobjectname, SYSIBM.SYSXSROBJECTS.XSROBJECTID as XSRObjectId, SYSIBM.SYSXSROBJECTCOMPONENTS.COMPONENT " +
+                            xsrSql = "SELECT  SYSIBM.SYSXSROBJECTS.XSROBJECTSCHEMA as xsrobjectschema, SYSIBM.SYSXSROBJECTS.XSROBJECTNAME xsrobjectname, SYSIBM.SYSXSROBJECTS.XSROBJECTID as XSRObjectId, SYSIBM.SYSXSROBJECTCOMPONENTS.COMPONENT " +
                                   "FROM SYSIBM.SYSXSROBJECTCOMPONENTS, SYSIBM.SYSXSROBJECTHIERARCHIES, SYSIBM.SYSXSROBJECTS " +
                                   "WHERE        SYSIBM.SYSXSROBJECTCOMPONENTS.XSRCOMPONENTID = SYSIBM.SYSXSROBJECTHIERARCHIES.XSRCOMPONENTID AND " +
                                                     "SYSIBM.SYSXSROBJECTHIERARCHIES.XSROBJECTID = SYSIBM.SYSXSROBJECTS.XSROBJECTID AND " +
                                                     "(SYSIBM.SYSXSROBJECTHIERARCHIES.HTYPE = 'P') AND (SYSIBM.SYSXSROBJECTS.STATUS = 'C') AND (SYSIBM.SYSXSROBJECTS.OBJECTTYPE = 'S')";
                         }
-                        comm = vsConn.CreateCommand(bCon, System.Data.CommandType.Text);
+                        comm = vsConn.CreateCommand(xsrSql, System.Data.CommandType.Text);
                         refStmt = comm.GetDataTable();
                         if (refStmt != null)
                         {
@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         doc.LoadXml(uniqueColumns);
                         for (int counter = 0; counter < doc.SelectNodes("//COLNAME").Count; counter++)
                         {
-                            tb.Columns[doc.SelectNodes("//COLNAME")[counter].InnerText].Unique = true;
+                            dataTable.Columns[doc.SelectNodes("//COLNAME")[counter].InnerText].Unique = true;
                         }
                     }
 
@@ -373,7 +373,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 object[] objectArray = new object[10];
                 // The designer reads this array by position. Changing the order of the slots or
                 // the number of slots breaks the data view.
-                objectArray[0] = tb;
+                objectArray[0] = dataTable;
                 objectArray[1] = "TABLE";
                 objectArray[2] = schemaName;
                 objectArray[3] = nodeID;
@@ -386,10 +386,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 objectArray[8] = refStmt;
                 objectArray[9] = qualStmt;
 
-                string XMLDATA = schemaName + "." + nodeID + "[" + CNLS.loadString("DATA_VIEW_TITLE") + "]";
+                string title = schemaName + "." + nodeID + "[" + CNLS.loadString("DATA_VIEW_TITLE") + "]";
                 string window_name = "";
                 window_name = "//" + vsConn.DataConn.ConnString + "/" + t.DbConnection.Database + "/" + nodeName + "/" + schemaName + "/" + nodeID + ":" + CNLS.loadString("DATA_VIEW_TITLE");
-                IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("68E2DA2F-D1D4-48f3-9DA5-A4660DBD9B9D", window_name, null, "", objectArray, XMLDATA);
+                IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("68E2DA2F-D1D4-48f3-9DA5-A4660DBD9B9D", window_name, null, "", objectArray, title);
 
                 msg = CNLS.loadString("MSG_GETDATA_TABLE_SUCCESS");
                 msg = msg.Replace("%1", Utils.GetQualifiedName(schemaName, nodeID, null));
@@ -433,11 +433,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             string pred = "";
 
-            for (int x = 0; x < schemaFilterList.Length; x++)
+            for (int i = 0; i < schemaFilterList.Length; i++)
             {
-                if (schemaFilterList[x].ToString().Length > 0)
+                if (schemaFilterList[i].ToString().Length > 0)
                 {
-                    pred = pred + columnname + " LIKE '" + schemaFilterList[x].Replace("'", "''") + "%' OR ";
+                    pred = pred + columnname + " LIKE '" + schemaFilterList[i].Replace("'", "''") + "%' OR ";
                 }
 
             }
@@ -505,15 +505,15 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 object[] input = new object[] { "ScriptView Designer " + 0 };
 
-                string s = vsConn.GetXml();
+                string connXml = vsConn.GetXml();
 
                 // The designer counter is keyed per connection, so repeated script views on the
                 // same connection get distinct window names and titles.
-                string guid = "5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70" + vsConn.GetConnGuid();
-                MExtensionFactory.AddCounter(guid);
+                string counterKey = "5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70" + vsConn.GetConnGuid();
+                MExtensionFactory.AddCounter(counterKey);
                 IBMVSDesigner desig = IBMVSDesignerManager.LaunchDesigner("5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70",
-                    window_name + MExtensionFactory.IncrementCounter(guid),
-                scriptObj, s, input, CNLS.loadString("ScriptDesignerTitle") + MExtensionFactory.GetDesignerCounter(guid) + "-" + vsConn.DataConn.ConnectionName);
+                    window_name + MExtensionFactory.IncrementCounter(counterKey),
+                scriptObj, connXml, input, CNLS.loadString("ScriptDesignerTitle") + MExtensionFactory.GetDesignerCounter(counterKey) + "-" + vsConn.DataConn.ConnectionName);
                 desig.DataViewHierarchy = hier;
 
             }
@@ -657,7 +657,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // The target folder is the fixed folder name with the table name appended (its path
             // separators made underscores), so each table gets its own sample copy.
             string srcpath = "C:\\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
-            string txtElemEMP, tempStr;
+            string elementTemplate, tempStr;
 
             try
             {
@@ -712,8 +712,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             strText = strText.Replace("DEPARTMENT", nodeID);
 
             //Find mapping for first column
-            string columnMapping1 = @"<Mapping SourceColumn=""DEPTNO"" DataSetColumn=""DEPTNO"" />";
-            string columnMapping2 = @"<Mapping SourceColumn=""DEPTNO"" DataSetColumn=""DEPTNO"" />";
+            string mappingTemplate = @"<Mapping SourceColumn=""DEPTNO"" DataSetColumn=""DEPTNO"" />";
             //Get the table description for the selected table
             
             System.Data.DataTable dataTable = vsConn.DbConnectionInst.GetSchema("Columns",lbl);
@@ -723,22 +722,22 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 // One Mapping line is emitted per column, and together they replace the single
                 // DEPTNO mapping from the template.
-                tempStr = tempStr + columnMapping2.Replace("DEPTNO", row["COLUMN_NAME"].ToString()) + "\r\n";
+                tempStr = tempStr + mappingTemplate.Replace("DEPTNO", row["COLUMN_NAME"].ToString()) + "\r\n";
             }
-            strText = strText.Replace(columnMapping1, tempStr);
-            txtElemEMP = @"<xs:element name=""DEPTNO"" msprop:Generator_UserColumnName=""DEPTNO"" msprop:Generator_ColumnVarNameInTable=""columnDEPTNO"" msprop:Generator_ColumnPropNameInRow=""DEPTNO"" msprop:Generator_ColumnPropNameInTable=""DEPTNOColumn"">";
-            txtElemEMP += @"<xs:simpleType>";
-            txtElemEMP += @"<xs:restriction base=""xs:string"">";
-            txtElemEMP += @"<xs:maxLength value=""3"" />";
-            txtElemEMP += "</xs:restriction>";
-            txtElemEMP += "</xs:simpleType>";
-            txtElemEMP += "</xs:element>";
+            strText = strText.Replace(mappingTemplate, tempStr);
+            elementTemplate = @"<xs:element name=""DEPTNO"" msprop:Generator_UserColumnName=""DEPTNO"" msprop:Generator_ColumnVarNameInTable=""columnDEPTNO"" msprop:Generator_ColumnPropNameInRow=""DEPTNO"" msprop:Generator_ColumnPropNameInTable=""DEPTNOColumn"">";
+            elementTemplate += @"<xs:simpleType>";
+            elementTemplate += @"<xs:restriction base=""xs:string"">";
+            elementTemplate += @"<xs:maxLength value=""3"" />";
+            elementTemplate += "</xs:restriction>";
+            elementTemplate += "</xs:simpleType>";
+            elementTemplate += "</xs:element>";
 
             //Get the table description for the selected table
             tempStr = "";
             foreach (DataRow row in dataTable.Rows)
             {
-                tempStr = tempStr + txtElemEMP.Replace("DEPTNO", row["COLUMN_NAME"].ToString()) + "\r\n";
+                tempStr = tempStr + elementTemplate.Replace("DEPTNO", row["COLUMN_NAME"].ToString()) + "\r\n";
                 // Every generated column element gets a maxLength of 255 instead of the template's
                 // 3, whatever the column's real type.
                 tempStr = tempStr.Replace("xs:maxLength value=\"3\"", "xs:maxLength value=\"255\"");
@@ -924,15 +923,15 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
             
             
-            // DA_NUM is static, so this number rises across all Table instances and keeps designer
+            // designerCounter is static, so this number rises across all Table instances and keeps designer
             // labels distinct for the life of the process.
-            DA_NUM++;
-            object[] inputObjArray = new object[] { "OPEN TABLE" + DA_NUM, vsConn, null };
-            string s = "";
-            s = vsConn.GetXml();
+            designerCounter++;
+            object[] inputObjArray = new object[] { "OPEN TABLE" + designerCounter, vsConn, null };
+            string connXml = "";
+            connXml = vsConn.GetXml();
 
             IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("660CCF19-FB6B-41ab-8EE3-65F76B3F31BF", name, 
-                obj, s, inputObjArray, obj.Name, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_EXEC);
+                obj, connXml, inputObjArray, obj.Name, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_EXEC);
           
             
 
@@ -991,16 +990,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
 
                             
-            DA_NUM++;
+            designerCounter++;
             // The source table name travels in the input array, while obj.Name is cleared so the
             // designer opens the clone unnamed in insert mode.
-            object[] inputObjArray = new object[] { "OPEN TABLE" + DA_NUM, vsConn, obj.Name };
+            object[] inputObjArray = new object[] { "OPEN TABLE" + designerCounter, vsConn, obj.Name };
             obj.Name = "";
-            string s = "";
-            s = vsConn.GetXml();
+            string connXml = "";
+            connXml = vsConn.GetXml();
 
             IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("660CCF19-FB6B-41ab-8EE3-65F76B3F31BF", name , 
-                obj, s, inputObjArray, obj.Name, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_INSERT);
+                obj, connXml, inputObjArray, obj.Name, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_INSERT);
           
             
 
@@ -1013,10 +1012,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         private bool IsNodeValidForFeature(Microsoft.VisualStudio.Data.DataViewHierarchyAccessor hier, int itemId)
 		{
 			bool bRetVal = true;
-			object str = hier.GetObjectProperty( itemId, "TYPE" );
-			if( null == str )
+			object objType = hier.GetObjectProperty( itemId, "TYPE" );
+			if( null == objType )
 				return bRetVal;
-			string type = (string)str;
+			string type = (string)objType;
 			// Nodes whose TYPE property is "N" hide the feature. Nodes without a TYPE property
 			// keep it.
 			if( type.Trim().ToUpper().CompareTo( "N" ) == 0 )
@@ -1044,18 +1043,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
                 DataWebService obj = new DataWebService(vsConn.DataConn);
                 obj.Parent = vsConn.DataConn;
-                DA_NUM++;
+                designerCounter++;
                 String name = null;
               String prefix = null;
-                String nameForDeployment = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + DA_NUM.ToString();
+                String nameForDeployment = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + designerCounter.ToString();
 
                 
    				object[] objectLabelArray = new object[] { name, prefix, nameForDeployment, nodeName, schemaName, nodeID, null, null };
    
-				string s = "";
-                s = vsConn.GetXml();
+				string connXml = "";
+                connXml = vsConn.GetXml();
                 IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC",
-                        "Data Web Service Designer" + nodeName + DA_NUM, obj, s, objectLabelArray, nameForDeployment, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_INSERT);
+                        "Data Web Service Designer" + nodeName + designerCounter, obj, connXml, objectLabelArray, nameForDeployment, IBMVSCodeGenerator.CodeGeneratorMode.CODEGENMODE_INSERT);
 
                 designer.DataViewHierarchy = hier;
                
