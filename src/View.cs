@@ -81,7 +81,6 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// <param name="itemId"></param>
         public void Click_ViewOpenDefn(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
-            string prevConnName = vsConn.DataConn.ConnectionName;
             string origConName;            
             // When the connection name cached by the environment differs, the original name is
             // restored so that the designer path and title below use it.
@@ -91,13 +90,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
             VSView VSViews = vsConn.ViewsFolderProvider;
             string xmlViews = VSViews.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
-            IV View;
-            View = new IV();
-            View.Parent = vsConn.DataConn;
+            IV view;
+            view = new IV();
+            view.Parent = vsConn.DataConn;
 
-            View.SetXML(xmlViews, Core.DesignerOpenMode.ExistingObject);
+            view.SetXML(xmlViews, Core.DesignerOpenMode.ExistingObject);
             
-            View.ViewShowSQL = getViewSql(vsConn, schemaName, nodeID);
+            view.ViewShowSQL = getViewSql(vsConn, schemaName, nodeID);
             // The shared counter gives each opened view designer a distinct context label such as
             // "OPEN VIEW3"; it is static, so it counts across all instances.
             nViewNumber++;
@@ -113,7 +112,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             path = "//" + vsConn.DataConn.ConnectionName + "/" + VSViews.DbConnection.Database + "/" + nodeName + "/" + schemaName + "/" + nodeID;
             IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("B7420DCC-8CB7-4364-8187-47840CB8E8EC",
                                                                 path,
-                                                                View,
+                                                                view,
                                                                 vsConnXml,
                                                                 contextData,
                                                                 schemaName + "." + nodeID,
@@ -167,8 +166,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 return;
             }
 
-            VSView VSView = vsConn.ViewsFolderProvider;
-            VSView.ExecuteDropObject(schemaName, nodeID);            
+            viewFldr.ExecuteDropObject(schemaName, nodeID);            
             hier.DropObjectNode(itemId);
         }
         
@@ -185,7 +183,6 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// <param name="itemId"></param>
         public void Click_ViewClone(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
-            string prevConnName = vsConn.DataConn.ConnectionName;
             string origConName;   
             if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out origConName))
             {
@@ -194,8 +191,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             VSView VSViews = vsConn.ViewsFolderProvider;
             string xmlView = VSViews.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
-            IV View = new IV(xmlView, Core.DesignerOpenMode.NewClone);
-            View.Parent = vsConn.DataConn;
+            IV view = new IV(xmlView, Core.DesignerOpenMode.NewClone);
+            view.Parent = vsConn.DataConn;
             string viewName = "";
             // The clone name is built from whichever of schema and view name are valid paths, so
             // an invalid schema leaves just the view name.
@@ -217,13 +214,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string path = "";
             // The path and title use the name held by the cloned object rather than the source
             // view name.
-            path = "//" + vsConn.DataConn.ConnectionName + "/" + VSViews.DbConnection.Database + "/" + nodeName + "/" + schemaName + "/" + View.Name;
+            path = "//" + vsConn.DataConn.ConnectionName + "/" + VSViews.DbConnection.Database + "/" + nodeName + "/" + schemaName + "/" + view.Name;
             IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("B7420DCC-8CB7-4364-8187-47840CB8E8EC",
                                                                 path,
-                                                                View,
+                                                                view,
                                                                 "",
                                                                 contextData,
-                                                                schemaName + "." + View.Name,
+                                                                schemaName + "." + view.Name,
                                                                 IBMVSCodeGenerator.CodeGeneratorMode.Clone);
             designer.DataViewHierarchy = hier;
         }
@@ -279,8 +276,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
                 else if (!vsConn.ListOfFeatures.IsFeatureSupported(ProviderFeature.SupportsColumnReadOnly))
                 {
-                    VSConnection cNF = vsConn;
-                    showDataCmd = cNF.CreateCommand("Select * from " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID) + " " + VSViews.GetSQLForMaxRowsSQL(maxRowsToReturn), CommandType.Text);
+                    showDataCmd = vsConn.CreateCommand("Select * from " + SQLIdentifierFormatter.FormatModelIdentifier(schemaName) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID) + " " + VSViews.GetSQLForMaxRowsSQL(maxRowsToReturn), CommandType.Text);
                 }
                 else
                 {
@@ -506,23 +502,22 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             try
             {
 
-                string prevConnName = vsConn.DataConn.ConnectionName;
                 string origConName;
                 if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out origConName))
                 {
                     vsConn.DataConn.ConnectionName = origConName;
                 }
 
-                IV View = new IV();
+                IV view = new IV();
 
-                View.Parent = vsConn.DataConn;
+                view.Parent = vsConn.DataConn;
                 string XmlView = vsConn.ViewsFolderProvider.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
-                View.SetXML(XmlView);
+                view.SetXML(XmlView);
 
-                ScriptObj defaultDBOrder = new ScriptObj();
-                string script = vsConn.ViewsFolderProvider.GenerateShowScript(View);
-                defaultDBOrder.ScriptText = script;
-                defaultDBOrder.Parent = vsConn.DataConn;
+                ScriptObj scriptObj = new ScriptObj();
+                string script = vsConn.ViewsFolderProvider.GenerateShowScript(view);
+                scriptObj.ScriptText = script;
+                scriptObj.Parent = vsConn.DataConn;
 
                 string path;
                 path = "//" + "ViewScriptView" + vsConn.DataConn.ConnectionName + "/" + nodeName + "/" + schemaName + "/" + nodeID;
@@ -534,14 +529,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 // The counter is keyed per connection, so each script window for one connection
                 // gets a path and title with its own running number.
-                string sessionID = "5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70" + vsConn.GetConnGuid();
-                MExtensionFactory.AddCounter(sessionID);
+                string counterKey = "5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70" + vsConn.GetConnGuid();
+                MExtensionFactory.AddCounter(counterKey);
                 IBMVSDesigner newScriptView = IBMVSDesignerManager.LaunchDesigner("5046E7F5-3C2E-4a2c-AB1A-ACB2B2B77D70",
-                                                                path + MExtensionFactory.IncrementCounter(sessionID),
-                                                                defaultDBOrder,
+                                                                path + MExtensionFactory.IncrementCounter(counterKey),
+                                                                scriptObj,
                                                                 vsConnXml,
                                                                 parms,
-                                                                CNLS.loadString("ScriptDesignerTitle") + MExtensionFactory.GetDesignerCounter(sessionID) + "-" + vsConn.DataConn.ConnectionName);
+                                                                CNLS.loadString("ScriptDesignerTitle") + MExtensionFactory.GetDesignerCounter(counterKey) + "-" + vsConn.DataConn.ConnectionName);
                 newScriptView.DataViewHierarchy = hier;
             }
             catch
@@ -571,11 +566,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // The sample goes to a fixed folder named after the view (its path separators made
             // underscores); an existing folder is deleted and recreated, and a failure there
             // stops the generator with a message.
-            string destn = "C:\\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
+            string samplePath = "C:\\db2XamlHelperSample" + nodeID.Replace('\\', '_').Replace('/', '_');
 
             try
             {                
-                System.IO.DirectoryInfo oDir = new System.IO.DirectoryInfo(destn);
+                System.IO.DirectoryInfo oDir = new System.IO.DirectoryInfo(samplePath);
                 if (oDir.Exists)
                 {
                     oDir.Delete(true);
@@ -591,19 +586,19 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
 
 
-            string ccepath = VSHelperFncs.GetToolsInstallPath();
+            string installPath = VSHelperFncs.GetToolsInstallPath();
             // The install path is cut back to its parent folder, where the tools tree holding the
             // project template lives.
-            ccepath = ccepath.Substring(0, ccepath.LastIndexOf("\\"));
+            installPath = installPath.Substring(0, installPath.LastIndexOf("\\"));
 
-            Utils.DirCopy(ccepath + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", destn);
+            Utils.DirCopy(installPath + "\\tools\\vsnet\\projecttemplates\\IBMWPFSampleApp", samplePath);
 
             VSTable VSTableFldr = vsConn.TablesFolderProvider;
             string[] restrictions = new string[4];
             restrictions[1] = schemaName;
             restrictions[2] = SQLIdentifierFormatter.FormatModelIdentifier(nodeID);
             System.Windows.Forms.RichTextBox XSDWRiter = new System.Windows.Forms.RichTextBox();
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);
             string XSD = XSDWRiter.Text;
             // The template's sample query is replaced before the bare table name, otherwise the
             // later replacement would already have rewritten the query text.
@@ -643,59 +638,54 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 
             XSD = XSD.Replace("[ELEMENTS]", replaceString);
-            string keyTemp = "";
-            keyTemp = "<xs:unique name=\"Constraint1\" msdata:PrimaryKey=\"true\">";
-            keyTemp += "<xs:selector xpath=\".//mstns:DEPARTMENT\" />";
-            keyTemp += "<xs:field xpath=\"mstns:DEPTNO\" />";
-            keyTemp += "</xs:unique>";
             XSD = XSD.Replace("[KEYS]", "");
 
 
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\SampleDataSet.xsd", RichTextBoxStreamType.PlainText);
 
             string vsConnect = vsConn.DbConnectionInst.ConnectionString;
 
             XSDWRiter.Text = "";
             XSD = "";
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\app.config", RichTextBoxStreamType.PlainText);
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\app.config", RichTextBoxStreamType.PlainText);
             XSD = XSDWRiter.Text;
             XSD = XSD.Replace("Database=SAMPLE", vsConnect);
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\app.config", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\app.config", RichTextBoxStreamType.PlainText);
             XSDWRiter.Text = "";
             XSD = "";
 
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\properties\\Settings.Designer.cs", RichTextBoxStreamType.PlainText);
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\properties\\Settings.Designer.cs", RichTextBoxStreamType.PlainText);
             XSD = XSDWRiter.Text;
             XSD = XSD.Replace("Database=SAMPLE", vsConnect);
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\properties\\Settings.Designer.cs", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\properties\\Settings.Designer.cs", RichTextBoxStreamType.PlainText);
             XSDWRiter.Text = "";
             XSD = "";
 
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\properties\\Settings.settings", RichTextBoxStreamType.PlainText);
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\properties\\Settings.settings", RichTextBoxStreamType.PlainText);
             XSD = XSDWRiter.Text;
             XSD = XSD.Replace("Database=SAMPLE", vsConnect);
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\properties\\Settings.settings", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\properties\\Settings.settings", RichTextBoxStreamType.PlainText);
 
 
 
             //Window1.xaml
             XSDWRiter.Text = "";
             XSD = "";
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\Window1.xaml.cs", RichTextBoxStreamType.PlainText);              
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\Window1.xaml.cs", RichTextBoxStreamType.PlainText);              
             XSD = XSDWRiter.Text;
             XSD = XSD.Replace("DEPARTMENT", nodeID);
             XSD = XSD.Replace("<REPLACEWITHOBJECTNAME>", nodeID);
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\Window1.xaml.cs", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\Window1.xaml.cs", RichTextBoxStreamType.PlainText);
 
 
             XSDWRiter.Text = "";
             XSD = "";
-            XSDWRiter.LoadFile(destn + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
+            XSDWRiter.LoadFile(samplePath + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
             XSD = XSDWRiter.Text;
             // The window binds to the first column only, so a view that returns no column rows
             // makes this indexing throw.
@@ -703,13 +693,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             XSD = XSD.Replace("LBL2", table.Rows[0]["COLUMN_NAME"].ToString());
             XSD = XSD.Replace("LBL1", table.Rows[0]["COLUMN_NAME"].ToString());
             XSDWRiter.Text = XSD;
-            XSDWRiter.SaveFile(destn + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
+            XSDWRiter.SaveFile(samplePath + "\\IBMwpfddatabinding\\Window1.xaml", RichTextBoxStreamType.PlainText);
             XSDWRiter.Dispose();
 
 
             try
             {
-                oDTE.Solution.Open(destn + "\\IBMWPFSampleApp.sln");
+                oDTE.Solution.Open(samplePath + "\\IBMWPFSampleApp.sln");
             }
             catch (Exception ex)
             {
@@ -721,7 +711,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 // Opening the dataset file and running the custom tool regenerates the typed
                 // dataset code; failures here are ignored because the solution is already written.
-                oDTE.ItemOperations.OpenFile(destn + "\\IBMwpfddatabinding\\SampleDataSet.xsd", "{7651A702-06E5-11D1-8EBD-00A0C90F26EA}");               
+                oDTE.ItemOperations.OpenFile(samplePath + "\\IBMwpfddatabinding\\SampleDataSet.xsd", EnvDTE.Constants.vsViewKindDesigner);               
                 oDTE.ExecuteCommand("Project.RunCustomTool", "");
             }
             catch
@@ -841,14 +831,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         {
             try
             {
-                string prevConnName = vsConn.DataConn.ConnectionName;
                 string origConName;   
                 if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out origConName))
                 {
                     vsConn.DataConn.ConnectionName = origConName;
                 }
-                DataWebService vsTable = new DataWebService(vsConn.DataConn);
-                vsTable.Parent = vsConn.DataConn;
+                DataWebService webService = new DataWebService(vsConn.DataConn);
+                webService.Parent = vsConn.DataConn;
 
                 // The counter also numbers the default web service name, so two launches produce
                 // different names.
@@ -861,17 +850,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 vsConnXml = vsConn.GetXml();
 
-                string NamespaceStr = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + nViewNumber.ToString();
+                string serviceName = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + nViewNumber.ToString();
 
                 parms[0] = xmlConnFile;
                 parms[1] = xmlConnPath;
-                parms[2] = NamespaceStr;
+                parms[2] = serviceName;
                 parms[3] = nodeName;
                 parms[4] = schemaName;
                 parms[5] = nodeID;
 
                 IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC",
-                    "Data Web Service Designer" + nodeName + nViewNumber, vsTable, vsConnXml, parms, NamespaceStr,
+                    "Data Web Service Designer" + nodeName + nViewNumber, webService, vsConnXml, parms, serviceName,
                     IBMVSCodeGenerator.CodeGeneratorMode.Clone);
                 designer.DataViewHierarchy = hier;
 
