@@ -32,7 +32,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
        	DataViewHierarchyAccessor hier, int itemId) 
        {
             // Loading The NewView from the designer
-           string temp;
+           string connName;
 
            if (vsConn.DataConn.VsConnInst == null)
            {
@@ -43,9 +43,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
            // connection string, so the id built below carries that name.
            if (Provider.Package.Common.
                VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.
-                   ConnString, vsConn.DataConn.InvariantName, out temp))
+                   ConnString, vsConn.DataConn.InvariantName, out connName))
            {
-               vsConn.DataConn.ConnectionName = temp;
+               vsConn.DataConn.ConnectionName = connName;
            }
      
 	
@@ -59,21 +59,21 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
            string ViewName = CNLS.loadString("NEW_VIEW_DEFAULT") + iNoOfViews.ToString();
 
            // Designer stuff (lagacy)
-		   object[] autoestablish = new object[2];
-		   autoestablish[0] = ViewName;
-		   autoestablish[1] = vsConn;
+		   object[] contextData = new object[2];
+		   contextData[0] = ViewName;
+		   contextData[1] = vsConn;
             
-		   string xid = "";
+		   string designerId = "";
 		   // Builds the designer id as //connection/database/nodeName/user/viewName, for example
 		   // //Conn1/SAMPLE/Views/USER1/View1.
-		   xid = "//" + vsConn.DataConn.ConnectionName + "/" 
+		   designerId = "//" + vsConn.DataConn.ConnectionName + "/" 
                + vsConn.DbConnectionInst.Database + "/" + nodeName + "/" 
                + vsConn.DefaultUserID + "/" + ViewName;
-		   string ToolConn="";
-		   ToolConn =vsConn.GetXml();
+		   string connXml="";
+		   connXml =vsConn.GetXml();
 		   IBMVSDesigner designer 
-                       = IBMVSDesignerManager.LaunchDesigner("B7420DCC-8CB7-4364-8187-47840CB8E8EC", xid,
-			    oView, ToolConn, autoestablish, ViewName,
+                       = IBMVSDesignerManager.LaunchDesigner("B7420DCC-8CB7-4364-8187-47840CB8E8EC", designerId,
+			    oView, connXml, contextData, ViewName,
 			    CodeGeneratorMode.MODE_VS_NEWDBOBJECT);
 
 		   designer.DataViewHierarchy = hier;
@@ -133,17 +133,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 			if (vsConnection == null)
 				throw new System.ArgumentException("XmlSchemas Enumerate");
 
-			string svWhere = "";
-			string inf=restrictions[0].ToString();
+			string sql = "";
+			string serviceId=restrictions[0].ToString();
 
-			svWhere = "Select ID as Id,SVCNAME as Websvce,SVCINFO as Svcinfo,SVCNAME as Opername,SVCNAME as Operation from SYSWS.DTWSPRJ95";
+			sql = "Select ID as Id,SVCNAME as Websvce,SVCINFO as Svcinfo,SVCNAME as Opername,SVCNAME as Operation from SYSWS.DTWSPRJ95";
 
 			// Doubling single quotes keeps the ID inside the SQL string literal, so an ID
 			// containing a quote cannot end it early.
-			svWhere = svWhere + " WHERE ID = '" + inf.Replace("'", "''") +  "'";
+			sql = sql + " WHERE ID = '" + serviceId.Replace("'", "''") +  "'";
 
 			// Executing the command object
-			VSCommand objCommand = vsConnection.CreateCommand(svWhere,
+			VSCommand objCommand = vsConnection.CreateCommand(sql,
 				System.Data.CommandType.Text);
 			DataReader datareader=null;
 			VSDataReader rdr;   
@@ -203,7 +203,6 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 									dt.Rows.Add(dr);
 								}
 
-								dt.Rows[i]["Opername"].ToString();
 								// Column 0 of each operation row is taken as the operation name.
 								dt.Rows[i]["Opername"] = ds.Tables[0].Rows[i].ItemArray[0];
 							}
@@ -223,19 +222,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 						// ds.Tables[0]. The first loop only adds rows and never removes them.
 						for (; i < dt.Rows.Count; i++)
 						{
-							dt.Rows[i]["Operation"].ToString();
 							dt.Rows[i]["Operation"] = ds.Tables[0].Rows[i].ItemArray[1];
 						}
 
 						dt.AcceptChanges();
 					}
 				}
-				catch(Exception ee)
+				catch(Exception ex)
 				{
 					// The message goes to the output window before being wrapped, so it stays
 					// visible even if the caller discards the EnumerateException.
-					VSServiceProvider.OutputManagerInst.AddMessage(ee.Message);
-					throw new EnumerateException ("" , ee);
+					VSServiceProvider.OutputManagerInst.AddMessage(ex.Message);
+					throw new EnumerateException ("" , ex);
 				}
 			}//if rows found
             
