@@ -211,28 +211,26 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     vsConn.DataConn.ConnectionName = ConnCacheName;
                 }
 
-                Core CurrentConnAttachedToDomain = new DataWebService(vsConn.DataConn);
+                Core webService = new DataWebService(vsConn.DataConn);
 
-                CurrentConnAttachedToDomain.Parent = vsConn.DataConn;
+                webService.Parent = vsConn.DataConn;
 
-                // The pre-increment already updates suffix; the assignment only stores the same
-                // value again.
-                suffix = ++suffix;
+                suffix++;
 
                 string Comments = null;
                 string LocProp = null;
-                string WsdlXmlPT = "";
-                WsdlXmlPT = vsConn.GetXml();
+                string connXml = "";
+                connXml = vsConn.GetXml();
                 string DefaultWsdlName = CNLS.loadString("DEFAULT_WEBSVCE_NAME") + suffix.ToString();
                 // The slot order is positional and read by the designer. Only slot 2, the default
                 // name, carries a value here.
-                object[] OpsEnaList = { Comments, LocProp,/*Ws enabled*/ DefaultWsdlName, 
+                object[] designerArgs = { Comments, LocProp,/*Ws enabled*/ DefaultWsdlName, 
                         null /*Invariant name mutated by designer in its settings (keep empty)*/, null /* data related to property sets in 36x*/,
                         null /*original domain connection name*/, null /* toollib datasourceprovider*/,  null /* DataConn proj prop*/  };
 
 
                 IBMVSDesigner exDesigner = IBMVSDesignerManager.LaunchDesigner("18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC",
-                    "Data Web Service Designer" + suffix, CurrentConnAttachedToDomain, WsdlXmlPT, OpsEnaList, DefaultWsdlName, CodeGeneratorMode.ClassicFramework);
+                    "Data Web Service Designer" + suffix, webService, connXml, designerArgs, DefaultWsdlName, CodeGeneratorMode.ClassicFramework);
                 exDesigner.DataViewHierarchy = hier;
 
                
@@ -333,8 +331,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                     #region ReadBinary
                     {
-                        DataSet dw = new DataSet();
-                        dw = DWSUtility.ReadBinary(binaryFile);
+                        DataSet serviceDefinition = new DataSet();
+                        serviceDefinition = DWSUtility.ReadBinary(binaryFile);
 
 
                         try
@@ -343,9 +341,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             // second table, first row, at fields 1 to 3 (WSDL location, endpoint,
                             // server). These overwrite the SVCNAME placeholders that the query
                             // aliased into those columns.
-                            resultDt.Rows[j]["Wsdllocation"] = dw.Tables[1].Rows[0].ItemArray[1];
-                            resultDt.Rows[j]["Endpoint"] = dw.Tables[1].Rows[0].ItemArray[2];
-                            resultDt.Rows[j]["Depsrvr"] = dw.Tables[1].Rows[0].ItemArray[3];
+                            resultDt.Rows[j]["Wsdllocation"] = serviceDefinition.Tables[1].Rows[0].ItemArray[1];
+                            resultDt.Rows[j]["Endpoint"] = serviceDefinition.Tables[1].Rows[0].ItemArray[2];
+                            resultDt.Rows[j]["Depsrvr"] = serviceDefinition.Tables[1].Rows[0].ItemArray[3];
                             resultDt.AcceptChanges();
                         }
                         catch (Exception e)
@@ -408,24 +406,24 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 columnCollecDt.Add(new DataColumn(CNLS.loadString("WEB_SERVICES_END_PT"), typeof(System.String)));
                 columnCollecDt.Add(new DataColumn(CNLS.loadString("WEB_SERVICES_WSDL_LOCN"), typeof(System.String)));
 
-                System.Xml.XmlDocument docXml1 = new System.Xml.XmlDocument();
+                System.Xml.XmlDocument docXml = new System.Xml.XmlDocument();
 
 
                 #region  if (VSWorf.loadDocInMem(returnXML, out docXml))
                 // Each child element of the cached XML is one service. Elements missing any of the
                 // three attributes are skipped by the empty catch below.
-                if (VSWorf.loadDocInMem(returnXML, out docXml1))
+                if (VSWorf.loadDocInMem(returnXML, out docXml))
                 {
-                    foreach (System.Xml.XmlNode element1 in docXml1.DocumentElement.ChildNodes)
+                    foreach (System.Xml.XmlNode element in docXml.DocumentElement.ChildNodes)
                     {
                         try
                         {
                             rowDT = resultDt.NewRow();
-                            rowDT["Name"] = element1.Attributes["name"].Value;
+                            rowDT["Name"] = element.Attributes["name"].Value;
                             // The attribute names come from localized strings, so they must match
                             // the keys written into the cache under the same resources.
-                            rowDT[CNLS.loadString("WEB_SERVICES_END_PT")] = element1.Attributes[CNLS.loadString("WEB_SERVICES_END_PT")].Value;
-                            rowDT[CNLS.loadString("WEB_SERVICES_WSDL_LOCN")] = element1.Attributes[CNLS.loadString("WEB_SERVICES_WSDL_LOCN")].Value;
+                            rowDT[CNLS.loadString("WEB_SERVICES_END_PT")] = element.Attributes[CNLS.loadString("WEB_SERVICES_END_PT")].Value;
+                            rowDT[CNLS.loadString("WEB_SERVICES_WSDL_LOCN")] = element.Attributes[CNLS.loadString("WEB_SERVICES_WSDL_LOCN")].Value;
                             resultDt.Rows.Add(rowDT);
 
                             rowDT.AcceptChanges();
@@ -451,21 +449,21 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // One row object is filled per service and a fresh one is made after each Add, because
             // a DataRow instance can be added to a table only once. Columns 0, 2 and 5 are left
             // empty because the cached definitions carry no id, deployed flag or server.
-            DataRow dr1 = combinedDt.NewRow();
+            DataRow row = combinedDt.NewRow();
 
             // Column positions follow the SQL select in EnumerateDWS: 0 Id, 1 Name, 2 Deployed, 3
             // Wsdllocation, 4 Endpoint, 5 depsrvr. In resultDt, column 1 is the endpoint and
             // column 2 is the WSDL location, so they are swapped on copy.
             for (j = 0; j < resultDt.Rows.Count; j++)
             {
-                dr1[0] = "";
-                dr1[1] = resultDt.Rows[j][0];
-                dr1[2] = "";
-                dr1[3] = resultDt.Rows[j][2];
-                dr1[4] = resultDt.Rows[j][1];
-                dr1[5] = "";
-                combinedDt.Rows.Add(dr1);
-                dr1 = combinedDt.NewRow();
+                row[0] = "";
+                row[1] = resultDt.Rows[j][0];
+                row[2] = "";
+                row[3] = resultDt.Rows[j][2];
+                row[4] = resultDt.Rows[j][1];
+                row[5] = "";
+                combinedDt.Rows.Add(row);
+                row = combinedDt.NewRow();
             }
 
             returnDataReader = new AdoDotNetDataTableReader(combinedDt);
