@@ -22,8 +22,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 {
     public class XmlSchema : MExtensionBase
     {
-        string nameSpace = "encoding=" + Convert.ToChar(34) + "utf-16" + Convert.ToChar(34);
-        string newns = "encoding=" + Convert.ToChar(34) + "utf-8" + Convert.ToChar(34);
+        string utf16Declaration = "encoding=" + Convert.ToChar(34) + "utf-16" + Convert.ToChar(34);
+        string utf8Declaration = "encoding=" + Convert.ToChar(34) + "utf-8" + Convert.ToChar(34);
         String TEMPDIR = "C:\\VSNETTEMPDIR";
         static String tempdir()
         {
@@ -60,7 +60,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 relationalSchemaName = (string)hier.GetObjectProperty(itemId, "RelationalSchemaName");
                 xsrobjectid = (string)hier.GetObjectProperty(itemId, "SqlIdentifier");
-                xmldata = GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
+                xmldata = WriteSchemaFile(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
 
                 XSRTable = null;
 
@@ -81,7 +81,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 subTitle = String.Concat(data);
 
                 ibmCoreInst = new XsrSchemaObject();
-                ibmCoreInst.Parent = (Core)vsConn.DataConn;
+                ibmCoreInst.Parent = vsConn.DataConn;
 
                 Remarks = "";
                 Schemalocation = "";
@@ -146,10 +146,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         public void Click_UnRegisterXSR(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
             string schemaname;
-            String databaseName;
+            String xsrObjectName;
             VSCommand cmdInstance = null;
             string tableXSR;
-            DialogResult dr;
+            DialogResult answer;
             string dbPlatformName;
 
             schemaname = (string)hier.GetObjectProperty(itemId, "RelationalSchemaName");
@@ -158,14 +158,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             {
                 String[] resourceMessageParameters = new String[] { schemaname.Trim() + "." + nodeID.Trim() };
 
-                dr = MessageBox.Show(CNLS.loadString("DeleteWindowMessage", resourceMessageParameters), CNLS.loadString("Warning"), MessageBoxButtons.YesNo);
+                answer = MessageBox.Show(CNLS.loadString("DeleteWindowMessage", resourceMessageParameters), CNLS.loadString("Warning"), MessageBoxButtons.YesNo);
 
-                if (dr == DialogResult.Yes)
+                if (answer == DialogResult.Yes)
                 {
                     cmdInstance = null;
 
                     tableXSR = (string)hier.GetObjectProperty(itemId, "RelationalSchemaName");
-                    databaseName = SQLIdentifierFormatter.FormatModelIdentifier(tableXSR) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID);
+                    xsrObjectName = SQLIdentifierFormatter.FormatModelIdentifier(tableXSR) + "." + SQLIdentifierFormatter.FormatModelIdentifier(nodeID);
                     dbPlatformName = vsConn.DataConn.DbPlatformName;
                     if (dbPlatformName.ToUpper() == "OS390" || dbPlatformName.ToUpper() == "AS400")
                     {
@@ -175,7 +175,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     }
                     else
                     {
-                        cmdInstance = vsConn.CreateCommand("Drop XSROBJECT " + databaseName);
+                        cmdInstance = vsConn.CreateCommand("Drop XSROBJECT " + xsrObjectName);
                     }
 
                     try
@@ -222,14 +222,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 if (xmlStatus == null || xmlStatus.ToUpper().Equals("COMPLETE"))
                 {
-                    xmldata = GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
+                    xmldata = WriteSchemaFile(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
                     if (xmldata != null)
                     {
                         tempFile = IBMVSDesgnr.XML.DB2XSRControl.GenerateSampleXml(xmldata);
                         try
                         {
-                            EnvDTE._DTE _DTE = VSServiceProvider.DteInst;
-                            _DTE.ItemOperations.OpenFile(tempFile, "{FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF}");
+                            EnvDTE._DTE dte = VSServiceProvider.DteInst;
+                            dte.ItemOperations.OpenFile(tempFile, EnvDTE.Constants.vsViewKindAny);
                         }
                         catch
                         {
@@ -262,9 +262,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string Status;
             XmlCompare xc;
             DataTable XSRTable;
-            string port;
-            string sql;
-            byte[] b = new byte[0];
+            string originalFile;
+            string schemaText;
+            byte[] schemaBytes = new byte[0];
             string platFormName = "";
             platFormName = vsConn.DataConn.DbPlatformName;
             if (platFormName.ToUpper() == "OS390")
@@ -285,13 +285,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 XSRTable = GetXSRTable(vsConn);
                 xc.XsrTable = XSRTable;
 
-                string xsridorig = "";
-                DataTable dt = GetSchemaBinaryValue(relationalSchemaName, nodeID, vsConn, out xsridorig);
+                string xsrObjectId = "";
+                DataTable dt = GetSchemaBinaryValue(relationalSchemaName, nodeID, vsConn, out xsrObjectId);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
-                    b = dt.Rows[0][0] as byte[];
-                    b.GetUpperBound(0);
+                    schemaBytes = dt.Rows[0][0] as byte[];
+                    schemaBytes.GetUpperBound(0);
                 }
                 else
                 {
@@ -308,32 +308,32 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 catch
                 {
                 }
-                port = "C:\\temp\\" + nodeID + ".xsd";
+                originalFile = "C:\\temp\\" + nodeID + ".xsd";
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = Encoding.UTF8.GetString(b);
+                schemaText = Encoding.UTF8.GetString(schemaBytes);
                 XmlDocument doc = new XmlDocument();
 
-                if (encoding.GetString(b).IndexOf("???") == 0) //test for old DB2 version
+                if (encoding.GetString(schemaBytes).IndexOf("???") == 0) //test for old DB2 version
                 {
-                    sql = Encoding.UTF8.GetString(b, 3, b.Length - 3);
+                    schemaText = Encoding.UTF8.GetString(schemaBytes, 3, schemaBytes.Length - 3);
                 }
 
-                doc.LoadXml(sql);
-                doc.Save(port);
+                doc.LoadXml(schemaText);
+                doc.Save(originalFile);
 
                 xc.vsConn = vsConn;
-                xc.XdiffOrigFileName = port;
+                xc.XdiffOrigFileName = originalFile;
                 xc.XdiffFileName = "";
                 xc.ShowDialog();
 
                 if (xc.XdiffFileName != null && xc.XdiffFileName.Length != 0)
                 {
                     object value = xc.XdiffFileName;
-                    EnvDTE._DTE _DTE1 = VSServiceProvider.DteInst;
-                    object obj2 = null;
-                    _DTE1.ExecuteCommand("View.WebBrowser", "");
-                    _DTE1.Commands.Raise("{E8B06F44-6D01-11D2-AA7D-00C04F990343}", 207, ref value, ref obj2);
+                    EnvDTE._DTE dte = VSServiceProvider.DteInst;
+                    object customOut = null;
+                    dte.ExecuteCommand("View.WebBrowser", "");
+                    dte.Commands.Raise("{E8B06F44-6D01-11D2-AA7D-00C04F990343}", 207, ref value, ref customOut);
                 }
             }
             else
@@ -347,34 +347,34 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         // Inserts a xml schema in a file and opens it in Visual Studio
         private void insertCode()
         {
-            String p = "C:\\XMLUtil.cs";
+            String utilityFile = "C:\\XMLUtil.cs";
             CodeTemplate code = new CodeTemplate();  // CodeTemplate is a pre-created richtextbox that just holds the text
 
             // Lets open the file that is to be overwritten.
-            StreamWriter breader;
+            StreamWriter writer;
 
             // For good measure, lets delete the utility file (if it already exists).
             try
             {
-                System.IO.File.Delete(p);
+                System.IO.File.Delete(utilityFile);
             }
             catch
             {
                 // nothing we can do here...error will be encountered later on
             }
 
-            breader = new System.IO.StreamWriter(p);
+            writer = new System.IO.StreamWriter(utilityFile);
 
             // Write text to file
-            breader.Write(code.richTextBox1.Text);
+            writer.Write(code.richTextBox1.Text);
 
-            breader.Close();
+            writer.Close();
 
             System.Windows.Forms.Application.DoEvents();
 
             // open the generated code file
-            EnvDTE._DTE _DTE = VSServiceProvider.DteInst;
-            _DTE.ItemOperations.OpenFile(p, "{FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF}");
+            EnvDTE._DTE dte = VSServiceProvider.DteInst;
+            dte.ItemOperations.OpenFile(utilityFile, EnvDTE.Constants.vsViewKindAny);
 
         }
 
@@ -420,7 +420,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         string relationalSchemaName = (string)hier.GetObjectProperty(itemId, "RelationalSchemaName");
                         string xsrObjectName = "";
 
-                        this.GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrObjectName);
+                        this.WriteSchemaFile(nodeID, nodeName, relationalSchemaName, vsConn, out xsrObjectName);
 
                         String args = relationalSchemaName + "^" + nodeID;
 
@@ -459,8 +459,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string Status;
             XmlCompare xc;
             DataTable XSRTable;
-            string port;
-            byte[] b = new byte[0];
+            string originalFile;
+            byte[] schemaBytes = new byte[0];
             Status = (string)hier.GetObjectProperty(itemId, "Status");
 
             if (Status == null || Status.ToUpper().Equals("COMPLETE"))
@@ -471,42 +471,42 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 XSRTable = GetXSRTable(vsConn);
                 xc.XsrTable = XSRTable;
 
-                string xsridorig = "";
-                DataTable dt = GetSchemaBinaryValue(relationalSchemaName, nodeID, vsConn, out xsridorig);
+                string xsrObjectId = "";
+                DataTable dt = GetSchemaBinaryValue(relationalSchemaName, nodeID, vsConn, out xsrObjectId);
                 if (dt == null || dt.Rows.Count == 0)
                 {
                     return;
                 }
-                b = dt.Rows[0][0] as byte[];
-                b.GetUpperBound(0);
+                schemaBytes = dt.Rows[0][0] as byte[];
+                schemaBytes.GetUpperBound(0);
 
                 Directory.CreateDirectory("C:\\temp");
-                port = "C:\\temp\\" + nodeID + ".xsd";
+                originalFile = "C:\\temp\\" + nodeID + ".xsd";
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                String sql = Encoding.UTF8.GetString(b);
+                String schemaText = Encoding.UTF8.GetString(schemaBytes);
 
-                if (encoding.GetString(b).IndexOf("???") == 0) //test for old DB2 version
+                if (encoding.GetString(schemaBytes).IndexOf("???") == 0) //test for old DB2 version
                 {
-                    sql = Encoding.UTF8.GetString(b, 3, b.Length - 3);
+                    schemaText = Encoding.UTF8.GetString(schemaBytes, 3, schemaBytes.Length - 3);
                 }
 
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(sql);
-                doc.Save(port);
+                doc.LoadXml(schemaText);
+                doc.Save(originalFile);
 
                 xc.vsConn = vsConn;
-                xc.XdiffOrigFileName = port;
+                xc.XdiffOrigFileName = originalFile;
                 xc.XdiffFileName = "";
                 xc.ShowDialog();
 
                 if (xc.XdiffFileName != null && xc.XdiffFileName.Length != 0)
                 {
                     object value = xc.XdiffFileName;
-                    EnvDTE._DTE _DTE1 = VSServiceProvider.DteInst;
-                    object obj2 = null;
-                    _DTE1.ExecuteCommand("View.WebBrowser", "");
-                    _DTE1.Commands.Raise("{E8B06F44-6D01-11D2-AA7D-00C04F990343}", 207, ref value, ref obj2);
+                    EnvDTE._DTE dte = VSServiceProvider.DteInst;
+                    object customOut = null;
+                    dte.ExecuteCommand("View.WebBrowser", "");
+                    dte.Commands.Raise("{E8B06F44-6D01-11D2-AA7D-00C04F990343}", 207, ref value, ref customOut);
                 }
             }
             else
@@ -524,12 +524,12 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private DataTable GetSchemaBinaryValue(string schemaName, string XsrObject, VSConnection vsConn, out string xsridorig)
+        private DataTable GetSchemaBinaryValue(string schemaName, string xsrObjectName, VSConnection vsConn, out string xsrObjectId)
         {
             string sql = "";
-            DataTable shemaComponents;
+            DataTable schemaComponents;
 
-            xsridorig = "";
+            xsrObjectId = "";
             try
             {
                 if (vsConn != null)
@@ -537,20 +537,20 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string dbPlatform = vsConn.DataConn.DbPlatformName;
                     if (dbPlatform.ToUpper() == "OS390")
                     {
-                        sql = "select XSROBJECTID from sysibm.xsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(XsrObject) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
+                        sql = "select XSROBJECTID from sysibm.xsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(xsrObjectName) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
                     }
                     else if (dbPlatform.ToUpper() == "AS400")
                     {
-                        sql = "select XSROBJECTID from QSYS2.xsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(XsrObject) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
+                        sql = "select XSROBJECTID from QSYS2.xsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(xsrObjectName) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
                     }
                     else
                     {
-                        sql = "select XSROBJECTID from sysibm.sysxsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(XsrObject) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
+                        sql = "select XSROBJECTID from sysibm.sysxsrobjects where XSROBJECTNAME='" + EscapeSqlLiteral(xsrObjectName) + "' and  XSROBJECTSCHEMA ='" + EscapeSqlLiteral(schemaName) + "'";
                     }
 
                     VSCommand cmd = vsConn.CreateCommand(sql, CommandType.Text);
                     DataTable dt = cmd.GetDataTable(VSTransactionOption.SupportedReadOnly);
-                    xsridorig = dt.Rows[0][0].ToString();
+                    xsrObjectId = dt.Rows[0][0].ToString();
 
                     if (dbPlatform.ToUpper() == "OS390")
                     {
@@ -558,7 +558,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                                         "        SYSIBM.XSROBJECTCOMPONENTS.XSRCOMPONENTID = SYSIBM.XSROBJECTHIERARCHIES.XSRCOMPONENTID AND" +
                                     "                          SYSIBM.XSROBJECTHIERARCHIES.XSROBJECTID = SYSIBM.XSROBJECTS.XSROBJECTID AND" +
                                     "                          (SYSIBM.XSROBJECTHIERARCHIES.HTYPE = 'P') AND (SYSIBM.XSROBJECTS.STATUS = 'C') AND " +
-                                    " SYSIBM.XSROBJECTS.XSROBJECTID =" + xsridorig;
+                                    " SYSIBM.XSROBJECTS.XSROBJECTID =" + xsrObjectId;
                     }
                     else if (dbPlatform.ToUpper() == "AS400")
                     {
@@ -566,7 +566,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                        "        QSYS2.XSROBJECTCOMPONENTS.XSRCOMPONENTID = QSYS2.XSROBJECTHIERARCHIES.XSRCOMPONENTID AND" +
                        "                          QSYS2.XSROBJECTHIERARCHIES.XSROBJECTID = QSYS2.XSROBJECTS.XSROBJECTID AND" +
                        "                          (QSYS2.XSROBJECTHIERARCHIES.HTYPE = 'P') AND (QSYS2.XSROBJECTS.STATUS = 'C') AND " + 
-                       " QSYS2.XSROBJECTS.XSROBJECTID =" + xsridorig;
+                       " QSYS2.XSROBJECTS.XSROBJECTID =" + xsrObjectId;
                     }
                     else
                     {
@@ -574,7 +574,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         "        SYSIBM.SYSXSROBJECTCOMPONENTS.XSRCOMPONENTID = SYSIBM.SYSXSROBJECTHIERARCHIES.XSRCOMPONENTID AND" +
                     "                          SYSIBM.SYSXSROBJECTHIERARCHIES.XSROBJECTID = SYSIBM.SYSXSROBJECTS.XSROBJECTID AND" +
                     "                          (SYSIBM.SYSXSROBJECTHIERARCHIES.HTYPE = 'P') AND (SYSIBM.SYSXSROBJECTS.STATUS = 'C') AND (SYSIBM.SYSXSROBJECTS.OBJECTTYPE = 'S') and " +
-                    " SYSIBM.SYSXSROBJECTS.XSROBJECTID =" + xsridorig;
+                    " SYSIBM.SYSXSROBJECTS.XSROBJECTID =" + xsrObjectId;
                     }
                 }
                 else
@@ -583,8 +583,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     return null;
                 }
                 VSCommand cmd1 = vsConn.CreateCommand(sql, CommandType.Text);
-                shemaComponents = cmd1.GetDataTable(VSTransactionOption.SupportedReadOnly);    // sid 112334
-                return shemaComponents;
+                schemaComponents = cmd1.GetDataTable(VSTransactionOption.SupportedReadOnly);    // sid 112334
+                return schemaComponents;
             }
             catch (Exception ex)
             {
@@ -629,19 +629,19 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         }
 
         // Writes the XML schema document to the temporary directory and returns the file path.
-        private string GetxsrObjectId(string XsrObject, string nodeName, string relationalSchemaName, VSConnection vsConn, out string retString)
+        private string WriteSchemaFile(string xsrObjectName, string nodeName, string relationalSchemaName, VSConnection vsConn, out string xsrObjectId)
         {
-            byte[] c1 = new byte[0];
-            DataTable schemaComponents = GetSchemaBinaryValue(relationalSchemaName, XsrObject, vsConn, out retString);
-            string port = null;
-            String sql;
+            byte[] schemaBytes = new byte[0];
+            DataTable schemaComponents = GetSchemaBinaryValue(relationalSchemaName, xsrObjectName, vsConn, out xsrObjectId);
+            string schemaFile = null;
+            String schemaText;
             XmlDocument xdoc;
             System.Xml.Schema.XmlSchema schema;
 
             if (schemaComponents != null && schemaComponents.Rows.Count > 0)
             {
-                c1 = schemaComponents.Rows[0][0] as byte[];
-                c1.GetUpperBound(0);
+                schemaBytes = schemaComponents.Rows[0][0] as byte[];
+                schemaBytes.GetUpperBound(0);
 
                 try
                 {
@@ -654,24 +654,24 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                 }
 
-                port = TEMPDIR + "\\" + XsrObject + ".xsd";
-                FileInfo fi = new FileInfo(port);
+                schemaFile = TEMPDIR + "\\" + xsrObjectName + ".xsd";
+                FileInfo fi = new FileInfo(schemaFile);
 
-                if (File.Exists(port))
+                if (File.Exists(schemaFile))
                 {
                     fi.IsReadOnly = false;
                 }
 
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = Encoding.UTF8.GetString(c1);
+                schemaText = Encoding.UTF8.GetString(schemaBytes);
                 xdoc = new XmlDocument();
 
-                if (encoding.GetString(c1).IndexOf("???") == 0) //test for old DB2 version
+                if (encoding.GetString(schemaBytes).IndexOf("???") == 0) //test for old DB2 version
                 {
-                    sql = Encoding.UTF8.GetString(c1, 3, c1.Length - 3);
+                    schemaText = Encoding.UTF8.GetString(schemaBytes, 3, schemaBytes.Length - 3);
                 }
 
-                xdoc.LoadXml(sql);
+                xdoc.LoadXml(schemaText);
 
                 try
                 {
@@ -689,10 +689,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         schema.Namespaces.Add("foo", "http://posample.org");
                         StringWriter w = new StringWriter();
                         schema.Write(w);
-                        sql = w.ToString();
+                        schemaText = w.ToString();
                         XmlDocument converted = new XmlDocument();
-                        sql = sql.Replace(nameSpace, newns);
-                        converted.LoadXml(sql);
+                        schemaText = schemaText.Replace(utf16Declaration, utf8Declaration);
+                        converted.LoadXml(schemaText);
                         xdoc.LoadXml(converted.InnerXml);
                     }
                 }
@@ -700,18 +700,18 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                 }
 
-                xdoc.Save(port);
-                using (XmlTextReader reader = new XmlTextReader(port))
+                xdoc.Save(schemaFile);
+                using (XmlTextReader reader = new XmlTextReader(schemaFile))
                 {
                     schema = System.Xml.Schema.XmlSchema.Read(reader, null);
                 }
 
                 if (schema.Includes.Count > 0)
                 {
-                    escape(retString, vsConn);
+                    SaveIncludedSchemas(xsrObjectId, vsConn);
                 }
             }
-            return port;
+            return schemaFile;
         }
 
         private void Schema_Validate(Object sender, System.Xml.Schema.ValidationEventArgs e)
@@ -721,17 +721,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// <summary>
         /// Saves the schema documents included by a registered XML schema to the temporary directory
         /// </summary>
-        /// <param name="zost">XML schema object identifier</param>
+        /// <param name="xsrObjectId">XML schema object identifier</param>
         /// <param name="vsConn">VSConnection</param>
-        private void escape(String zost, VSConnection vsConn)
+        private void SaveIncludedSchemas(String xsrObjectId, VSConnection vsConn)
         {
-            DataTable shemaComponents;
+            DataTable schemaComponents;
             string query = "";
-            string port = "";
+            string includedFile = "";
             string schemaLocation;
             string id;
-            byte[] b;
-            int param;
+            byte[] component;
+            int index;
             string dbPlatform = vsConn.DataConn.DbPlatformName;
 
             if (dbPlatform.ToUpper() == "OS390" || dbPlatform.ToUpper() == "AS400")
@@ -739,70 +739,70 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 return;
             }
 
-            query = "SELECT   XSROBJECTID, OBJECTINFO FROM SYSIBM.SYSXSROBJECTS WHERE (XSROBJECTID =" + zost + ")";
+            query = "SELECT   XSROBJECTID, OBJECTINFO FROM SYSIBM.SYSXSROBJECTS WHERE (XSROBJECTID =" + xsrObjectId + ")";
             VSCommand cmdInstance = vsConn.CreateCommand(query);
-            shemaComponents = cmdInstance.GetDataTable();
-            string objectInfo = shemaComponents.Rows[0][1] as string;
+            schemaComponents = cmdInstance.GetDataTable();
+            string objectInfo = schemaComponents.Rows[0][1] as string;
             if (objectInfo == null || objectInfo.Length == 0)
             {
                 return;
             }
 
-            b = new byte[0];
+            component = new byte[0];
             XmlDocument infoDoc = new XmlDocument();
             infoDoc.LoadXml(objectInfo);
-            param = 0;
+            index = 0;
 
-            while (param < infoDoc.SelectNodes("//schemaLocation").Count)
+            while (index < infoDoc.SelectNodes("//schemaLocation").Count)
             {
-                if (infoDoc.SelectNodes("//schemaLocation")[param].ParentNode.SelectSingleNode("@docID") != null)
+                if (infoDoc.SelectNodes("//schemaLocation")[index].ParentNode.SelectSingleNode("@docID") != null)
                 {
-                    schemaLocation = infoDoc.SelectNodes("//schemaLocation")[param].InnerText;
-                    id = infoDoc.SelectNodes("//schemaLocation")[param].ParentNode.SelectSingleNode("@docID").InnerText;
+                    schemaLocation = infoDoc.SelectNodes("//schemaLocation")[index].InnerText;
+                    id = infoDoc.SelectNodes("//schemaLocation")[index].ParentNode.SelectSingleNode("@docID").InnerText;
                     if (schemaLocation.Length > 0)
                     {
                         cmdInstance = vsConn.CreateCommand("SELECT  COMPONENT FROM  SYSIBM.SYSXSROBJECTCOMPONENTS  WHERE  (XSRCOMPONENTID = " + id + ")");
-                        shemaComponents = cmdInstance.GetDataTable();
-                        b = shemaComponents.Rows[0][0] as byte[];
-                        escape(out port, b, schemaLocation);
-                        if (port.Length > 0)
+                        schemaComponents = cmdInstance.GetDataTable();
+                        component = schemaComponents.Rows[0][0] as byte[];
+                        SaveSchemaDocument(out includedFile, component, schemaLocation);
+                        if (includedFile.Length > 0)
                         {
-                            FileInfo fi = new FileInfo(port);
+                            FileInfo fi = new FileInfo(includedFile);
                             fi.IsReadOnly = true;
                         }
                     }
                 }
-                param = param + 1;
+                index = index + 1;
             }
         }
 
-        // Saves the binary schema document to a file in the temporary directory; the file path is returned in port.
-        private XmlDocument escape(out string port, byte[] instanceObject, string filename)
+        // Saves the binary schema document to a file in the temporary directory; the file path is returned in path.
+        private XmlDocument SaveSchemaDocument(out string path, byte[] instanceObject, string filename)
         {
-            string tempString = "<?xml version=" + Convert.ToChar(34) + "1.0" + Convert.ToChar(34) + " encoding=" + Convert.ToChar(34) + "utf-8" + Convert.ToChar(34) + " ?>";
+            string xmlDeclaration = "<?xml version=" + Convert.ToChar(34) + "1.0" + Convert.ToChar(34) + " encoding=" + Convert.ToChar(34) + "utf-8" + Convert.ToChar(34) + " ?>";
 
             XmlDocument doc = new XmlDocument();
 
-            port = "";
+            path = "";
             try
             {
-                string sql;
+                string schemaText;
                 instanceObject.GetUpperBound(0);
                 ASCIIEncoding encoding = new ASCIIEncoding();
-                sql = Encoding.UTF8.GetString(instanceObject);
+                schemaText = Encoding.UTF8.GetString(instanceObject);
 
                 if (encoding.GetString(instanceObject).Substring(0, 3) == "???") //test for old DB2 version
                 {
-                    sql = Encoding.UTF8.GetString(instanceObject, 3, instanceObject.Length - 3);
+                    schemaText = Encoding.UTF8.GetString(instanceObject, 3, instanceObject.Length - 3);
                 }
 
                 doc.PreserveWhitespace = true;
 
-                if (sql.IndexOf("<?xml version=") == -1)
+                if (schemaText.IndexOf("<?xml version=") == -1)
                 {
-                    sql = tempString + sql;
+                    schemaText = xmlDeclaration + schemaText;
                 }
-                doc.LoadXml(sql);
+                doc.LoadXml(schemaText);
                 string baseDir = Path.GetFullPath(TEMPDIR).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
                 string fileName = Path.GetFullPath(Path.Combine(baseDir, filename));
                 if (!fileName.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
@@ -818,7 +818,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 catch
                 { }
                 doc.Save(fileName);
-                port = fileName;
+                path = fileName;
                 return doc;
             }
             catch
@@ -842,8 +842,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         {
             string relationalSchemaName, xsrobjectid;
             string Status;
-            EnvDTE._DTE _DTE;
-            string zost = null;
+            EnvDTE._DTE dte;
+            string schemaFile = null;
 
             Status = (string)hier.GetObjectProperty(itemId, "Status");
             if (Status == null || Status.ToUpper().Equals("COMPLETE"))
@@ -851,20 +851,20 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 relationalSchemaName = (string)hier.GetObjectProperty(itemId, "RelationalSchemaName");
                 xsrobjectid = (string)hier.GetObjectProperty(itemId, "SqlIdentifier");
 
-                zost = GetxsrObjectId(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
+                schemaFile = WriteSchemaFile(nodeID, nodeName, relationalSchemaName, vsConn, out xsrobjectid);
 
                 try
                 {
-                    if (zost != null)
+                    if (schemaFile != null)
                     {
-                        FileInfo fi = new FileInfo(zost);
-                        if (System.IO.File.Exists(zost))
+                        FileInfo fi = new FileInfo(schemaFile);
+                        if (System.IO.File.Exists(schemaFile))
                         {
                             fi.IsReadOnly = true;
                         }
 
-                        _DTE = VSServiceProvider.DteInst;
-                        _DTE.ItemOperations.OpenFile(zost, "{FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF}");
+                        dte = VSServiceProvider.DteInst;
+                        dte.ItemOperations.OpenFile(schemaFile, EnvDTE.Constants.vsViewKindAny);
                     }
                 }
                 catch
