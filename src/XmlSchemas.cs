@@ -54,7 +54,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 MessageBox.Show(" DataConn is Null");
             }
             IBMOpenDB ibmOpenDBInst = new IBMOpenDB();
-            ibmOpenDBInst.Parent = (Core)vsConn.DataConn;
+            ibmOpenDBInst.Parent = vsConn.DataConn;
             designerCounter = designerCounter +1;
             String xsrName = "XML Schema" + designerCounter;
             String designNodeId = "";           
@@ -67,7 +67,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             _DTE dte = VSServiceProvider.DteInst;
             object[] userDefValues = { xsrName, vsConn, dte};
             // The designer receives the name, connection and DTE in that order.
-            IBMVSDesigner vsDesignerInst = IBMVSDesignerManager.LaunchDesigner("B555C92E-3889-4182-AFA3-C41821E8E356", designNodeId, ibmOpenDBInst, objXml, (object[])userDefValues, xsrName, CodeGeneratorMode.GenerateCode);
+            IBMVSDesigner vsDesignerInst = IBMVSDesignerManager.LaunchDesigner("B555C92E-3889-4182-AFA3-C41821E8E356", designNodeId, ibmOpenDBInst, objXml, userDefValues, xsrName, CodeGeneratorMode.GenerateCode);
             vsDesignerInst.DataViewHierarchy = hier;           
         }
 
@@ -146,7 +146,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 MessageBox.Show(" DataConn is Null");
             }
             IBMOpenDB ibmOpenDBInst = new IBMOpenDB();
-            ibmOpenDBInst.Parent = (Core)vsConn.DataConn;
+            ibmOpenDBInst.Parent = vsConn.DataConn;
             designerCounter = designerCounter + 1;
             String xsrName ="Annotated XML Schema" + designerCounter;            
             String designNodeId = "";          
@@ -159,7 +159,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             // Unlike the register designer, this one also receives the connection XML as a fourth
             // value.
             object[] userDefValues = { xsrName, vsConn,  dte, objXml };
-            IBMVSDesigner vsDesignerInst = IBMVSDesignerManager.LaunchDesigner("B8F265F8-7EFD-4bd7-BF31-414A6CF49BA7", designNodeId, ibmOpenDBInst, objXml, (object[])userDefValues, xsrName, CodeGeneratorMode.GenerateCode);
+            IBMVSDesigner vsDesignerInst = IBMVSDesignerManager.LaunchDesigner("B8F265F8-7EFD-4bd7-BF31-414A6CF49BA7", designNodeId, ibmOpenDBInst, objXml, userDefValues, xsrName, CodeGeneratorMode.GenerateCode);
             vsDesignerInst.DataViewHierarchy = hier;
         }
 
@@ -193,11 +193,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 return;
             }
             
-            string toolsinstallPat = VSHelperFncs.GetToolsInstallPath();
+            string installPath = VSHelperFncs.GetToolsInstallPath();
             // Drops the last path segment of the tools install path, so the template is looked up
             // one level up under tools\vsnet\projecttemplates.
-            toolsinstallPat = toolsinstallPat.Substring(0, toolsinstallPat.LastIndexOf("\\"));
-            Utils.DirCopy(toolsinstallPat + @"\tools\vsnet\projecttemplates\db2XmlHelperSample", helperFilePath);
+            installPath = installPath.Substring(0, installPath.LastIndexOf("\\"));
+            Utils.DirCopy(installPath + @"\tools\vsnet\projecttemplates\db2XmlHelperSample", helperFilePath);
             try
             {
                 // If opening fails the copied files stay in place and the message tells the user
@@ -250,33 +250,33 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string[] strMultipleSchemasList = retFilter.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
            
-            bool isValid = false;
+            bool isAS400 = false;
             // The platform name here is compared case-sensitively, while Enumerate compares the
             // upper-cased name, so "as400" takes the AS400 catalog in Enumerate but not this flag.
             if (vsConn.DataConn.DbPlatformName == "AS400")
             {
-                isValid = true;
+                isAS400 = true;
             }
             bool excludeSystemSchemas = vsConn.ConnFilterInfo.ExcludeSystemSchemas;
             string strFilterCondition = "";
             if (strMultipleSchemasList.Length > 0)
             {
-                strFilterCondition = VSProviderFactory.addMultipleSchFiltering(columnName, strFilterCondition, strMultipleSchemasList, isValid, excludeSystemSchemas, vsConn.DbConnectionInst);
+                strFilterCondition = VSProviderFactory.addMultipleSchFiltering(columnName, strFilterCondition, strMultipleSchemasList, isAS400, excludeSystemSchemas, vsConn.DbConnectionInst);
                 
             }
 
             // strip off the leading WHERE
-            int strlen = 0;
+            int whereIndex = 0;
             // Only the first "where" in the condition from addMultipleSchFiltering is cut; its 5
             // characters are dropped and the rest is prefixed with " AND ", so it can follow the
             // fixed join predicates. With no schema list the condition stays empty and nothing is
             // appended.
-            strlen = strFilterCondition.IndexOf("where", StringComparison.OrdinalIgnoreCase);
-            if (strlen >= 0)
+            whereIndex = strFilterCondition.IndexOf("where", StringComparison.OrdinalIgnoreCase);
+            if (whereIndex >= 0)
             {
                 // For example " WHERE X IN ('A')" has "where" at index 1, so 5 characters after it
                 // start at index 6 and the result is " AND  X IN ('A')".
-                strFilterCondition = " AND " + strFilterCondition.Substring(strlen + 5, strFilterCondition.Length - strlen - 5);
+                strFilterCondition = " AND " + strFilterCondition.Substring(whereIndex + 5, strFilterCondition.Length - whereIndex - 5);
             }
 
             // The name filter is a prefix match: the user text, stripped of quotes and trimmed,
@@ -287,8 +287,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 retFilter = retFilter.Replace("\"", "");
                 retFilter = retFilter.Replace("'", "");
-                string str = strFilterCondition;
-                strFilterCondition = str + " AND " + objectNameColumnName +
+                strFilterCondition = strFilterCondition + " AND " + objectNameColumnName +
                     " LIKE '" + retFilter.Trim() + "%'";
             }
             return strFilterCondition;
