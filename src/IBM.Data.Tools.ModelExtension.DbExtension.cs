@@ -181,8 +181,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         }
         public void Click_DeleteWORFWS(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
-            string[] stringsUsedBy1 = { nodeID.Trim() };
-            DialogResult msgResult = MessageBox.Show(CNLS.loadString("DeleteWindowMessage", stringsUsedBy1),
+            string[] prompts = { nodeID.Trim() };
+            DialogResult msgResult = MessageBox.Show(CNLS.loadString("DeleteWindowMessage", prompts),
                 CNLS.loadString("Warning"),
                 MessageBoxButtons.YesNo);
             if (msgResult != DialogResult.Yes)
@@ -203,10 +203,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         public void Click_DeleteDWS(VSConnection vsConn, string nodeID, string nodeName, IVsUIHierarchy uiHier, string schemaName, DataViewHierarchyAccessor hier, int itemId)
         {
 
-            string[] stringsUsedBy = { nodeID.Trim() };
+            string[] prompts = { nodeID.Trim() };
             // The user must confirm before anything runs. Any answer other than Yes returns with
             // the database and the tree unchanged.
-            DialogResult msgResult = MessageBox.Show(CNLS.loadString("DeleteWindowMessageDWS", stringsUsedBy),
+            DialogResult msgResult = MessageBox.Show(CNLS.loadString("DeleteWindowMessageDWS", prompts),
                 CNLS.loadString("Warning"),
                 MessageBoxButtons.YesNo);
             schemaName = hier.GetObjectProperty(itemId, "Id") as string;
@@ -245,17 +245,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         {
             string connectionName = vsConn.DataConn.ConnectionName;
             // The connection name is replaced when the cache reports a corrected name. This must
-            // happen before the display name on line 234 is built.
+            // happen before the display name below is built.
             if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connectionName))
                 vsConn.DataConn.ConnectionName = connectionName;
             VSWebService provider = vsConn.WebServiceFolderProvider;
             schemaName = hier.GetObjectProperty(itemId, "Id") as string;
             String wsdlLocation = hier.GetObjectProperty(itemId, "Wsdl Location") as string;
-            String xmlRoutine = ((VSDbProviderObjectBase)provider).GetXmlDbObjectDetailsDeep(schemaName, nodeID);
-            DataWebService usericsource = new DataWebService();
-            usericsource.Parent = vsConn.DataConn;
-            usericsource.SetXML(xmlRoutine);
-            usericsource.Parent = vsConn.DataConn;
+            String xmlRoutine = provider.GetXmlDbObjectDetailsDeep(schemaName, nodeID);
+            DataWebService webService = new DataWebService();
+            webService.Parent = vsConn.DataConn;
+            webService.SetXML(xmlRoutine);
+            webService.Parent = vsConn.DataConn;
             // The counter is static and shared by all instances, so every designer opened in the
             // session gets a distinct key. The first is "OPEN WEB SERVICE1", the next "OPEN WEB
             // SERVICE2".
@@ -266,10 +266,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
             // The display name has the form connection.object, for example
             // "MyConn.DepartmentTableService".
-            String conDisplayName = vsConn.DataConn.ConnectionName + "." + usericsource.Name;
+            String conDisplayName = vsConn.DataConn.ConnectionName + "." + webService.Name;
 
             IBMVSDesigner designer = IBMVSDesignerManager.LaunchDesigner(
-                "18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC", conDisplayName, usericsource,
+                "18A6DB3F-3FEB-46ba-BFD2-CA45F8E862BC", conDisplayName, webService,
                 xmlConnection, openParams, schemaName + "." + nodeID, CodeGeneratorMode.CODE_GENERATION);
 
             // The hierarchy is handed to the designer after launch.
@@ -293,7 +293,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// </summary>
         public override DataReader Enumerate(string typeNameFromHier, VSConnection vsConnection, string typeName, object[] restrictions, string sort)
         {
-            DataReader dr = null;
+            DataReader reader = null;
 
             try
             {
@@ -306,31 +306,31 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
                 columns.Add(new DataColumn("WSName", typeof(string)));
 
-                DataRow dr1 = dt.NewRow();
-                dr1["WSName"] = "DepartmentTableService";
-                dt.Rows.Add(dr1);
+                DataRow row = dt.NewRow();
+                row["WSName"] = "DepartmentTableService";
+                dt.Rows.Add(row);
 
-                dr1 = dt.NewRow();
-                dr1["WSName"] = "GetEmployees";
-                dt.Rows.Add(dr1);
+                row = dt.NewRow();
+                row["WSName"] = "GetEmployees";
+                dt.Rows.Add(row);
 
-                dr1 = dt.NewRow();
-                dr1["WSName"] = "UpdateEmployeeService";
-                dt.Rows.Add(dr1);
+                row = dt.NewRow();
+                row["WSName"] = "UpdateEmployeeService";
+                dt.Rows.Add(row);
 
-                dr1.AcceptChanges();
+                row.AcceptChanges();
 
-                dr = new AdoDotNetDataTableReader(dt);
+                reader = new AdoDotNetDataTableReader(dt);
 
             }
-            catch (Exception eDT)
+            catch (Exception ex)
             {
-                throw new VSConnectionException("Could not initialize connection name" + eDT);
+                throw new VSConnectionException("Could not initialize connection name" + ex);
             }
-            if (dr == null)
+            if (reader == null)
                 throw new VSConnectionException("Could not initialize connection name");
 
-            return dr;
+            return reader;
         }
 
 
@@ -359,7 +359,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         public override DataReader Enumerate(string typeNameFromHier, VSConnection vsConnection, string typeName, object[] restrictions, string sort)
         {
 
-            DataReader dr = null;
+            DataReader reader = null;
             try
             {
                 System.Data.DataTable dt = null;
@@ -372,66 +372,65 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 columns.Add(new DataColumn("WMName", typeof(string)));
                 columns.Add(new DataColumn("WSName", typeof(string)));
 
-                DataRow drws;
+                DataRow row;
 
-                DataRow dr1;
                 // Any name other than "GetEmployees" or "UpdateEmployeeService" gets the four
                 // methods Select, Insert, Update and Delete.
                 if (restrictions[0].ToString() != "GetEmployees" && restrictions[0].ToString() != "UpdateEmployeeService")
                 {
-                    drws = dt.NewRow();
-                    drws["WMName"] = "Select";
-                    drws["WSName"] = restrictions[0].ToString();
-                    dt.Rows.Add(drws);
+                    row = dt.NewRow();
+                    row["WMName"] = "Select";
+                    row["WSName"] = restrictions[0].ToString();
+                    dt.Rows.Add(row);
 
-                    drws = dt.NewRow();
-                    drws["WMName"] = "Insert";
-                    drws["WSName"] = restrictions[0].ToString();
-                    dt.Rows.Add(drws);
+                    row = dt.NewRow();
+                    row["WMName"] = "Insert";
+                    row["WSName"] = restrictions[0].ToString();
+                    dt.Rows.Add(row);
 
-                    drws = dt.NewRow();
-                    drws["WMName"] = "Update";
-                    drws["WSName"] = restrictions[0].ToString();
-                    dt.Rows.Add(drws);
+                    row = dt.NewRow();
+                    row["WMName"] = "Update";
+                    row["WSName"] = restrictions[0].ToString();
+                    dt.Rows.Add(row);
 
-                    drws = dt.NewRow();
-                    drws["WMName"] = "Delete";
-                    drws["WSName"] = restrictions[0].ToString();
-                    dt.Rows.Add(drws);
+                    row = dt.NewRow();
+                    row["WMName"] = "Delete";
+                    row["WSName"] = restrictions[0].ToString();
+                    dt.Rows.Add(row);
 
 
-                    drws.AcceptChanges();
+                    row.AcceptChanges();
                 }
 
                 else if (restrictions[0].ToString() == "GetEmployees")
                 {
-                    drws = dt.NewRow();
-                    drws["WMName"] = "Select";
-                    drws["WSName"] = restrictions[0].ToString();
+                    row = dt.NewRow();
+                    row["WMName"] = "Select";
+                    row["WSName"] = restrictions[0].ToString();
 
-                    dt.Rows.Add(drws);
-                    drws.AcceptChanges();
+                    dt.Rows.Add(row);
+                    row.AcceptChanges();
                 }
 
                 else
                 {
-                    dr1 = dt.NewRow();
-                    dr1["WMName"] = "Update";
-                    dr1["WSName"] = restrictions[0].ToString();
-                    dt.Rows.Add(dr1);
-                    dr1.AcceptChanges();
+                    row = dt.NewRow();
+                    row["WMName"] = "Update";
+                    row["WSName"] = restrictions[0].ToString();
+                    dt.Rows.Add(row);
+                    row.AcceptChanges();
                 }
 
-                dr = new AdoDotNetDataTableReader(dt);
+                reader = new AdoDotNetDataTableReader(dt);
             }
-            catch (Exception eDT)
+            catch (Exception ex)
             {
-                throw new VSConnectionException("Could not initialize connection name" + eDT);
+                throw new VSConnectionException("Could not initialize connection name" + ex);
             }
-            if (dr == null)
+            if (reader == null)
                 throw new VSConnectionException("Could not initialize connection name");
 
-            return dr;
+            return reader;
         }
 
     }//end of WebMethod  
