@@ -37,7 +37,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             if (vsConn != null && !string.IsNullOrEmpty(nodeID) && !string.IsNullOrEmpty(schemaName))
             {
                 string txt = null;
-                IBM.Data.Tools.IBMObjects.AlterProcedure au;
+                IBM.Data.Tools.IBMObjects.AlterProcedure procedure;
 
                 try
                 {
@@ -51,8 +51,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         vsConn.DataConn.ConnectionName = connName;
                     }
                     string specName, routName;
-                    GetProcInfoForRefresh(vsConn, nodeID, schemaName, hier, itemId, out au, out routName, out specName);
-                    txt = vsConn.ProceduresFolderProvider.GenerateShowScript(au, nodeID, false);
+                    GetProcInfoForRefresh(vsConn, nodeID, schemaName, hier, itemId, out procedure, out routName, out specName);
+                    txt = vsConn.ProceduresFolderProvider.GenerateShowScript(procedure, nodeID, false);
                 }
                 catch (Exception)
                 {
@@ -157,36 +157,36 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 strVerXml = vsConn.ProceduresFolderProvider.DeriveVersions(schemaName, routName);
             }
 
-            // create a dummy au with version as its definition
+            // create a dummy procedure with version as its definition
             strVerXml = GetXmlVersion(strVerXml, nodeID);
-            // This au holds only the chosen version's XML and is flagged as opened for its
+            // This procedure object holds only the chosen version's XML and is flagged as opened for its
             // definition, not as the whole procedure.
-            IBM.Data.Tools.IBMObjects.AlterProcedure au = new IBM.Data.Tools.IBMObjects.AlterProcedure(vsConn.DataConn);
-            (au as IBM.Data.Tools.IBMObjects.Core).SetXML(strVerXml);
-            au.InvocationMenu = IBM.Data.Tools.IBMObjects.AlterProcedure.InvocationMenus.OPEN_DEFINITION;
+            IBM.Data.Tools.IBMObjects.AlterProcedure procedure = new IBM.Data.Tools.IBMObjects.AlterProcedure(vsConn.DataConn);
+            procedure.SetXML(strVerXml);
+            procedure.InvocationMenu = IBM.Data.Tools.IBMObjects.AlterProcedure.InvocationMenus.OPEN_DEFINITION;
             string xmlConn = vsConn.GetXml();
 
             // This check runs after vsConn has already been used above, so it only guards the
             // ConnectionName test.
             if (vsConn != null && vsConn.DataConn != null && vsConn.DataConn.ConnectionName != null)
             {
-                string verSchema = au.getSchema();
-                string VersType = au.getVersion();
+                string verSchema = procedure.getSchema();
+                string VersType = procedure.getVersion();
                 string procedureNameVer;
                 string connType;
 
-                // The document name joins the connection name, au.getnativeProcName() and the version, separated
+                // The document name joins the connection name, procedure.getnativeProcName() and the version, separated
                 // by dots, so each version gets its own designer window.
-                procedureNameVer = vsConn.DataConn.ConnectionName + "." + au.getnativeProcName() + "." + VersType;
+                procedureNameVer = vsConn.DataConn.ConnectionName + "." + procedure.getnativeProcName() + "." + VersType;
                 connType = VSProviderUtil.GetConnGuidFromConnStr(vsConn.DbConnectionInst.ConnectionString);
                 string invName = vsConn.DataConn.InvariantName;
-                string procedureNameVerMoniker = au.Name + "/" + VersType;
+                string procedureNameVerMoniker = procedure.Name + "/" + VersType;
 
                 // The moniker carries the version id, specific name, connection type and version,
                 // which tie the designer back to this version node.
                 Moniker proMoniker = new Moniker(Moniker.SPType, nodeID, "ADMF001", specName, connType, invName, verSchema, VersType);
 
-                IBMVSScriptDesigner uiCore = IBMVSDesignerManager.LaunchDesigner("D7C2005F-5BD7-4d2d-9186-225EB75A5132", procedureNameVer, au, xmlConn, new object[] { null, null }, procedureNameVerMoniker, IBMVSCodeGenerator.CodeGeneratorMode.WritePrivate, proMoniker.ToString()) as IBMVSScriptDesigner;
+                IBMVSScriptDesigner uiCore = IBMVSDesignerManager.LaunchDesigner("D7C2005F-5BD7-4d2d-9186-225EB75A5132", procedureNameVer, procedure, xmlConn, new object[] { null, null }, procedureNameVerMoniker, IBMVSCodeGenerator.CodeGeneratorMode.WritePrivate, proMoniker.ToString()) as IBMVSScriptDesigner;
                 (uiCore as IBMVSDesigner).DataViewHierarchy = hier;
                 (uiCore as IBMVSDesigner).DataViewHierarchy = hier;
             }
@@ -209,10 +209,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                         string origConnName = vsConn.DataConn.ConnectionName;
                         vsConn.DataConn.ConnectionName = connName;
                     }
-                    AlterProcedure au;
+                    AlterProcedure procedure;
                     string specName, routName;
-                    GetProcInfoForRefresh(vsConn, nodeID, schemaName, hier, itemId, out au, out routName, out specName);
-                    string txt = vsConn.ProceduresFolderProvider.GenerateShowScript(au, nodeID, false);
+                    GetProcInfoForRefresh(vsConn, nodeID, schemaName, hier, itemId, out procedure, out routName, out specName);
+                    string txt = vsConn.ProceduresFolderProvider.GenerateShowScript(procedure, nodeID, false);
 
                     // Script Designer launch ----------------------------------
                     string scriptKey, scriptMoniker;
@@ -251,14 +251,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         }
 
         /// <summary>
-        /// Builds an au for a single version: the version list comes from the specific name when
+        /// Builds a procedure object for a single version: the version list comes from the specific name when
         /// the provider supports it, otherwise from the routine name, and it is then narrowed to
         /// nodeID. Parent is set before SetXML, so the XML is loaded into an object already bound
         /// to the connection.
         /// </summary>
-        private void GetProcInfoForRefresh(VSConnection vsConn, string nodeID, string schemaName, DataViewHierarchyAccessor hier, int itemId, out IBM.Data.Tools.IBMObjects.AlterProcedure au, out string RoutName, out string specName)
+        private void GetProcInfoForRefresh(VSConnection vsConn, string nodeID, string schemaName, DataViewHierarchyAccessor hier, int itemId, out IBM.Data.Tools.IBMObjects.AlterProcedure procedure, out string RoutName, out string specName)
         {
-            au = new AlterProcedure();
+            procedure = new AlterProcedure();
             string strVerXml = null;
             RoutName = GetObjectName(hier, itemId, "ROUTINE");
             specName = GetObjectName(hier, itemId, "SpecificName");
@@ -271,8 +271,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 strVerXml = vsConn.ProceduresFolderProvider.DeriveVersions(schemaName, specName);
             }
             strVerXml = GetXmlVersion(strVerXml, nodeID);
-            au.Parent = vsConn.DataConn;
-            (au as IBM.Data.Tools.IBMObjects.Core).SetXML(strVerXml);
+            procedure.Parent = vsConn.DataConn;
+            procedure.SetXML(strVerXml);
         }
 
         /// <summary>
@@ -322,15 +322,15 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 dlg.Dispose();
                 if (dlg.DialogResult != System.Windows.Forms.DialogResult.Cancel)
                 {
-                    object dt = widget.Result;
+                    object result = widget.Result;
                     VSCommand cmd = widget.vsCmd;
-                    if (dt == null)
+                    if (result == null)
                     {
                         // An empty DataTable stands in when the run produced no result, so the
                         // designer always receives a table.
-                        dt = new DataTable();
+                        result = new DataTable();
                     }
-                    object[] msgParams = new object[] { dt, "PROC",
+                    object[] msgParams = new object[] { result, "PROC",
                         schemaName, displayName,
                         cmd, vsConn.DataConn.Name, vsConn, specName, version
                     };
@@ -364,11 +364,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
                 return;
             }
-            catch (Exception MsgEx)
+            catch (Exception ex)
             {
                 // Exception messages beginning with "Proc" are shown as "not supported". Every
                 // other failure is shown as a general execution error.
-                if (MsgEx.Message.StartsWith("Proc") == false )
+                if (ex.Message.StartsWith("Proc") == false )
                 {
                     System.Windows.Forms.MessageBox.Show(CNLS.loadString("RoutineExecError"));
                 }
@@ -537,7 +537,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         {
             // This name is declared outside the try so the catch can report it. If the failure
             // happens before it is built, the message shows an empty or partial name.
-            string OrigConName = "";
+            string qualifiedRoutineName = "";
             try
             {
                 if (vsConn == null || schemaName == null || schemaName.Length == 0 || nodeID == null || nodeID.Length == 0)
@@ -554,14 +554,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 {
                     if (schemaName.Trim().Length > 0)
                     {
-                        OrigConName = OrigConName + schemaName.Trim() + ".";
+                        qualifiedRoutineName = qualifiedRoutineName + schemaName.Trim() + ".";
                     }
                 }
                 if (RoutineName != null)
                 {
-                    OrigConName = OrigConName + RoutineName;
+                    qualifiedRoutineName = qualifiedRoutineName + RoutineName;
                 }
-                string[] msgStrings = { nodeID.Trim(), OrigConName };
+                string[] msgStrings = { nodeID.Trim(), qualifiedRoutineName };
                 // Any answer other than Yes leaves both the server and the tree untouched.
                 System.Windows.Forms.DialogResult MResult = System.Windows.Forms.MessageBox.Show(CNLS.loadString("DeleteWindowMessage_SPVersion", msgStrings),CNLS.loadString("Warning"),System.Windows.Forms.MessageBoxButtons.YesNo); 
                 if (MResult != System.Windows.Forms.DialogResult.Yes)
@@ -574,7 +574,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             }
             catch (Exception)
             {
-                string[] msgParams = { nodeID, OrigConName };
+                string[] msgParams = { nodeID, qualifiedRoutineName };
                 VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("ErrorCodegenDeletingSPVersion", msgParams));
             }
         }
@@ -609,8 +609,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     {
                         // Script generation swallows its own errors, so a failure here shows up as
                         // a null script in the form rather than in the catch below.
-                        string tempnName = GetScriptForScroller(vsConn, nodeID, schemaName, hier, itemId, uiHier, nodeName);
-                        frmdeploy deployForm = new frmdeploy(vsConn, schemaName, RoutineName, SpecificName, nodeID, vsConn.DataConn.ConnectionName, tempnName);
+                        string script = GetScriptForScroller(vsConn, nodeID, schemaName, hier, itemId, uiHier, nodeName);
+                        frmdeploy deployForm = new frmdeploy(vsConn, schemaName, RoutineName, SpecificName, nodeID, vsConn.DataConn.ConnectionName, script);
                         deployForm.ShowDialog();
                     }
                     catch
