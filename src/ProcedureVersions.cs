@@ -29,9 +29,9 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         public override DataReader Enumerate(string typeNameFromHier, VSConnection vsConnection,
             string typeName, System.Object[] restrictions, string sort)
         {
-            DataReader dr = null;
-            string restr1;
-            string restr2;
+            DataReader reader = null;
+            string schemaName;
+            string routineName;
             DataSet versionDS;
             int i;
             try
@@ -62,11 +62,11 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     && (restrictions[1].ToString().Length != 0))
                 {
                     #region Deriving all procedure versions
-                    restr1 = restrictions[0].ToString();
-                    restr2 = restrictions[1].ToString();
+                    schemaName = restrictions[0].ToString();
+                    routineName = restrictions[1].ToString();
                     // A null data set also yields an empty reader with the full column set, so
                     // callers always see the same schema.
-                    versionDS = vsConnection.ProceduresFolderProvider.DeriveVersionsDS(restr1,restr2);
+                    versionDS = vsConnection.ProceduresFolderProvider.DeriveVersionsDS(schemaName,routineName);
 
                     if (null != versionDS)
                     {
@@ -77,8 +77,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                             // Only the first table of the derived data set is read, and every
                             // listed source column must exist there or the indexer throws.
                             row["VERSION"] = versionDS.Tables[0].Rows[i]["VERSION"].ToString();   
-                            row["Schema"] = restr1;
-                            row["Routine"] = restr2;
+                            row["Schema"] = schemaName;
+                            row["Routine"] = routineName;
                             row["Active"] = versionDS.Tables[0].Rows[i]["Active"].ToString();
                             row["Createdts"] = versionDS.Tables[0].Rows[i]["CREATEDTS"].ToString();
                             row["CreatedBy"] = versionDS.Tables[0].Rows[i]["CREATEDBY"].ToString();
@@ -104,7 +104,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     #endregion
                 }
 
-                dr = new AdoDotNetDataTableReader(derivingProcedureVersions);
+                reader = new AdoDotNetDataTableReader(derivingProcedureVersions);
             }
             catch(Exception ex)
             {
@@ -113,7 +113,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 throw new EnumerateException("Could not enumerate ProcedureRSets", ex);
             }
 
-            return dr;
+            return reader;
         }
     }
 }

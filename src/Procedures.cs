@@ -54,10 +54,10 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             string schemaName = null;
             string procName = null;
             IBMCore core = new IBMCore(vsConn.DataConn);
-            string td = core.getDbType();
+            string dbType = core.getDbType();
             // The designer takes schema, name and statement in that order. Schema and name stay
             // null in Create mode, and the statement slot carries the database type.
-            string procSmt = td;
+            string procSmt = dbType;
             List<Object> objList = new List<object>();
             objList.Add(schemaName);
             objList.Add(procName);
@@ -70,7 +70,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 IBMVSDesignerManager.LaunchDesigner(
                     "D7C2005F-5BD7-4d2d-9186-225EB75A5132",
                     "CreateSpDesigner" + designCount_SP++, core, connXml,
-                    param, td, IBMVSCodeGenerator.CodeGeneratorMode.Create)
+                    param, dbType, IBMVSCodeGenerator.CodeGeneratorMode.Create)
                     as IBMVSScriptDesigner;
 
             // The `as` cast yields null when no script designer comes back. In that case no
