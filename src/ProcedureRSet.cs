@@ -75,8 +75,8 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 // changed name.
                 if (vsConnection.DataConn.VsConnInst.ListOfFeatures.IsFeatureSupported(IBM.Data.Tools.Provider.Common.ProviderFeature.HiddenSchema) == true)
                 {
-                    string hiddenSchemaMessage = "IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504";
-                    procedureName = procedureName + "." + hiddenSchemaMessage;
+                    string hiddenSchemaSuffix = "IGNOR_MODULE_IMPLEMENTATION_4NOW_LID014504";
+                    procedureName = procedureName + "." + hiddenSchemaSuffix;
                 }
                 #endregion
 
@@ -97,19 +97,13 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     VSTrace.WriteLineIf(VSTrace.GetTraceSwitch(VSComponent.Obj_Connect).TraceInfo, "Error discovering result set. Now trying to open UI" + e.Message);
                     VsaiDB2Trace.FncData(689, 1, e.StackTrace);
                     dataReader = new AdoDotNetDataTableReader(new DataTable());
-                    // This table and its three columns are not used later in this method.
-                    DataTable tbl = new DataTable("");
-                    DataColumnCollection cols = tbl.Columns;
-                    cols.Add(new DataColumn("Name", typeof(System.String)));
-                    cols.Add(new DataColumn("Schema", typeof(System.String)));
-                    cols.Add(new DataColumn("Routine", typeof(System.String)));
 
-                    string tmpName = vsConnection.DataConn.ConnectionName;
+                    string connName = vsConnection.DataConn.ConnectionName;
                     // The cached connection name is fixed before GetXml, so the dialog gets the
                     // corrected name.
-                    if (IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.FixConnNameInVSCache(vsConnection.DataConn.ConnString, vsConnection.DataConn.InvariantName, out tmpName))
+                    if (IBM.Data.Tools.Provider.Package.Common.VSServiceProvider.FixConnNameInVSCache(vsConnection.DataConn.ConnString, vsConnection.DataConn.InvariantName, out connName))
                     {
-                        vsConnection.DataConn.ConnectionName = tmpName;
+                        vsConnection.DataConn.ConnectionName = connName;
                     }
 
                     #region RESULTSET_DEFINITION_DLG_CALL
@@ -138,10 +132,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 					xmlString = objectProvider.GetXmlDbObjectDetails(procedureName, schemaName);
                     AlterProcedure proc = new AlterProcedure(vsConnection.DataConn);
                     proc.SetXML(xmlString);
-                    object spec = proc.Name;
 
-                    object vsconn = vsConnection.DataConn.Name;
-                    object ResultDS = vsConnection.DataConn;
 
                     ResultsetDefdlg rsdefn = null;
                     rsdefn = new ResultsetDefdlg();
