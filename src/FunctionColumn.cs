@@ -95,7 +95,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
         /// Shared by all four Click_New handlers and never reset, so names and designer captions
         /// keep counting up across connections for the life of the process.
         /// </summary>
-        private static int funcctr;
+        private static int functionCounter;
 
         #region Version related extensions
 
@@ -129,20 +129,20 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 		{
 			try
 			{
-				string tmpName = vsConn.DataConn.ConnectionName;
+				string connName = vsConn.DataConn.ConnectionName;
 				#region NEW_OLEDB_FUNC_UI_LAUNCH
 
 				// The connection name may be replaced with the cached one before the designer
 				// reads it through GetXml, so this has to run before line 142.
-				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out tmpName))
+				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
 				{
-					vsConn.DataConn.ConnectionName = tmpName;
+					vsConn.DataConn.ConnectionName = connName;
 				}
 				TableFunction tbFunc = new TableFunction();
 				// The table function is attached to the data connection before it goes to the
 				// designer.
 				tbFunc.Parent = vsConn.DataConn;
-				funcctr++;
+				functionCounter++;
 			
 				String xmlstr = "";
 			
@@ -150,14 +150,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 
 				// The counter is raised before the name is built, so the first OLE DB function in
 				// a session ends in 1, the next in 2, and so on.
-				string udfName = CNLS.loadString("DEFAULT_OLEDBFN_NAME") + funcctr.ToString();
+				string udfName = CNLS.loadString("DEFAULT_OLEDBFN_NAME") + functionCounter.ToString();
 				object[] args = new object[] { udfName };
-				string desname = "OLE DB Table Function Designer" + funcctr.ToString();
+				string designerName = "OLE DB Table Function Designer" + functionCounter.ToString();
 
 				// The designer gets the connection XML, the default name as its only argument, and
 				// NEW mode; the caption carries the same counter as the name, so two designers
 				// opened one after the other have different captions.
-				IBMVSDesigner dlg = IBMVSDesignerManager.LaunchDesigner("B1ED73B1-6094-4355-9071-4E175046CA11", desname, tbFunc, xmlstr, args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
+				IBMVSDesigner dlg = IBMVSDesignerManager.LaunchDesigner("B1ED73B1-6094-4355-9071-4E175046CA11", designerName, tbFunc, xmlstr, args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
 				// The explorer hierarchy is set only after the launch returns; if the launch
 				// throws, this line never runs.
 				dlg.DataViewHierarchy=hier;
@@ -188,28 +188,28 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             try
             {
 				#region NEW_NWSUDF
-				string tmpName = vsConn.DataConn.ConnectionName;
-				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out tmpName))
+				string connName = vsConn.DataConn.ConnectionName;
+				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
 				{
-					vsConn.DataConn.ConnectionName = tmpName;
+					vsConn.DataConn.ConnectionName = connName;
 				}
 				WSFunction wsFunc = new WSFunction();
 				wsFunc.Parent = vsConn.DataConn;
 
-				funcctr++;
+				functionCounter++;
 			
 				String xmlstr = "";
 			
 				xmlstr = vsConn.GetXml();
-				string udfName = CNLS.loadString("default_func_name") + funcctr.ToString();
+				string udfName = CNLS.loadString("default_func_name") + functionCounter.ToString();
 				// Unlike the other designers, the web service function also has its name set on
 				// the object itself before launch.
 				wsFunc.Name = udfName;
 				object[] args = new object[] { udfName };
-				string desname = "IBM Web Service Function Designer" + funcctr.ToString();
+				string designerName = "IBM Web Service Function Designer" + functionCounter.ToString();
 
 				IBMVSDesigner dlg;			
-				dlg= IBMVSDesignerManager.LaunchDesigner("EC1137DA-FD41-4f09-83CD-BBC62EF64EE5", desname, wsFunc, xmlstr,  args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
+				dlg= IBMVSDesignerManager.LaunchDesigner("EC1137DA-FD41-4f09-83CD-BBC62EF64EE5", designerName, wsFunc, xmlstr,  args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
 				#endregion
 				dlg.DataViewHierarchy=hier;
             }
@@ -262,16 +262,16 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
             try
             {
 				#region NEW_Extension_FUNC
-				string tmpName = vsConn.DataConn.ConnectionName;
+				string connName = vsConn.DataConn.ConnectionName;
 
-				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out tmpName))
+				if (VSServiceProvider.FixConnNameInVSCache(vsConn.DataConn.ConnString, vsConn.DataConn.InvariantName, out connName))
 				{
-					vsConn.DataConn.ConnectionName = tmpName;
+					vsConn.DataConn.ConnectionName = connName;
 				}
 				IBM.Data.Tools.IBMObjects.Function3 udfObj = new IBM.Data.Tools.IBMObjects.Function3(vsConn.DataConn);
 
 				udfObj.Parent = vsConn.DataConn;
-				funcctr++;
+				functionCounter++;
 			
                 string udfName = null;                
                 string prefix = null;
@@ -280,17 +280,17 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
 			
 				xmlstr = vsConn.GetXml();
 
-                udfName = CNLS.loadString("default_func_name") + funcctr.ToString();
+                udfName = CNLS.loadString("default_func_name") + functionCounter.ToString();
                 // The prefix and postfix are passed as null; the designer receives three arguments
                 // here against one in the other launches.
                 object[] args = new object[] { prefix, postfix, udfName };
 
-                string desname = "Function Designer" + funcctr.ToString();
+                string designerName = "Function Designer" + functionCounter.ToString();
 
 				IBMVSDesigner dlg;			
 				// A regular function uses its own designer id with the same connection XML and NEW
 				// mode as the other launches.
-				dlg= IBMVSDesignerManager.LaunchDesigner("B6C55FCB-23E8-4a26-9B7E-C65459C0DE91", desname, udfObj, xmlstr,  args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
+				dlg= IBMVSDesignerManager.LaunchDesigner("B6C55FCB-23E8-4a26-9B7E-C65459C0DE91", designerName, udfObj, xmlstr,  args, udfName, IBMVSCodeGenerator.CodeGeneratorMode.NEW);
 
 				#endregion
 

@@ -49,14 +49,14 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                 }
                 #endregion
 
-                TableObj TableCore = new TableObj();
-                TableCore.Parent = vsConn.DataConn;
+                TableObj tableObj = new TableObj();
+                tableObj.Parent = vsConn.DataConn;
                 // The counter is static and never reset, so every designer launched in this
                 // process gets the next number, e.g. the third launch yields default name and
                 // window caption ending in "3".
                 sTableCount++;
-                string sTableCreationXML = "";
-                sTableCreationXML = vsConn.GetXml();
+                string connXml = "";
+                connXml = vsConn.GetXml();
 
                 
                 string sDefaultTableName = IBM.Data.Tools.Utilities.Common.CNLS.loadString("DEFAULT_TABLE_NAME") + sTableCount.ToString();
@@ -67,7 +67,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     sDefaultTableName 
                 };
 
-                IBMVSDesigner newTableDesigner = IBMVSDesignerManager.LaunchDesigner("660CCF19-FB6B-41ab-8EE3-65F76B3F31BF", "Table Designer" + sTableCount, TableCore, sTableCreationXML, codeGeneratorCallbackParameters, sDefaultTableName, CodeGeneratorMode.Design);
+                IBMVSDesigner newTableDesigner = IBMVSDesignerManager.LaunchDesigner("660CCF19-FB6B-41ab-8EE3-65F76B3F31BF", "Table Designer" + sTableCount, tableObj, connXml, codeGeneratorCallbackParameters, sDefaultTableName, CodeGeneratorMode.Design);
                 // The designer needs the explorer hierarchy to refresh the tree after the table is
                 // saved.
                 newTableDesigner.DataViewHierarchy = hier;
