@@ -61,7 +61,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     // Reset before reopening, so that a cancel on the next pass does not show the
                     // old error again.
                     returnFromWizard = "";
@@ -506,7 +506,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
@@ -559,7 +559,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
@@ -612,7 +612,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
@@ -670,7 +670,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
@@ -722,7 +722,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
@@ -770,7 +770,7 @@ namespace IBM.Data.Tools.ModelExtension.DbExtension
                     string[] strparm = new string[1];
                     strparm[0] = returnFromWizard;
                     VSServiceProvider.OutputManagerInst.AddMessage(CNLS.loadString("DB2_GENERAL_ERROR", strparm));
-                    DialogResult result1 = MessageBox.Show(strparm[0].ToString(), CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
+                    MessageBox.Show(strparm[0], CNLS.loadString("DB2_GENERAL_ERROR"), MessageBoxButtons.OK);
                     returnFromWizard = "";
                     cfrm.ShowDialog();
                 }
